@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1,
+	}
+}

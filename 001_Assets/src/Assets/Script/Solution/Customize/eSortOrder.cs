@@ -1,0 +1,12 @@
+using System;
+namespace Customize
+{
+	public enum eSortOrder
+	{
+		Get,
+		History,
+		Rarity,
+		Type,
+		Max,
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+////////////////////////////////////////////////////////////
+//
+// オブジェクト順序の定義
+//
+public enum EDrawOt
+{
+	BACK = 0,
+	NORMAL,
+	FRONT,
+	SYSTEM,
+	FADE,
+	LOAD,
+	SUBWINDOW,
+	DEBUG,
+	MAX,
+}

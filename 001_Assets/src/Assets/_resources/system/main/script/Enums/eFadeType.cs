@@ -1,0 +1,12 @@
+using UnityEngine;
+
+////////////////////////////////////////////////////////////
+//
+// フェードの定義
+//
+public enum EFadeType
+{
+	MASTER = 0,
+	HARF,
+	MAX,
+}

@@ -1,0 +1,970 @@
+using System.Collections.Generic;
+using Common;
+using UnityEngine;
+
+namespace Shop
+{
+	public class ShopWindowTask : PlazaSubWindowTask
+	{
+		private enum eAnimObj
+		{
+			BG = 0,
+			Max
+		}
+
+		private enum ePhase
+		{
+			None,
+			Main,
+			ChangeGatya,
+			GetCapsule,
+			GetCapsuleMulti,
+			CapsuleOpen,
+			GetItemWindow,
+			ListSNSWindow,
+			PresentWindow,
+			TutoWait,
+			TutoMain
+		}
+
+		private enum eBuyBtn
+		{
+			Rate_1,
+			Rate_5,
+			Rate_10,
+			Max
+		}
+
+		private enum eCapType
+		{
+			Normal,
+			Silver,
+			Gold,
+			Max
+		}
+
+		private enum eAnim
+		{
+			CapsuleIn,
+			CapsuleInOut,
+			CapsuleOpen,
+			Max
+		}
+
+		private class CapsuleAnim
+		{
+			public GameObject obj;
+
+			public float waitTimer;
+
+			public bool activeFlg;
+
+			public UISprite capsuleBottom;
+
+			public bool isPlaying
+			{
+				get
+				{
+					return obj.animation.isPlaying;
+				}
+			}
+
+			public void playAnim(eAnim anim)
+			{
+				obj.gameObject.SetActiveRecursively(true);
+				obj.animation.Play(kAnimNameTbl[(int)anim]);
+			}
+		}
+
+		private const int kMaxCapsuleAnim = 10;
+
+		private const float kWaitTimeCapsuleAnim = 0.2f;
+
+		private const int kRollGatya_S = 1;
+
+		private const int kRollGatya_M = 5;
+
+		private const int kRollGatya_L = 10;
+
+		private const int kRollPremiumGatya = 1;
+
+		private static readonly string[] kAnimNameTbl = new string[3] { "cap_anim_1", "cap_anim_2", "cap_anim_3" };
+
+		private static readonly string[] kCapSprNameTbl = new string[3] { "capsule_2", "capsule_3", "capsule_4" };
+
+		private static readonly Color[] kCapColorTbl = new Color[4]
+		{
+			Utility.ConverColor(221, 17, 119),
+			Utility.ConverColor(119, 221, 34),
+			Utility.ConverColor(17, 170, 221),
+			Utility.ConverColor(255, 242, 59)
+		};
+
+		private CoreGameManager m_coreMgr;
+
+		private UIGatya m_uiGatya;
+
+		private ePhase m_nowPhase;
+
+		private ePhase m_nextPhase;
+
+		private GatyaList m_gatya;
+
+		private int m_getItemNum;
+
+		private int m_getItemCnt;
+
+		private UICommonObjPageArrow m_commonArrow;
+
+		private UICommonObjGatyaBuyBtn m_commonGatyaBtn;
+
+		private UICommonObjGatyaCoinBtn m_commonCoinBtn;
+
+		private Animation[] m_aryAnimObj;
+
+		private CapsuleAnim[] m_aryCapsuleObj;
+
+		private CapsuleAnim m_lastCapAnim;
+
+		private SubWindowBaseTask m_itemWindowTsk;
+
+		private ListSNSWindowTask m_listSNSWindowTsk;
+
+		private int m_effCamID;
+
+		private EffectObj m_capsuleEffect;
+
+		private AudioSource m_capOpenWaitSE;
+
+		private ItemData[] m_aryGetItemDt;
+
+		private eCapType[] m_aryGetCapType;
+
+		private bool[] m_aryGatyaCompUpdate;
+
+		private int[] m_aryGatyaComp;
+
+		private bool m_newItemEntry;
+
+		private bool m_checkPresent;
+
+		private EPresentCondition m_successPresent;
+
+		private int m_presentID;
+
+		private int m_presentVal;
+
+		private Animation getAnim(eAnimObj type)
+		{
+			return m_aryAnimObj[(int)type];
+		}
+
+		protected override Animation getAnimBG()
+		{
+			return getAnim(eAnimObj.BG).animation;
+		}
+
+		protected override void myStart()
+		{
+			m_coreMgr = SystemManager.GetCoreGameManager();
+			m_uiGatya = m_director.GetUIGatya();
+			m_aryAnimObj = new Animation[1]
+			{
+				m_uiGatya.GetRootObj(UIGatya.eRootType.BG).animation
+			};
+			m_aryCapsuleObj = new CapsuleAnim[10];
+			GameObject gameObject = m_uiGatya.GetRootObj(UIGatya.eRootType.Capsule);
+			for (int i = 0; i < m_aryCapsuleObj.Length; i++)
+			{
+				CapsuleAnim capsuleAnim = new CapsuleAnim();
+				capsuleAnim.obj = UnityEngine.Object.Instantiate(gameObject) as GameObject;
+				capsuleAnim.obj.transform.parent = gameObject.transform.parent;
+				capsuleAnim.obj.transform.localPosition = Vector3.zero;
+				capsuleAnim.obj.transform.localRotation = Quaternion.identity;
+				capsuleAnim.obj.transform.localScale = Vector3.one;
+				capsuleAnim.capsuleBottom = Utility.FindChild(capsuleAnim.obj, "cap_2").GetComponent<UISprite>();
+				m_aryCapsuleObj[i] = capsuleAnim;
+			}
+			m_gatya = new GatyaList();
+			m_gatya.Init();
+			AddSubWindowObjTask(m_gatya);
+			m_commonArrow = new UICommonObjPageArrow(UICommonObjPageArrow.eType.Gatya);
+			m_commonArrow.SelfInit();
+			AddTask(m_commonArrow);
+			m_commonGatyaBtn = new UICommonObjGatyaBuyBtn();
+			m_commonGatyaBtn.SelfInit();
+			AddTask(m_commonGatyaBtn);
+			m_commonCoinBtn = new UICommonObjGatyaCoinBtn();
+			m_commonCoinBtn.SelfInit();
+			AddTask(m_commonCoinBtn);
+			EffectManager effectManager = SystemManager.GetCoreGameManager().GetEffectManager();
+			m_effCamID = effectManager.CreateEffectCamera(EObjectLayer.UpperEffect_21);
+			m_capsuleEffect = effectManager.CreateEffectObj(EEffectType.Change, EObjectLayer.UpperEffect_21);
+			Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
+			string @string = data.GetString(6);
+			string format = data.GetString(7);
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(@string, 1));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(format, 5));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(format, 10));
+			m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
+			m_newItemEntry = false;
+			m_aryGatyaCompUpdate = new bool[4];
+			m_aryGatyaComp = new int[4];
+			m_aryGatyaCompUpdate = new bool[4];
+			for (int j = 0; j < m_aryGatyaCompUpdate.Length; j++)
+			{
+				m_aryGatyaCompUpdate[j] = true;
+			}
+			updateGatyaCompPer();
+			m_checkPresent = true;
+			m_presentID = -1;
+		}
+
+		protected override void myUpdate()
+		{
+			switch (m_nowPhase)
+			{
+			case ePhase.Main:
+				if (m_checkPresent)
+				{
+					m_checkPresent = false;
+					int num = (int)m_gatya.GetGatye();
+					m_presentVal = num;
+					m_successPresent = EPresentCondition.GatyaComp;
+					if (m_director.IsPresent(m_successPresent, m_presentVal, m_aryGatyaComp[num], out m_presentID))
+					{
+						m_nextPhase = ePhase.PresentWindow;
+						break;
+					}
+					m_presentVal = m_coreMgr.GetItemBoxItemCostumeNum();
+					m_successPresent = EPresentCondition.TotalItemNum;
+					if (m_director.IsPresent(m_successPresent, m_presentVal, out m_presentID))
+					{
+						m_nextPhase = ePhase.PresentWindow;
+					}
+				}
+				else
+				{
+					updateTouch();
+				}
+				break;
+			case ePhase.ChangeGatya:
+				if (m_gatya.IsGatyaChangeFinish())
+				{
+					m_checkPresent = true;
+					m_nextPhase = ePhase.Main;
+				}
+				break;
+			case ePhase.GetCapsule:
+			{
+				int num2 = 0;
+				float deltaTime = Time.deltaTime;
+				int num3 = 0;
+				CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
+				foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+				{
+					if (num3 == m_getItemNum)
+					{
+						break;
+					}
+					if (!capsuleAnim.activeFlg)
+					{
+						capsuleAnim.waitTimer += deltaTime;
+						if (!(capsuleAnim.waitTimer >= 0.2f))
+						{
+							break;
+						}
+						if (num3 == m_getItemNum - 1)
+						{
+							capsuleAnim.playAnim(eAnim.CapsuleIn);
+						}
+						else
+						{
+							capsuleAnim.playAnim(eAnim.CapsuleInOut);
+						}
+						capsuleAnim.activeFlg = true;
+						break;
+					}
+					else if (!capsuleAnim.isPlaying)
+					{
+						if (num3 == m_getItemNum - 1)
+						{
+							m_lastCapAnim = capsuleAnim;
+						}
+						else
+						{
+							capsuleAnim.obj.gameObject.SetActiveRecursively(false);
+						}
+						num2++;
+					}
+					num3++;
+				}
+				if (num2 == m_getItemNum)
+				{
+					m_nextPhase = ePhase.CapsuleOpen;
+				}
+				break;
+			}
+			case ePhase.CapsuleOpen:
+				if (!m_lastCapAnim.isPlaying && !m_capsuleEffect.IsPlaying())
+				{
+					m_nextPhase = ePhase.GetItemWindow;
+				}
+				break;
+			case ePhase.GetItemWindow:
+				if (!m_itemWindowTsk.IsEnd())
+				{
+					break;
+				}
+				m_itemWindowTsk.Destroy();
+				m_itemWindowTsk = null;
+				SystemManager.FadeIn(EFadeType.HARF, 0f);
+				if (m_newItemEntry)
+				{
+					m_newItemEntry = false;
+					m_director.SetMenuBtnNewMark(PlazaObjMenuButton.eParts.Cutomize, true);
+				}
+				if (m_director.IsTutorial())
+				{
+					m_director.SetTutoStep(ETutoStep.Gatya_Text_3);
+					m_commonGatyaBtn.SetTouchEnable(false);
+					m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
+					m_nextPhase = ePhase.TutoWait;
+				}
+				else
+				{
+					m_checkPresent = true;
+					m_nextPhase = ePhase.Main;
+				}
+				m_aryGatyaCompUpdate[(int)m_gatya.GetGatye()] = true;
+				break;
+			case ePhase.ListSNSWindow:
+				if (m_listSNSWindowTsk.IsEnd())
+				{
+					m_listSNSWindowTsk.Destroy();
+					m_listSNSWindowTsk = null;
+					m_nextPhase = ePhase.Main;
+				}
+				break;
+			case ePhase.PresentWindow:
+				if (!m_director.IsPresentWindowShow())
+				{
+					m_nextPhase = ePhase.Main;
+				}
+				break;
+			case ePhase.TutoWait:
+				if (m_director.GetTutoStep() == ETutoStep.Gatya_AnnoPushBuy)
+				{
+					m_nextPhase = ePhase.TutoMain;
+				}
+				break;
+			case ePhase.TutoMain:
+			{
+				switch (m_comBtnCallback.GetPushFlg())
+				{
+				case UICommonButtonCallback.ePush.Gatya_1:
+					pushGatyaButton(1);
+					m_director.SetTutoStep(ETutoStep.Gatya_GetItemWait);
+					break;
+				}
+				m_comBtnCallback.PushFlgClear();
+				break;
+			}
+			}
+			if (m_nextPhase != 0)
+			{
+				changePhase(m_nextPhase);
+				m_nextPhase = ePhase.None;
+			}
+		}
+
+		protected override void myDestroy()
+		{
+			CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
+			foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+			{
+				if (capsuleAnim.obj != null)
+				{
+					UnityEngine.Object.Destroy(capsuleAnim.obj);
+				}
+			}
+			m_aryCapsuleObj = null;
+			m_capsuleEffect.Destroy();
+			m_capsuleEffect = null;
+			SystemManager.GetCoreGameManager().GetEffectManager().ReleaseEffectCamera(m_effCamID);
+		}
+
+		protected override void showCloseUpdatePos(Vector3 parentLocalPos)
+		{
+			m_commonCoinBtn.localPos = parentLocalPos + m_uiCommon.GetInitLocalPos(UICommonManager.eRootType.GacyaPanel);
+			m_commonGatyaBtn.localPos = parentLocalPos + m_uiCommon.GetInitLocalPos(UICommonManager.eRootType.PremiumGacyaPanel);
+			m_commonArrow.localPos = parentLocalPos + m_uiGatya.GetInitLocalPos(UIGatya.eRootType.PosArrow);
+		}
+
+		protected override void setButtonTouchFlg(bool yesTouch)
+		{
+			m_commonCoinBtn.SetTouchEnable(yesTouch);
+			m_commonGatyaBtn.SetTouchEnable(yesTouch);
+			m_commonArrow.SetTouchEnable(yesTouch);
+			if (!yesTouch)
+			{
+				return;
+			}
+			EGatyaType gatye = m_gatya.GetGatye();
+			int price = PlazaDirector.GetParamManager().getGatyaParam(gatye).price;
+			if (gatye == EGatyaType.D)
+			{
+				if (price > m_coreMgr.GetSNSCoin())
+				{
+					m_commonCoinBtn.SetTouchEnable(UICommonObjGatyaCoinBtn.eParts.UseCoinBtn, false);
+				}
+				return;
+			}
+			int money = m_coreMgr.GetMoney();
+			int[] array = new int[3]
+			{
+				price * 1,
+				price * 5,
+				price * 10
+			};
+			for (int i = 0; i < array.Length; i++)
+			{
+				if (array[i] > money)
+				{
+					m_commonGatyaBtn.SetTouchEnable((UICommonObjGatyaBuyBtn.eParts)i, false);
+				}
+			}
+		}
+
+		protected override void setMsg(eMsg msg)
+		{
+			switch (msg)
+			{
+			case eMsg.WillShow:
+				m_uiGatya.SetActiveRecursively(true);
+				m_commonArrow.visible = true;
+				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
+				m_director.SetVisibleLvGauge(true);
+				m_director.SetVisibleMoneyPanel(true);
+				for (EGatyaType eGatyaType = EGatyaType.A; (int)eGatyaType < 4; eGatyaType++)
+				{
+					bool visible = !m_coreMgr.IsGatyaState(eGatyaType, GatyaData.eState.NewEnd);
+					m_gatya.SetGatyaNewMarkVisible(eGatyaType, visible);
+				}
+				EGatyaType selectGatyaType = m_coreMgr.GetSelectGatyaType();
+				if (m_coreMgr.IsGatyaOpen(selectGatyaType))
+				{
+					m_gatya.SetGatya(selectGatyaType);
+				}
+				updateGatyaBuyButton();
+				updateActiveArrow();
+				int num = m_aryGatyaComp[(int)m_gatya.GetGatye()];
+				m_gatya.SetGatyaCompNum(num);
+				updateGatyaBuyBtnText();
+				setButtonTouchFlg(false);
+				break;
+			case eMsg.Showed:
+				if (m_director.IsTutorial())
+				{
+					m_director.SetTutoStep(ETutoStep.Gatya_Text_1);
+					changePhase(ePhase.TutoWait);
+				}
+				else
+				{
+					changePhase(ePhase.Main);
+				}
+				break;
+			case eMsg.WillClose:
+				changePhase(ePhase.None);
+				break;
+			case eMsg.Closed:
+				CoreGameManager.GetInstance().SetSelectGatyaType(m_gatya.GetGatye());
+				m_uiGatya.SetActiveRecursively(false);
+				m_commonGatyaBtn.visible = false;
+				m_commonArrow.visible = false;
+				break;
+			}
+			if (msg == eMsg.Closed)
+			{
+				SetEnd();
+			}
+		}
+
+		private void changePhase(ePhase next)
+		{
+			switch (next)
+			{
+			case ePhase.Main:
+			{
+				m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
+				updateGatyaCompPer();
+				int num = m_aryGatyaComp[(int)m_gatya.GetGatye()];
+				m_gatya.SetGatyaCompNum(num);
+				updateGatyaBuyBtnText();
+				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
+				if (!SystemManager.GetCoreGameManager().IsTutorial())
+				{
+					setButtonTouchFlg(true);
+					m_director.SetMenuBtnTouchFlg(true);
+				}
+				break;
+			}
+			case ePhase.ChangeGatya:
+				updateGatyaBuyButton();
+				setButtonTouchFlg(false);
+				break;
+			case ePhase.GetCapsule:
+			{
+				EGatyaType gatye = m_gatya.GetGatye();
+				m_coreMgr.SetGatyaState(gatye, GatyaData.eState.NewEnd);
+				m_gatya.SetGatyaNewMarkVisible(gatye, false);
+				m_gatya.SetGatya(gatye);
+				if (!m_coreMgr.NewGatyaExist())
+				{
+					m_director.SetMenuBtnNewMark(PlazaObjMenuButton.eParts.Gatya, false);
+				}
+				setButtonTouchFlg(false);
+				m_director.SetMenuBtnTouchFlg(false);
+				SystemManager.FadeOut(EFadeType.HARF, 0f);
+				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, true);
+				m_uiGatya.SetVisible(UIGatya.eRootType.Capsule, false);
+				capsuleInit(gatye, m_aryGetCapType);
+				m_aryCapsuleObj[0].waitTimer = 999f;
+				m_getItemCnt = m_getItemNum;
+				if (m_getItemCnt > 1)
+				{
+					m_capOpenWaitSE = SystemManager.GetSoundManager().PlaySE(ESEId.SEID_032);
+				}
+				break;
+			}
+			case ePhase.CapsuleOpen:
+				if (m_capOpenWaitSE != null)
+				{
+					m_capOpenWaitSE.Stop();
+				}
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_027);
+				m_lastCapAnim.playAnim(eAnim.CapsuleOpen);
+				m_capsuleEffect.Play();
+				break;
+			case ePhase.GetItemWindow:
+				if (m_aryGetItemDt.Length == 1)
+				{
+					m_itemWindowTsk = new ItemGetWindowTask(m_aryGetItemDt[0]);
+				}
+				else
+				{
+					m_itemWindowTsk = new ItemGetListWindowTask(m_aryGetItemDt);
+				}
+				m_itemWindowTsk.Show();
+				AddTask(m_itemWindowTsk);
+				break;
+			case ePhase.ListSNSWindow:
+				setButtonTouchFlg(false);
+				m_director.SetMenuBtnTouchFlg(false);
+				m_listSNSWindowTsk = new ListSNSWindowTask();
+				m_listSNSWindowTsk.Show();
+				AddTask(m_listSNSWindowTsk);
+				break;
+			case ePhase.PresentWindow:
+				setButtonTouchFlg(false);
+				m_director.SetMenuBtnTouchFlg(false);
+				m_director.PresentProcAndShow(m_successPresent, m_presentID, m_presentVal);
+				break;
+			case ePhase.TutoWait:
+				break;
+			case ePhase.TutoMain:
+				m_commonGatyaBtn.SetTouchEnable(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, true);
+				break;
+			}
+			m_nowPhase = next;
+		}
+
+		private void updateTouch()
+		{
+			if (SystemManager.GetInputManager().IsTrigger(EInputCode.ANDROID_BACK))
+			{
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				Close();
+				return;
+			}
+			switch (m_comBtnCallback.GetPushFlg())
+			{
+			case UICommonButtonCallback.ePush.Back:
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				Close();
+				break;
+			case UICommonButtonCallback.ePush.Next:
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				m_gatya.GatyaNext();
+				updateActiveArrow();
+				m_nextPhase = ePhase.ChangeGatya;
+				break;
+			case UICommonButtonCallback.ePush.Prev:
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				m_gatya.GatyaPrev();
+				updateActiveArrow();
+				m_nextPhase = ePhase.ChangeGatya;
+				break;
+			case UICommonButtonCallback.ePush.Gatya_1:
+				pushGatyaButton(1);
+				break;
+			case UICommonButtonCallback.ePush.Gatya_5:
+				pushGatyaButton(5);
+				break;
+			case UICommonButtonCallback.ePush.Gatya_10:
+				pushGatyaButton(10);
+				break;
+			case UICommonButtonCallback.ePush.UseCoin:
+			{
+				int price = PlazaDirector.GetParamManager().getGatyaParam(EGatyaType.D).price;
+				m_getItemNum = 1;
+				m_aryGetItemDt = useCoinGatya(price, m_getItemNum);
+				if (m_aryGetItemDt == null)
+				{
+					m_nextPhase = ePhase.Main;
+					break;
+				}
+				SystemManager.GameDataSave();
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				m_nextPhase = ePhase.GetCapsule;
+				break;
+			}
+			case UICommonButtonCallback.ePush.AddCoin:
+				SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+				m_nextPhase = ePhase.ListSNSWindow;
+				break;
+			}
+			m_comBtnCallback.PushFlgClear();
+		}
+
+		private void updateActiveArrow()
+		{
+			int nowGatyaIndex = m_gatya.nowGatyaIndex;
+			int maxGatyaNum = m_gatya.maxGatyaNum;
+			if (maxGatyaNum <= 1)
+			{
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowNext, false);
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowPrev, false);
+			}
+			else if (nowGatyaIndex <= 0)
+			{
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowNext, true);
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowPrev, false);
+			}
+			else if (nowGatyaIndex + 1 >= maxGatyaNum)
+			{
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowNext, false);
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowPrev, true);
+			}
+			else
+			{
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowNext, true);
+				m_commonArrow.SetPartsVisible(UICommonObjPageArrow.eParts.ArrowPrev, true);
+			}
+		}
+
+		private void updateGatyaCompPer()
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				if (!m_aryGatyaCompUpdate[i])
+				{
+					continue;
+				}
+				m_aryGatyaCompUpdate[i] = false;
+				float num = 0f;
+				float num2 = 0f;
+				ParamGatyaItem[] gatyaItemTbl = PlazaDirector.GetParamManager().getGatyaItemTbl((EGatyaType)i);
+				ParamGatyaItem[] array = gatyaItemTbl;
+				foreach (ParamGatyaItem paramGatyaItem in array)
+				{
+					GetItemData itemBoxItemFromItemID = m_coreMgr.GetItemBoxItemFromItemID((EItemCategory)paramGatyaItem.category, paramGatyaItem.itemID);
+					if (itemBoxItemFromItemID != null && itemBoxItemFromItemID.num > 0)
+					{
+						num2 += 1f;
+					}
+					num += 1f;
+				}
+				float num3 = num2 / num * 100f;
+				m_aryGatyaComp[i] = (int)num3;
+			}
+		}
+
+		private void capsuleInit(EGatyaType gatyaType, eCapType[] aryCapType)
+		{
+			Color color = kCapColorTbl[(int)gatyaType];
+			int num = 0;
+			if (aryCapType != null)
+			{
+				num = aryCapType.Length - 1;
+			}
+			CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
+			foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+			{
+				capsuleAnim.waitTimer = 0f;
+				capsuleAnim.activeFlg = false;
+				capsuleAnim.obj.SetActiveRecursively(false);
+				capsuleAnim.capsuleBottom.color = color;
+				if (num < 0)
+				{
+					continue;
+				}
+				eCapType eCapType = eCapType.Normal;
+				if (aryCapType != null)
+				{
+					eCapType = aryCapType[num];
+				}
+				if (eCapType != 0)
+				{
+					capsuleAnim.capsuleBottom.color = Color.white;
+				}
+				capsuleAnim.capsuleBottom.spriteName = kCapSprNameTbl[(int)eCapType];
+				num--;
+			}
+		}
+
+		private Animation getAnimation(eAnim anim)
+		{
+			eAnimObj eAnimObj2 = eAnimObj.BG;
+			switch (anim)
+			{
+			default:
+				Debug.LogWarning("Unknown eAnim = " + anim);
+				break;
+			case eAnim.CapsuleIn:
+			case eAnim.CapsuleInOut:
+			case eAnim.CapsuleOpen:
+				break;
+			}
+			return getAnim(eAnimObj2);
+		}
+
+		private void playAnim(eAnim type)
+		{
+			getAnimation(type).Play();
+		}
+
+		private bool isPlayingAnim(eAnim type)
+		{
+			Animation animation = getAnimation(type);
+			return animation.isPlaying;
+		}
+
+		private void updateGatyaBuyButton()
+		{
+			if (m_gatya.GetGatye() == EGatyaType.D)
+			{
+				m_commonCoinBtn.visible = true;
+				m_commonGatyaBtn.visible = false;
+			}
+			else
+			{
+				m_commonCoinBtn.visible = false;
+				m_commonGatyaBtn.visible = true;
+			}
+		}
+
+		private void updateGatyaBuyBtnText()
+		{
+			EGatyaType gatye = m_gatya.GetGatye();
+			if (gatye != EGatyaType.D)
+			{
+				int price = PlazaDirector.GetParamManager().getGatyaParam(gatye).price;
+				Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
+				string @string = data.GetString(8);
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(@string, price * 1));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(@string, price * 5));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(@string, price * 10));
+			}
+		}
+
+		private void pushGatyaButton(int wantItemNum)
+		{
+			int price = PlazaDirector.GetParamManager().getGatyaParam(m_gatya.GetGatye()).price;
+			int money = price * wantItemNum;
+			m_getItemNum = wantItemNum;
+			m_aryGetItemDt = useMoneyGatya(money, m_getItemNum);
+			if (m_aryGetItemDt == null)
+			{
+				m_nextPhase = ePhase.Main;
+				return;
+			}
+			SystemManager.GameDataSave();
+			SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
+			m_nextPhase = ePhase.GetCapsule;
+		}
+
+		private ItemData[] createGatyaGetItemData(int useGatyaNum)
+		{
+			PlazaParamManager paramManager = PlazaDirector.GetParamManager();
+			ParamGatyaItem[] gatyaItemTbl = paramManager.getGatyaItemTbl(m_gatya.GetGatye());
+			ItemData[] array = new ItemData[useGatyaNum];
+			if (gatyaItemTbl == null)
+			{
+				Debug.LogWarning("ParamGatyaItem = NULL !!");
+				for (int i = 0; i < array.Length; i++)
+				{
+					array[i] = new ItemData();
+				}
+				return array;
+			}
+			List<ParamGatyaItem>[] array2 = new List<ParamGatyaItem>[5];
+			for (int j = 0; j < array2.Length; j++)
+			{
+				array2[j] = new List<ParamGatyaItem>();
+			}
+			for (int k = 0; k < gatyaItemTbl.Length; k++)
+			{
+				int num = 0;
+				ParamGatyaItem paramGatyaItem = gatyaItemTbl[k];
+				switch ((EItemCategory)paramGatyaItem.category)
+				{
+				case EItemCategory.Huku:
+					num = paramManager.getParamHuku(paramGatyaItem.itemID).rarity - 1;
+					break;
+				case EItemCategory.Acce:
+					num = paramManager.getParamAcce(paramGatyaItem.itemID).rarity - 1;
+					break;
+				}
+				if (num >= 0)
+				{
+					array2[num].Add(paramGatyaItem);
+				}
+			}
+			int num2 = 0;
+			int[] array3 = new int[5] { 0, 0, 0, 0, 0 };
+			ParamGatya paramGatya = paramManager.getGatyaParam(m_gatya.GetGatye());
+			for (int l = 0; l < 5; l++)
+			{
+				array3[l] = (int)(paramGatya.getGatyaRarityRate(l) * 10000f);
+				num2 += array3[l];
+			}
+			for (int m = 0; m < useGatyaNum; m++)
+			{
+				int num3 = Random.Range(0, num2);
+				int num4 = 0;
+				int num5 = 0;
+				for (int n = 0; n < 5; n++)
+				{
+					if (array3[n] + num4 > num3 && num3 >= num4)
+					{
+						num5 = n;
+						break;
+					}
+					num4 += array3[n];
+				}
+				ItemData itemData = new ItemData();
+				List<ParamGatyaItem> list = array2[num5];
+				int index = Random.Range(0, list.Count);
+				itemData.category = (EItemCategory)list[index].category;
+				itemData.id = list[index].itemID;
+				itemData.rarity = num5 + 1;
+				m_coreMgr.AddItemBoxItem(itemData.category, itemData.id);
+				if (m_coreMgr.IsItemBoxItemStateFromID(GetItemData.eState.NewEnd, itemData.category, itemData.id))
+				{
+					itemData.visibleNew = false;
+				}
+				else
+				{
+					itemData.visibleNew = true;
+					m_newItemEntry = true;
+				}
+				array[m] = itemData;
+			}
+			return array;
+		}
+
+		private void sortRarity(ItemData[] aryGetItemData)
+		{
+			m_aryGetCapType = new eCapType[aryGetItemData.Length];
+			int num = -1;
+			int num2 = 1;
+			for (int i = 0; i < aryGetItemData.Length; i++)
+			{
+				ItemData itemData = aryGetItemData[i];
+				eCapType eCapType = eCapType.Normal;
+				switch (itemData.rarity)
+				{
+				case 5:
+					eCapType = eCapType.Gold;
+					break;
+				case 4:
+					eCapType = eCapType.Silver;
+					break;
+				case 3:
+				{
+					int num3 = Random.Range(0, 100);
+					if (num3 > 75)
+					{
+						eCapType = eCapType.Silver;
+					}
+					else
+					{
+						eCapType = eCapType.Normal;
+					}
+					break;
+				}
+				default:
+					eCapType = eCapType.Normal;
+					break;
+				}
+				m_aryGetCapType[i] = eCapType;
+				if (num2 < itemData.rarity && m_aryGetCapType[i] >= eCapType.Silver)
+				{
+					num2 = itemData.rarity;
+					num = i;
+				}
+			}
+			if (num >= 0)
+			{
+				ItemData itemData2 = aryGetItemData[num];
+				aryGetItemData[num] = aryGetItemData[0];
+				aryGetItemData[0] = itemData2;
+				eCapType eCapType2 = m_aryGetCapType[num];
+				m_aryGetCapType[num] = m_aryGetCapType[0];
+				m_aryGetCapType[0] = eCapType2;
+			}
+		}
+
+		private ItemData[] useMoneyGatya(int price, int useGatyaNum)
+		{
+			int money = m_coreMgr.GetMoney();
+			if (money < price)
+			{
+				return null;
+			}
+			CoreGameManager.GetInstance().AddMoney(-price);
+			money = m_coreMgr.GetMoney();
+			m_director.SetMoney(money);
+			if (m_director.IsTutorial())
+			{
+				ItemData[] array = new ItemData[1];
+				ItemData itemData = new ItemData();
+				itemData.category = EItemCategory.Huku;
+				itemData.id = 0;
+				m_coreMgr.AddItemBoxItem(itemData.category, itemData.id);
+				itemData.visibleNew = true;
+				m_newItemEntry = true;
+				array[0] = itemData;
+				return array;
+			}
+			ItemData[] array2 = createGatyaGetItemData(useGatyaNum);
+			sortRarity(array2);
+			return array2;
+		}
+
+		private ItemData[] useCoinGatya(int coin, int useGatyaNum)
+		{
+			int sNSCoin = m_coreMgr.GetSNSCoin();
+			if (sNSCoin < coin)
+			{
+				return null;
+			}
+			m_coreMgr.SetSNSCoin(sNSCoin - coin);
+			m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
+			ItemData[] array = createGatyaGetItemData(useGatyaNum);
+			sortRarity(array);
+			return array;
+		}
+	}
+}
