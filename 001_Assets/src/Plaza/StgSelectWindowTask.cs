@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
 namespace StgSelect
 {
@@ -828,7 +829,7 @@ namespace StgSelect
 
 						panel.visible = true;
 
-						int msgNum = (int)EMessageShop.StgSelectWindowTask_Stg_01;
+						int msgNum = (int)plazaMessage.ELabels.STAGE_NAME_1;
 						msgNum += i;
 						switch(m_mode)
 						{

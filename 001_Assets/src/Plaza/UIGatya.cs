@@ -134,7 +134,7 @@ namespace Shop
 
 			// コンプリート
 			LocalizeLabelData[] locData = new LocalizeLabelData[]{ 
-				new LocalizeLabelData("07_camera/Anchor/Panel/comp/txt_comp",(int)EMessageShop.UIGatya_Complete),
+				new LocalizeLabelData("07_camera/Anchor/Panel/comp/txt_comp",(int)plazaMessage.ELabels.GATYA_COMP_TITLE),
 			};
 
 			foreach(LocalizeLabelData data in locData)

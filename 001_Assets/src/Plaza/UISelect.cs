@@ -132,7 +132,7 @@ namespace StgSelect
 			GameObject obj;
 
 			LocalizeLabelData[] locData = new LocalizeLabelData[]{ 
-				new LocalizeLabelData("07_camera/Anchor/Panel/rankingbutton/txt_ranking",(int)EMessageShop.UIStgSelect)
+				new LocalizeLabelData("07_camera/Anchor/Panel/rankingbutton/txt_ranking",(int)plazaMessage.ELabels.BTN_RANKING)
 			};
 
 			foreach(LocalizeLabelData data in locData)

@@ -549,7 +549,7 @@ public class PlazaUsakore : UsakoreBase
 			scale = kMaxScale;
 		}
 		Vector3 updateScale = m_root.transform.localScale;
-		if( direction == eDirection.Normal ){
+		if( direction == eDirection.Left ){
 			updateScale.x = scale;
 		}else{
 			updateScale.x = -scale;

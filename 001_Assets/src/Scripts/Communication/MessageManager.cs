@@ -97,7 +97,7 @@ public class MessageManager {
 	
     private uint getResourceId( EResourceMessage msgId ) {
         return 
-			( uint ) ( ( int ) ( EResource.MESSAGE ) <<  24 ) | 
+			( uint ) EResource.MSG | 
 			( uint ) ( int )msgId;
     }
 }

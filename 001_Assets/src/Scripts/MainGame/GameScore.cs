@@ -124,7 +124,7 @@ namespace MainGame
 		
 		private float 			m_timerRank;				// ランク査定タイマー
 		
-		private int[]			m_rankTable = new int[(int)ERank.Max];	// ランク査定テーブル
+		private int[]			m_rankTable = new int[(int)ERank.MAX];	// ランク査定テーブル
 		
 		private int 			m_effCamID;					// キラッカメラID
 		private EffectObj		m_rankUpEff;				// キラーエフェクト
@@ -262,7 +262,7 @@ namespace MainGame
 			// エフェクト生成
 			m_rankUpEff   = effMng.CreateEffectObj(EEffectType.Star);
 			
-			if ( SystemManager.GetLanguage() == Language.kJapan){
+			if ( SystemManager.GetLanguage() == ELanguage.JAPANESE){
 				getSprite(eSprite.RankBG).spriteName = "gauge_rank_1";
 			}else{
 				getSprite(eSprite.RankBG).spriteName = "gauge_rank_1_EN";
@@ -579,7 +579,7 @@ namespace MainGame
 		//---------------------------------------------------------
 		private ERank getRank( int score )
 		{
-			for( ERank r = ERank.S ;	r < ERank.Max ; r++ )
+			for( ERank r = ERank.S ;	r < ERank.MAX ; r++ )
 			{
 				if( m_rankTable[(int)r] <= score )
 				{

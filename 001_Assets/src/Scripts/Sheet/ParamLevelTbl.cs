@@ -10,30 +10,30 @@ public static class ParamUtility{
 	static readonly uint kStgOffset = kLevelOffset * 4;	// ステージタイプの数
 
 	public static uint getResouceID_UsaParam(uint no){
-		return ((uint)ResourceDataBase.AssetId.Param_Usa) + no;	// ウサのパラメータ
+		return ((uint)EParamDataType.UsaDataParam_0) + no;	// ウサのパラメータ
 	}
 
 	public static uint getResouceID_Stage(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
-		return ((uint)ResourceDataBase.AssetId.Param_Stage_1_1) + add;
+		return ((uint)EParamDataType.StageParam) + add;
 	}
 
 	public static uint getResouceID_UsaPattern(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
-		return ((uint)ResourceDataBase.AssetId.Param_UsaPattern_1_1) + add;
+		return ((uint)EParamDataType.UsaPatternParam) + add;
 	}
 
 	public static uint getResouceID_EntryPattern(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
-		return ((uint)ResourceDataBase.AssetId.Param_EntryPattern_1_1) + add;
+		return ((uint)EParamDataType.EntryPatternParam) + add;
 	}
 	
 	public static uint getResouceID_StgUsaCos(EStageType stgType) {
-		return ((uint)ResourceDataBase.AssetId.Param_StageUsaCos_1) + (uint)stgType;
+		return ((uint)EParamDataType.StgUsaCosParam_0) + (uint)stgType;
 	}
 	
 	public static uint getResouceID_Present(EPresentCondition type) {
-		return ((uint)ResourceDataBase.AssetId.Param_Present_start) + (uint)type;
+		return ((uint)EParamDataType.PresentCosParam) + (uint)type;
 	}
 }
 

@@ -11,6 +11,8 @@ public class FacebookTask : MonoBehaviour {
 		Success,
 		Cancelled,
 		Error,
+		Idle,
+		Invalid,
 	}
 	
 	public delegate void CallbackFacebook(eMsg msg, string result);

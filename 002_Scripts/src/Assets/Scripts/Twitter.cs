@@ -30,6 +30,9 @@ public class Twitter : MonoBehaviour , ITwitter {
 		NOT_EXIST_FOLLOW_USER,
 		ERROR,
 		MAX,
+		NotLogin,
+		NotMounted,
+		DialogUnauthenticated,
 	}
 
 	private enum EState

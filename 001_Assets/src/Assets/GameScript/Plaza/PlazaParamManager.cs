@@ -12,22 +12,22 @@ public class PlazaParamManager
 	public void Load()
 	{
 		SystemIO io = SystemManager.GetIO();
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.Huku);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.HukuIcon);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.Acce);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.AcceIcon);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.BodyColor);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.LevelUpTable);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.RarityTable);
-		io.ResourceLoad(EResource.PARAM, (uint)EResourceParam.GatyaTable);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.HukuParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.HukuIconParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.AcceParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.AcceIconParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.ColorParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.LevelParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.RarityParam);
+		io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.GatyaParam);
 		//ガチャパラム
-		TextAsset ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.GatyaTable) as TextAsset;
+		TextAsset ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.GatyaParam) as TextAsset;
 		m_aryParamGatya = LitJson.JsonMapper.ToObject<ParamGatya[]>(ta.text);
 		//ガチャテーブル
 		for(int i = 0; i < (int)EGatyaType.Max; i++)
 		{
 			int gatyaTblID = m_aryParamGatya[i].gatyaTblID;
-			uint idResouce = (uint)EResourceParam.GatyaTable_Repay + (uint)gatyaTblID;
+			uint idResouce = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
 			io.ResourceLoad(EResource.PARAM, idResouce);
 		}
 		for(int i = 0; i < (int)EPresentCondition.Max; i++)
@@ -40,31 +40,31 @@ public class PlazaParamManager
 	{
 		SystemIO io = SystemManager.GetIO();
 
-		TextAsset ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.Huku) as TextAsset;
+		TextAsset ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.HukuParam) as TextAsset;
 		m_aryHukuParam = LitJson.JsonMapper.ToObject<ParamHuku[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.HukuIcon) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.HukuIconParam) as TextAsset;
 		m_aryHukuIconParam = LitJson.JsonMapper.ToObject<ParamIcon[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.Acce) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.AcceParam) as TextAsset;
 		m_aryAcceParam = LitJson.JsonMapper.ToObject<ParamAcce[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.AcceIcon) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.AcceIconParam) as TextAsset;
 		m_aryAcceIconParam = LitJson.JsonMapper.ToObject<ParamIcon[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.BodyColor) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.ColorParam) as TextAsset;
 		m_aryColorParam = LitJson.JsonMapper.ToObject<ParamColor[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.LevelUpTable) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.LevelParam) as TextAsset;
 		m_aryParamLvTbl = LitJson.JsonMapper.ToObject<ParamLevelTbl[]>( ta.text );
 
-		ta = io.GetObj(EResource.PARAM, (uint)EResourceParam.RarityTable) as TextAsset;
+		ta = io.GetObj(EResource.PARAM, (uint)EParamDataType.RarityParam) as TextAsset;
 		m_aryParamRarity = LitJson.JsonMapper.ToObject<ParamRarity[]>( ta.text );
 		
 		for(int j = 0; j < m_aryParamGatya.Length; j++)
 		{
 			int gatyaTblID = m_aryParamGatya[j].gatyaTblID;
-			uint idResouce = (uint)EResourceParam.GatyaTable_Repay + (uint)gatyaTblID;
+			uint idResouce = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
 			ta = io.GetObj(EResource.PARAM, idResouce) as TextAsset;
 			ParamGatyaItem[] tbl = LitJson.JsonMapper.ToObject<ParamGatyaItem[]>( ta.text );
 			if(m_gatyaItemDic.ContainsKey(gatyaTblID) == false)

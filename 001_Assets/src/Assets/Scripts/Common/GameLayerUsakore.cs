@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using GameDefine;
 using MainGame;
 
 /// <summary>
@@ -71,7 +70,7 @@ public class GameLayerUsakore : GameUsakore
 
 		CoreGameManager pCore = SystemManager.GetCoreGameManager();
 
-		pCore.GetEffectManager().CreateEffectCamera(GameDefine.EObjectLayer.BG_Effect_06);
+		pCore.GetEffectManager().CreateEffectCamera(EObjectLayer.BG_Effect_06);
 	}
 
 	/// <summary>

@@ -227,7 +227,7 @@ namespace Common
 				Debug.Log(obj + "FIND NULL=" + str );
 			}
 			
-			return null;
+			return FindChild(obj, str);
 		}
 
 

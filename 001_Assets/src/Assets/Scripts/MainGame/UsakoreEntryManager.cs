@@ -85,8 +85,8 @@ namespace MainGame
         }
 
 
-        private EStageType m_selStgType = EStageType.Ukiuki;
-        private EStageLevel m_selStgLevel = EStageLevel.Easy;
+        private EStageType m_selStgType = EStageType.STG_01;
+        private EStageLevel m_selStgLevel = EStageLevel.Lv01;
 
         ParamCommonStg m_commonStgParam = null;
 
@@ -609,7 +609,7 @@ namespace MainGame
 
 
                 usa.activeFlg = true;
-                param.animSpeed = srcParam.animSpeed;
+                param.animSpeed = (float)srcParam.animSpeed;
                 param.hukuNum = srcParam.hukuNum;
                 param.moveSpeedX = srcParam.moveSpeedX;
                 param.moveSpeedY = srcParam.moveSpeedY;

@@ -38,12 +38,12 @@ public static class SNSDefine
 			case eSNS.Twitter:
 			{
 				return SystemManager.GetSystemMessageNo(
-					(int)SystemmessageDefine.LABEL_ID.SNS_TWITTER );
+					(int)systemMessage.ELabels.Twitter );
 			}
 			case eSNS.Facebook:
 			{
 				return SystemManager.GetSystemMessageNo(
-					(int)SystemmessageDefine.LABEL_ID.SNS_FACEBOOK );
+					(int)systemMessage.ELabels.Facebook );
 			}
 		}
 

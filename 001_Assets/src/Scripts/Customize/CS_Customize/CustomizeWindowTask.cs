@@ -83,8 +83,8 @@ namespace Customize
 		
 		public CustomizeWindowTask()
 		{
-			EResourceLanguage lang = SystemManager.GetLanguage();
-			if( lang == EResourceLanguage.JP )
+			ELanguage lang = SystemManager.GetLanguage();
+			if( lang == ELanguage.JAPANESE )
 			{
 				m_kMaxNameLen = 5;
 			}

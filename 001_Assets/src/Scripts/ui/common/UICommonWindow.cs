@@ -45,7 +45,7 @@ public class UICommonObjGatyaBuyBtn : UICommonObjBase {
         {
             m_aryParts[i] = Common.Utility.FindChild( m_root, path[i] );
 
-            if ( SystemManager.GetLanguage() != ELanguageType.JAPANESE )
+            if ( SystemManager.GetLanguage() != ELanguage.JAPANESE )
             {
                 UILabel uiLabel;
                 GameObject label = Common.Utility.FindChild( m_aryParts[i], "txt_1" );

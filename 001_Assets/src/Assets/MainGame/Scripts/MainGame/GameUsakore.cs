@@ -141,7 +141,7 @@ public class GameUsakore : UsakoreBase
 		m_guideArrow = null;
 
 		CoreGameManager ma = SystemManager.GetCoreGameManager();
-		if( ma.GetSelectStage() == eMainGameStageType.Stage01 && ma.GetSelectStageLevel() == eMainGameDifficulty.Lv01 ){
+		if( ma.GetSelectStage() == EStageType.STG_01 && ma.GetSelectStageLevel() == EStageLevel.Lv01 ){
 			m_guideArrowEnable = true;
 		}else{
 			m_guideArrowEnable = false;

@@ -131,7 +131,7 @@ public class GameUsakoreNormal : GameUsakore
 	{
 		if( m_stateHuku == eHukuState.TakeOff )
 		{
-			Destroy( getParts( eParts.RootHuku ) );
+			Object.Destroy( getParts( eParts.RootHuku ) );
 		}
 	}
 

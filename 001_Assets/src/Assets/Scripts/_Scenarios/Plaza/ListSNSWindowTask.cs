@@ -227,9 +227,9 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
         {
             //投稿文を作っておく
-            string plazaMsg = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_ADD_MSG);
-            string iosURL = SystemManager.GetSystemMessageNo((int)Common.eSystemMessage.FacebookIos);
-            string androidURL = SystemManager.GetSystemMessageNo((int)Common.eSystemMessage.FacebookAndroid);
+            string plazaMsg = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.POST_TEXT_TW);
+            string iosURL = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_AppStore);
+            string androidURL = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_GooglePlay);
             m_tweetText = string.Format(plazaMsg, iosURL, androidURL);
 
             m_twitter = m_coreMgr.GetTwitter();
@@ -327,8 +327,8 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
                                             m_pushBtnType = eBtn.PostWall;
                                             Dictionary<string, string> feedParam = new Dictionary<string, string>();
-                                            string appName = SystemManager.GetSystemMessageNo((int)Common.eSystemMessage.AppName);
-                                            string caption = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_FACEBOOK_CAPTION);
+                                            string appName = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_NAME);
+                                            string caption = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.POST_TEXT_FB);
                                             feedParam.Add("link", this.getNowMarketURL());
                                             feedParam.Add("name", appName);
                                             feedParam.Add("caption", caption);
@@ -589,14 +589,14 @@ public class ListSNSWindowTask : SubWindowBaseTask
                     {
                         case SNSDefine.eSNS.Twitter:
                             {
-                                mainMsg = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_CONFIRM_TITLE_TWITTER);
-                                confirmMsg = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_CONFIRM_FOLLOW_TWITTER);
+                                mainMsg = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.TITLE_FOLLOW);
+                                confirmMsg = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.CONFIRM_FOLLOW);
                             }
                             break;
                         case SNSDefine.eSNS.Facebook:
                             {
-                                mainMsg = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_CONFIRM_TITLE_FACEBOOK);
-                                confirmMsg = m_plazaMsgBank.GetString((int)Common.ePLAZAMSG.POST_CONFIRM_FOLLOW_FACEBOOK);
+                                mainMsg = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.TITLE_LIKE);
+                                confirmMsg = m_plazaMsgBank.GetString((int)plazaMessage.ELabels.CONFIRM_LIKE);
                             }
                             break;
                     }
@@ -643,7 +643,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
                     this.setCoinNum(nowCoin);
 
                     PresentWindowTask.InitData iniData = new PresentWindowTask.InitData();
-                    int msgLabel = (int)Common.ePLAZAMSG.POST_PRESENT_TITLE;
+                    int msgLabel = (int)plazaMessage.ELabels.SNS_BONUS_TITLE;
                     iniData.title = m_plazaMsgBank.GetString(msgLabel);
 
                     string msgPresent = string.Empty;
@@ -655,13 +655,13 @@ public class ListSNSWindowTask : SubWindowBaseTask
                                 {
                                     case SNSDefine.eTarget.PostMsg:
                                         {
-                                            msgLabel = (int)Common.ePLAZAMSG.POST_PRESENT_MSG_3;
+                                            msgLabel = (int)plazaMessage.ELabels.COMP_TWEET;
                                             msgPresent = m_plazaMsgBank.GetString(msgLabel);
                                         }
                                         break;
                                     default:
                                         {
-                                            msgLabel = (int)Common.ePLAZAMSG.POST_PRESENT_MSG_1;
+                                            msgLabel = (int)plazaMessage.ELabels.COMP_FOLLOW;
                                             msgPresent = m_plazaMsgBank.GetString(msgLabel);
                                         }
                                         break;
@@ -674,13 +674,13 @@ public class ListSNSWindowTask : SubWindowBaseTask
                                 {
                                     case SNSDefine.eTarget.PostMsg:
                                         {
-                                            msgLabel = (int)Common.ePLAZAMSG.POST_PRESENT_MSG_4;
+                                            msgLabel = (int)plazaMessage.ELabels.COMP_POST_WALL;
                                             msgPresent = m_plazaMsgBank.GetString(msgLabel);
                                         }
                                         break;
                                     default:
                                         {
-                                            msgLabel = (int)Common.ePLAZAMSG.POST_PRESENT_MSG_2;
+                                            msgLabel = (int)plazaMessage.ELabels.COMP_LIKE;
                                             msgPresent = m_plazaMsgBank.GetString(msgLabel);
                                         }
                                         break;
@@ -699,7 +699,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
                 {
                     m_uiCommon.SetVisible(UICommonManager.eRootType.NetworkWait, false);
 
-                    int msgLabel = (int)Common.ePLAZAMSG.POST_FAILED_MSG;
+                    int msgLabel = (int)plazaMessage.ELabels.SNS_ERROR;
                     TextWindowTask.InitData iniData = new TextWindowTask.InitData();
                     iniData.type = TextWindowTask.eType.Line4;
                     iniData.textList = new string[1];
@@ -915,7 +915,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
     private string getNowMarketURL()
     {
-        string url = SystemManager.GetSystemMessageNo((int)Common.eSystemMessage.FacebookAndroid);
+        string url = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_GooglePlay);
         return url;
     }
 
@@ -945,7 +945,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
         switch (msg)
         {
-            case Twitter.ECallBackMsg.LOGIN:
+            case Twitter.ECallBackMsg.LOGIN_SUCCESS:
                 break;
             case Twitter.ECallBackMsg.LOGIN_FAILED:
                 {
@@ -953,19 +953,18 @@ public class ListSNSWindowTask : SubWindowBaseTask
                 }
                 break;
             case Twitter.ECallBackMsg.FOLLOW_SUCCESS:
-            case Twitter.ECallBackMsg.TWEET_SUCCESS:
-            case Twitter.ECallBackMsg.DIALOG_SUCCESS:
+            case Twitter.ECallBackMsg.POST_SUCCESS:
                 {
                     m_nextStep = eStep.PresentWindow;
                 }
                 break;
-            case Twitter.ECallBackMsg.DIALOG_CANCEL:
+            case Twitter.ECallBackMsg.POST_CANCELLED:
                 {
                     m_nextStep = eStep.Main;
                 }
                 break;
-            case Twitter.ECallBackMsg.FOLLOW_FAILED:
-            case Twitter.ECallBackMsg.TWEET_FAILED:
+            case Twitter.ECallBackMsg.FOLLOW_FAILURE:
+            case Twitter.ECallBackMsg.ERROR:
                 {
                     m_nextStep = eStep.FailedWindow;
                 }
@@ -984,9 +983,9 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
         switch (msg)
         {
-            case FacebookTask.eMsg.LOGIN_SUCCESS:
+            case FacebookTask.eMsg.LoginSuccess:
                 break;
-            case FacebookTask.eMsg.SUCCESS:
+            case FacebookTask.eMsg.Success:
                 {
                     if (m_requestExistLike == true)
                     {
@@ -1019,14 +1018,14 @@ public class ListSNSWindowTask : SubWindowBaseTask
                     }
                 }
                 break;
-            case FacebookTask.eMsg.LOGIN_CANCEL:
-            case FacebookTask.eMsg.CANCEL:
+            case FacebookTask.eMsg.LoginCancelled:
+            case FacebookTask.eMsg.Cancelled:
                 {
                     m_nextStep = eStep.Main;
                 }
                 break;
-            case FacebookTask.eMsg.LOGIN_FAILED:
-            case FacebookTask.eMsg.FAILED:
+            case FacebookTask.eMsg.LoginError:
+            case FacebookTask.eMsg.Error:
                 {
                     m_nextStep = eStep.FailedWindow;
                 }
@@ -1073,25 +1072,25 @@ public class LvUpPresentWindowTask : PresentWindowTask
             if (m_data.prmLvTbl.addCoin > 0)
             {
                 m_panelType = ePanleType.Coin;
-                strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_COIN);
+                strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_COIN);
             }
             //ガチャ
             else if (m_data.prmLvTbl.addGatyaID >= 0)
             {
                 m_panelType = ePanleType.Gatya;
-                strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_GATYA);
+                strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_GATYA);
             }
             //表情追加
             else if (m_data.prmLvTbl.addMyUsa > 0)
             {
                 m_panelType = ePanleType.Face;
-                strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_MYUSA);
+                strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_MYUSA);
             }
             //動物・ｽﾃｰｼﾞ追加
             else if(m_data.prmLvTbl.openStg >= 0 || m_data.prmLvTbl.openStgLv >= 0)
             {
                 m_panelType = ePanleType.Stg;
-                strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_STG);
+                strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_STAGE);
             }
             else if (m_data.prmLvTbl.addItemID >= 0)
             {
@@ -1101,13 +1100,13 @@ public class LvUpPresentWindowTask : PresentWindowTask
                     case EItemCategory.Huku:
                     case EItemCategory.Acce:
                         {
-                            strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_WEAR);
+                            strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_COSTUME);
                         }
                         break;
                     case EItemCategory.BodyColor:
                         {
                             m_panelType = ePanleType.AddColor;
-                            strMsg = msg.GetString((int)Common.ePLAZAMSG.PLAYER_PREAENT_GET_COLOR);
+                            strMsg = msg.GetString((int)plazaMessage.ELabels.ADD_COLOR);
                         }
                         break;
                 }

@@ -633,7 +633,7 @@ public class MainGameDirector : DirectorBase
 				rota = rota * 2 * 0.5f;
 				
 				// 左向きのとき移動方向を逆にする
-				if( catchUsa.usa.direction == UsakoreBase.Direction.RIGHT ){
+				if( catchUsa.usa.direction == UsakoreBase.eDirection.Right ){
 					rota *= 1f;
 				}else{
 					rota *= -1f;
@@ -641,8 +641,8 @@ public class MainGameDirector : DirectorBase
 				// 角度に変換
 				float nowAng = rota * 90;
 				
-				float Ang = 90f - (m_commonStgParam.leaveAng * 0.5f);
-				float bestAng = 90f - (m_commonStgParam.bestLeaveAng * 0.5f);
+				float Ang = 90f - (float)(m_commonStgParam.leaveAng * 0.5f);
+				float bestAng = 90f - (float)(m_commonStgParam.bestLeaveAng * 0.5f);
 				
 				if(tweenLen >= 20f){
 					GameUsakore.eHukuJudge			judge	= GameUsakore.eHukuJudge.Miss;
@@ -809,7 +809,7 @@ public class MainGameDirector : DirectorBase
 			rdata.rank			= m_score.nowRank;
 			rdata.score 		= m_score.nowScore;
 			rdata.rankBonus 	= m_stgParam.getRankBonus( m_score.nowRank );
-			rdata.stgScoreRate 	= m_stgParam.stgRate;
+			rdata.stgScoreRate 	= (float)m_stgParam.stgRate;
 			rdata.pocketMoney	= m_CoreGameManager.GetMoney();
 			
 			if(rdata.pocketMoney < 0){
@@ -901,7 +901,7 @@ public class MainGameDirector : DirectorBase
 				// バブルアイテムの出現リクエスト結果を見て出す
 				if(m_entryItemBubble){
 					m_entryItemBubble = false;
-					m_itemBubbleMgr.CreateItemBubble(m_itemBubbleType, m_stgParam.bubbleSpd, 0.3f);
+					m_itemBubbleMgr.CreateItemBubble(m_itemBubbleType, (float)m_stgParam.bubbleSpd, 0.3f);
 				}
 				
 				// ゲームオーバー

@@ -332,7 +332,7 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
                     m_finishType = eFinish.Close;
 
 					string textTemp = SystemManager.GetSystemMessageNo(
-						(int)SystemmessageDefine.LABEL_ID.FB_NET_NOT_CHECK );
+						(int)systemMessage.ELabels.NET_NOT_CONNECTED );
 					createAndShowTextWindow(textTemp);
                     break;
                 }
@@ -343,7 +343,7 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 
 					int num = getLimitCharacterOverLen();
 					string textTemp = SystemManager.GetSystemMessageNo(
-						(int)SystemmessageDefine.LABEL_ID.OVER_CHARACTER_COUNT );
+						(int)systemMessage.ELabels.CHARA_OVER );
 
 					createAndShowTextWindow( string.Format( textTemp, num ) );
 			        break;

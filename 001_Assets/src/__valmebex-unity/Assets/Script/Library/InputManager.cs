@@ -257,23 +257,23 @@ public class InputManager
 
         if( System.Math.Abs( Input.GetAxis( "Fire1" ) ) > 0 )
         {
-            m_iPress |= (int)EInputCode.SELECT;
+            m_iPress |= (int)EInputCode.DECISION;
         }
 
         if( Debug.isDebugBuild )
         {
             if( System.Math.Abs( Input.GetAxis( "Fire2" ) ) > 0 )
             {
-                m_iPress |= (int)EInputCode.MENU;
+                m_iPress |= (int)EInputCode.DEBUG;
             }
             if ( Input.GetKeyDown( KeyCode.D ) )
             {
-                m_iPress |= (int)EInputCode.MENU;
+                m_iPress |= (int)EInputCode.DEBUG;
             }
         }
 		if( ( Application.platform == RuntimePlatform.Android ) && ( Input.GetKey( KeyCode.Escape ) ) )
 		{
-            m_iPress |= (int)EInputCode.BACK;
+            m_iPress |= (int)EInputCode.ANDROID_BACK;
 		}
 
         // タッチの有無.

@@ -108,7 +108,7 @@ public class ItemPanel{
 				pos.y = m_paramIcon.iconPosY;
 				m_uiTex.transform.localPosition = pos;
 				
-				getParts(eParts.ItemRoot).transform.localScale = Vector3.one * m_paramIcon.iconScale;
+				getParts(eParts.ItemRoot).transform.localScale = Vector3.one * (float)m_paramIcon.iconScale;
 			}
 		}
 		

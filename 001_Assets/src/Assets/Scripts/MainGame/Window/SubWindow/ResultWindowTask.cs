@@ -715,7 +715,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 		}
 		
 		switch(msg) {
-		case Twitter.ECallBackMsg.Finish_Tweet:
+		case Twitter.ECallBackMsg.POST_SUCCESS:
 			m_nextStep = eStep.SnsResultWindow;
 			break;
 			
@@ -737,7 +737,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 			// 今の動作を復帰させずに無視する。
 			return;
 
-		case FacebookTask.eMsg.RequestDialog_Result:
+		case FacebookTask.eMsg.Success:
 			m_nextStep = eStep.SnsResultWindow;
 			break;
 

@@ -9,5 +9,6 @@ public enum EItemCategory
 	Huku = 0,
 	Acce,
 	BodyColor,				// 色
-	Max
+	Max,
+	BG,					// 背景
 }

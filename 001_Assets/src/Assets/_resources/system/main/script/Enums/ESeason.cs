@@ -11,5 +11,6 @@ public enum ESeason
 	Autumn,		// 秋
 	Winter,		// 冬
 	
-	Max
+	Max,
+	None,		// 未設定
 }

@@ -306,7 +306,7 @@ namespace ScreenShotSNS {
 		// 外部ストレージに保存↓
 		private void saveStorageScreenShot() {
 			string saveTitle = string.Empty;
-			if( SystemManager.GetLanguage() == SystemManager.eLanguage.JAPANESE ){
+			if( SystemManager.GetLanguage() == ELanguage.JAPANESE ){
 				saveTitle = "MW_Usakore";
 			}else{
 				saveTitle = "MW_MoshiKawa";
@@ -356,20 +356,20 @@ namespace ScreenShotSNS {
 				UnityEngine.Debug.Log( "callBackTwitter = "+msg );
 			}
 			switch( msg ){
-			case Twitter.ECallBackMsg.Logined:
+			case Twitter.ECallBackMsg.LOGIN_SUCCESS:
 				// ログイン完了
 				break;
-			case Twitter.ECallBackMsg.LoginFail:
+			case Twitter.ECallBackMsg.LOGIN_FAILED:
 				// ログイン失敗
 				break;
-			case Twitter.ECallBackMsg.PostSuccess:
+			case Twitter.ECallBackMsg.POST_SUCCESS:
 				// 投稿成功
 				// 回数カウントアップ(プレゼントチェック値含む)
 				SystemManager.GetCoreGameManager().AddPostPhotoNum(1);
 				m_checkPresent = true;// methodの先頭で割ってるのカウントアップされない
 				m_nextStep = eStep.PostResultWindow;
 				return;
-			case Twitter.ECallBackMsg.PostFail:
+			case Twitter.ECallBackMsg.ERROR:
 				// 投稿失敗
 				break;
 			case Twitter.ECallBackMsg.NotLogin:
@@ -378,7 +378,7 @@ namespace ScreenShotSNS {
 			case Twitter.ECallBackMsg.NotMounted:
 				// 未マウント
 				break;
-			case Twitter.ECallBackMsg.Canceled:
+			case Twitter.ECallBackMsg.POST_CANCELLED:
 				// キャンセル
 				break;
 			case Twitter.ECallBackMsg.DialogUnauthenticated:				
@@ -395,16 +395,16 @@ namespace ScreenShotSNS {
 				UnityEngine.Debug.Log( "result = "+result );
 			}
 			switch (msg) {
-			case FacebookTask.eMsg.InitSucceeded:
+			case FacebookTask.eMsg.LoginSuccess:
 				//認証済みならココにしか来ない
 				return;
-			case FacebookTask.eMsg.InitFailed:
+			case FacebookTask.eMsg.LoginError:
 				// 認証失敗
 				break;
 			case FacebookTask.eMsg.Invalid:
 				// 認証トークンなし
 				break;
-			case FacebookTask.eMsg.PostSuccess:
+			case FacebookTask.eMsg.Success:
 
 				// 投稿成功
 				// 回数カウントアップ(プレゼントチェック値含む)
@@ -412,10 +412,10 @@ namespace ScreenShotSNS {
 				m_checkPresent = true;// methodの先頭で割ってるのカウントアップされない
 				m_nextStep = eStep.PostResultWindow;
 				return;
-			case FacebookTask.eMsg.PostFailed:
+			case FacebookTask.eMsg.Error:
 				// 投稿失敗
 				break;
-			case FacebookTask.eMsg.Canceled:
+			case FacebookTask.eMsg.Cancelled:
 				// キャンセル
 				break;
 			}

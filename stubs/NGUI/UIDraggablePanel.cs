@@ -1,0 +1,18 @@
+// Stand-in for NGUI 2's UIDraggablePanel and UIDragPanelContents (NGUI, not available here): a panel scrolled by dragging.
+using UnityEngine;
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public UIScrollBar verticalScrollBar;
+
+	// The scene wires the scroll bar; a blank panel (unwritten scene) gets one on its own object.
+	internal override void MakeBlank()
+	{
+		verticalScrollBar = gameObject.AddComponent<UIScrollBar>();
+	}
+}
+
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+}
