@@ -114,7 +114,9 @@ namespace UnityEngine
 			foreach (AnimationState s in ((Animation)source).m_states) copy.Add(s.Copy());
 			m_states = copy;
 		}
+		// Plays its clip when its object becomes active (playAutomatically); stops when it goes inactive.
 		internal override void EngineEnable() { if (m_playAutomatically && m_clip != null) Play(); }
+		internal override void EngineDisable() { Stop(); }
 		internal override void Tick(float dt)
 		{
 			foreach (AnimationState s in m_states) s.Advance(dt);

@@ -42,6 +42,7 @@ namespace UnityEngine
 		// A placeholder's source plays a clip named after the asset it came from.
 		internal override void MakeBlank() { m_clip = new AudioClip(gameObject.m_asset ?? gameObject.name); }
 		internal override void AfterCopy(Component source) { m_playing = false; m_time = 0f; }
+		internal override void EngineDisable() { Stop(); }
 
 		internal override void Tick(float dt)
 		{

@@ -155,7 +155,7 @@ namespace UnityEngine
 				return nl;
 			}
 			// [Serializable] classes are copied by value, as Unity's serializer does; anything else is shared.
-			if (t.IsSerializable && t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			if (t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				&& t.Namespace != "System" && !(t.Namespace ?? "").StartsWith("System."))
 			{
 				object n = Activator.CreateInstance(t, true);
