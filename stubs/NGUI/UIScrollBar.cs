@@ -14,4 +14,7 @@ public class UIScrollBar : MonoBehaviour
 		get { return mScroll; }
 		set { mScroll = Mathf.Clamp01(value); }
 	}
+
+	// The thumb's place on the screen.
+	internal override string Describe() { return "scroll:" + mScroll.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture); }
 }
