@@ -1,7 +1,7 @@
 // Stand-in for the Java class com.pelnotro.unity.FacebookMediator (the game's Facebook plug-in, not available here):
 // prints each call and answers the result delegate (FacebookTask.callback) as a player who logs in, posts and likes would.
 using System;
-using System.Reflection;
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -161,14 +161,19 @@ namespace JavaSide
 			UnityPlayer.UnitySendMessage(m_resultObject, m_resultMethod, message);
 		}
 
-		// me/likes (the FBResponseLikes format): the player likes the game's page.
+		// me/likes (the FBResponseLikes format): the player likes each page they were sent to in the browser
+		// (the facebook.com URLs the game opened).
 		static string Likes()
 		{
-			string pageId = GamePageId();
 			StringBuilder sb = new StringBuilder("{\"data\":[");
-			if (!string.IsNullOrEmpty(pageId))
-				sb.Append("{\"category\":\"App page\",\"name\":\"Usakore\",\"id\":\"").Append(pageId)
-					.Append("\",\"created_time\":\"2013-01-01T00:00:00+0000\"}");
+			HashSet<string> liked = new HashSet<string>();
+			foreach (string url in Application.OpenedURLs)
+			{
+				string pageId = FacebookPage(url);
+				if (pageId == null || !liked.Add(pageId)) continue;
+				if (liked.Count > 1) sb.Append(',');
+				sb.Append("{\"id\":\"").Append(pageId).Append("\"}");
+			}
 			sb.Append("]}");
 			return sb.ToString();
 		}
@@ -179,31 +184,13 @@ namespace JavaSide
 			return "{\"id\":\"" + (100000 + n) + "\",\"post_id\":\"1_" + (100000 + n) + "\"}";
 		}
 
-		// The page the player was sent to like: ListSNSWindowTask opens "http://www.facebook.com/" + plaza message
-		// FACEBOOK_ID_1 and then looks for that id in me/likes. Java cannot see the browser, so it reads the same
-		// message through the game's SystemManager.GetMessageManager(); null when that is not there.
-		static string GamePageId()
+		// "http://www.facebook.com/<page>" -> "<page>"; null for any other URL.
+		static string FacebookPage(string url)
 		{
-			Type system = GameType("SystemManager");
-			Type bank = GameType("EResourceMessage");
-			Type labels = GameType("plazaMessage+ELabels");
-			if (system == null || bank == null || labels == null) return null;
-			object manager = system.GetMethod("GetMessageManager", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
-			if (manager == null) return null;
-			object plaza = manager.GetType().GetMethod("GetData").Invoke(manager, new object[] { Enum.Parse(bank, "PLAZA") });
-			if (plaza == null) return null;
-			int label = Convert.ToInt32(Enum.Parse(labels, "FACEBOOK_ID_1"));
-			return (string)plaza.GetType().GetMethod("GetString").Invoke(plaza, new object[] { label });
-		}
-
-		static Type GameType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name);
-				if (t != null) return t;
-			}
-			return null;
+			Uri uri;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !uri.Host.EndsWith("facebook.com")) return null;
+			string page = uri.AbsolutePath.Trim('/');
+			return page.Length > 0 ? page : null;
 		}
 	}
 }

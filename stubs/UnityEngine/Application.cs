@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application, Screen, Time, Debug and Handheld (Unity 4 engine, not available here): an Android phone of 640x960 at a fixed 30 frames a second.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -37,7 +38,14 @@ namespace UnityEngine
 		static int s_targetFrameRate = -1;
 		public static int targetFrameRate { get { return s_targetFrameRate; } set { s_targetFrameRate = value; } }
 
-		public static void OpenURL(string url) { Engine.Print("open url: " + url); }
+		// The URLs opened so far, in order (the browser's history, read by the Java side's stand-ins).
+		internal static readonly List<string> OpenedURLs = new List<string>();
+
+		public static void OpenURL(string url)
+		{
+			OpenedURLs.Add(url);
+			Engine.Print("open url: " + url);
+		}
 
 		// The run ends after the current frame.
 		public static void Quit() { Engine.QuitRequested = true; }
