@@ -358,7 +358,7 @@ namespace ScreenShotSNS {
 			switch( msg ){
 			case Twitter.ECallBackMsg.LOGIN_SUCCESS:
 				// ログイン完了
-				break;
+				return;
 			case Twitter.ECallBackMsg.LOGIN_FAILED:
 				// ログイン失敗
 				break;
