@@ -82,7 +82,7 @@ namespace UnityEngine
 					Frames(1);
 					return;
 				case "release":
-					Input.Release();
+					Input.Release(t.Length >= 3, t.Length >= 3 ? new Vector2(Num(t[1]), Num(t[2])) : Vector2.zero);
 					Frames(1);
 					return;
 				case "key":

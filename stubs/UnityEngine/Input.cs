@@ -33,13 +33,15 @@ namespace UnityEngine
 			s_pos = p;
 		}
 
-		internal static void Release()
+		// `release [x y]`: the finger leaves the screen (where it is, or moving to x y in this last frame, as a flick does).
+		internal static void Release(bool moved, Vector2 p)
 		{
 			if (!s_down) return;
 			s_down = false;
 			s_released = true;
 			s_phase = TouchPhase.Ended;
-			s_delta = Vector2.zero;
+			s_delta = moved ? p - s_pos : Vector2.zero;
+			if (moved) s_pos = p;
 		}
 
 		internal static void Key(KeyCode k) { s_keys.Add(k); }
@@ -54,11 +56,12 @@ namespace UnityEngine
 			if (s_down) s_phase = TouchPhase.Stationary;
 		}
 
-		public static int touchCount { get { return s_down ? 1 : 0; } }
+		// As in Unity, a touch that ended this frame is still listed (phase Ended) on that frame.
+		public static int touchCount { get { return s_down || s_released ? 1 : 0; } }
 
 		public static Touch GetTouch(int index)
 		{
-			if (!s_down || index != 0) throw new System.ArgumentException("Index out of bounds.");
+			if (touchCount == 0 || index != 0) throw new System.ArgumentException("Index out of bounds.");
 			return new Touch { fingerId = 0, position = s_pos, deltaPosition = s_delta, phase = s_phase };
 		}
 
