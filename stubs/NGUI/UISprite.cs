@@ -45,4 +45,7 @@ public class UIFilledSprite : UISprite
 		get { return mFillAmount; }
 		set { mFillAmount = Mathf.Clamp01(value); }
 	}
+
+	// `show`: the name and the part shown.
+	internal override string Describe() { return base.Describe() + " fill:" + mFillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
 }
