@@ -215,6 +215,7 @@ public class PlazaUsakore : UsakoreBase
 		m_myNameObj.transform.localScale = Vector3.one;
 		// 名前.
 		m_myNameObj.name = "usaName_" + paramData.id;
+		m_myNameObj.active = true;
 		// Labelポインタ取得.
 		m_myName = m_myNameObj.transform.GetChild(0).GetComponent<UILabel>();
 		if( m_myName != null ){
