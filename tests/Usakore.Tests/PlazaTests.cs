@@ -1,0 +1,191 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Issue 4: the plaza (hub) with a save whose tutorial is finished: enter, the rabbits, scrolling, help, back to title.
+// Rabbit i stands at local x = 230 i - 120 (2 rabbits), y 0; on the screen that is (x + 320 + scroll, 480).
+public class PlazaTests
+{
+	const string kEnter = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 2\n";
+	const string kScroll = "show UI common/02_camera/Anchor/Panel/scroll_obj\n";
+
+	[Fact]
+	public void EnterShowsTheSavedRabbitsMoneyAndLevel()
+	{
+		GameRun run = Start( kEnter + "wait 1\nshow\npause\nquit\n", d => {
+			d["money"] = 4321; d["level"] = 2; d["exp"] = 45;
+			d["aryMyUsakore"][0]["name"] = "Mimi";
+			d["aryMyUsakore"][0]["bitFlg"] = 3;	// wears clothes 5 and accessory 2 (at 0,100)
+			d["aryMyUsakore"][0]["aryEquipID"][0] = 5;
+			d["aryMyUsakore"][0]["aryEquipID"][1] = 2;
+		} );
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Contains( "Usa_0 (-120, 0, -27)", run.Output );
+		Assert.Contains( "Usa_1 (110, 0, -27)", run.Output );
+		Assert.DoesNotContain( "Usa_2", run.Output );
+		Assert.Single( Regex.Matches( run.Output, @"acce \(0, 100, 0\)" ) );
+		Assert.Contains( "txt_num (0, 0, 0) label:\"4321\"", run.Output );
+		Assert.Contains( "level_num (0, 0, 0) label:\"2\"", run.Output );
+		Assert.Contains( "bar (0, 0, 0) sprite: fill:0.5", run.Output );	// (45 - 30) / (60 - 30)
+		JsonElement rabbits = run.Save().GetProperty( "aryMyUsakore" );
+		Assert.Equal( "Mimi", rabbits[0].GetProperty( "name" ).GetString() );
+		Assert.Equal( "Pyon", rabbits[1].GetProperty( "name" ).GetString() );	// plaza message 84
+	}
+
+	[Fact]
+	public void RabbitsWalkSleepAndWakeWhenTapped()
+	{
+		GameRun run = Start( kEnter + "wait 4\n" + kScroll + "wait 100\n" + kScroll
+			+ "touch 320 200\ndrag 640 200\nrelease\ntouch 120 480\nrelease\nwait 0.5\n" + kScroll + "quit\n" );
+		string[] shows = run.Output.Split( "scroll_obj (" );
+		Assert.Contains( "Usa_0 (-268, 0, -27)", shows[1] );
+		Assert.Contains( "anim:chara_walk", shows[1] );
+		Assert.Contains( "Usa_0 (-520, 0, -27)", shows[2] );	// walked to the plaza's end
+		Assert.Equal( 2, Regex.Matches( shows[2], "anim:chara_sleep" ).Count );
+		Assert.StartsWith( "320, 0, 0)", shows[3] );	// scrolled right to reach it
+		Assert.Contains( "anim:chara_getup", shows[3] );
+	}
+
+	[Fact]
+	public void DragMovesARabbitWithinLimitsAndATapShowsItsNameForTwoSeconds()
+	{
+		const string kUsa = "show UI common/02_camera/Anchor/Panel/scroll_obj/Usa_1\n";
+		const string kName = "show UI common/10_camera/Anchor/Panel/usaName_1\n";
+		GameRun run = Start( kEnter + "touch 430 480\ndrag 480 430\n" + kUsa + "drag 300 100\n" + kUsa
+			+ "release\ntouch 300 310\nrelease\n" + kName + kUsa + "wait 2.5\n" + kName + "quit\n" );
+		Assert.Contains( "Usa_1 (160, -50, -30)", run.Output );
+		Assert.Contains( "Usa_1 (-20, -170, -36)", run.Output );	// the bottom limit
+		Assert.Contains( "anim:chara_tutuku", run.Output );
+		Assert.Single( Regex.Matches( run.Output, "label:\"Pyon\"" ) );
+		Assert.EndsWith( "usaName_1 (0, 0, 0)", run.Output.TrimEnd() );
+	}
+
+	[Fact]
+	public void FlickTurnsARabbitAndTheScrollIsKeptAcrossVisits()
+	{
+		GameRun run = Start( kEnter + "touch 200 480\ndrag 210 485\nrelease 260 485\nwait 5\n" + kScroll
+			+ "touch 320 200\ndrag 370 200\ndrag 420 200\nrelease\n" + kScroll + "show UI hiroba/00_camera/Anchor/Panel/parent\n"
+			+ "send UICommonButtonCallback Callback_Back\nwait 3\n" + kEnter + kScroll + "quit\n" );
+		string[] shows = run.Output.Split( "scroll_obj (" );
+		Match usa0 = Regex.Match( shows[1], @"Usa_0 \((-?\d+)," );
+		Assert.True( int.Parse( usa0.Groups[1].Value ) > -120, shows[1] );	// it faced left; turned, it walks right
+		Assert.StartsWith( "100, 0, 0)", shows[2] );
+		Assert.Contains( "parent (100, 0, 0)", run.Output );
+		Assert.StartsWith( "100, 0, 0)", shows[3] );
+	}
+
+	[Fact]
+	public void HelpOpensTheWebViewAndYesOrBackCloseIt()
+	{
+		const string kButton = "show UI common/16_camera/Anchor/Panel\n";
+		GameRun run = Start( kEnter + "send UICommonButtonCallback Callback_Help\nwait 1\n" + kButton
+			+ "send UICommonButtonCallback Callback_Yes\nwait 2\n" + kButton + kScroll
+			+ "send UICommonButtonCallback Callback_Help\nwait 1\nkey Escape\nwait 2\nshow plaza\nquit\n" );
+		Assert.Equal( 2, Regex.Matches( run.Output, "webview: http://www.official-site.example/help/" ).Count );
+		Assert.Equal( 2, Regex.Matches( run.Output, "webview: hidden" ).Count );
+		Assert.Single( Regex.Matches( run.Output, "web_button_1" ) );
+		Assert.Contains( "label:\"Close\"", run.Output );
+		Assert.Contains( "Usa_0 (-120, 0, -27)", run.Output );
+		Assert.Contains( "plaza (0, 0, 0)", run.Output );	// the back key closed only the page
+	}
+
+	[Fact]
+	public void BackButtonOrBackKeyReturnsToTheTitle()
+	{
+		GameRun run = Start( kEnter + "send UICommonButtonCallback Callback_Back\nwait 3\nshow title\n"
+			+ kEnter + "key Escape\nwait 3\nshow title\nshow plaza\nquit\n" );
+		Assert.Equal( 2, Regex.Matches( run.Output, @"^title \(0, 0, 0\)", RegexOptions.Multiline ).Count );
+		Assert.Contains( "no active object: plaza", run.Output );
+	}
+
+	[Fact]
+	public void LevelGaugeShowsMaxAtTheTableEnd()
+	{
+		GameRun run = Start( kEnter + "show UI common/10_camera/Anchor/Panel\nquit\n", d => { d["money"] = 120; d["level"] = 10; d["exp"] = 600; } );
+		Assert.Contains( "level_num (0, 0, 0) label:\"MAX\"", run.Output );
+		Assert.Contains( "bar (0, 0, 0) sprite: fill:1", run.Output );
+		Assert.Contains( "txt_num (0, 0, 0) label:\"120\"", run.Output );
+	}
+
+	// ---- rules, on the game's classes in this process (the engine is not running; the director is made and called directly)
+
+	[Fact]
+	public void AddExpLevelsUpAtTheTablesExpAndStopsAtMax()
+	{
+		PlazaDirector pd = Director();
+		CoreGameManager cgm = SystemManager.GetCoreGameManager();
+		cgm.SetLevel( 0 ); cgm.SetExp( 5 );
+		ExpUpWindowTask.Data d = pd.AddExp( 5 );	// level 1 needs 10
+		Assert.Equal( (1, 0.5f, 1f), (d.addLevel, d.nowGaugeRate, d.afterGaugeRate) );
+		Assert.Equal( (1, 10), (cgm.GetLevel(), cgm.GetExp()) );
+		d = pd.AddExp( 10 );	// level 2 needs 30
+		Assert.Equal( (0, 0f, 0.5f), (d.addLevel, d.nowGaugeRate, d.afterGaugeRate) );
+		cgm.SetLevel( 10 ); cgm.SetExp( 550 );
+		d = pd.AddExp( 80 );
+		Assert.Equal( (0, 10, 1f), (d.addLevel, d.maxLevel, d.afterGaugeRate) );
+		Assert.Equal( 550, cgm.GetExp() );
+	}
+
+	[Fact]
+	public void OpenLevelBonusGivesOnlyTheFirstBonusOfARow()
+	{
+		PlazaDirector pd = Director();
+		CoreGameManager cgm = SystemManager.GetCoreGameManager();
+		int coin = cgm.GetSNSCoin();
+		pd.OpenLevelBonus( new ParamLevelTbl { addCoin = 3, addGatyaID = 2, openStg = -1, openStgLv = -1, addItemID = -1 } );
+		Assert.Equal( coin + 3, cgm.GetSNSCoin() );
+		Assert.False( cgm.IsGatyaOpen( EGatyaType.C ) );
+		pd.OpenLevelBonus( new ParamLevelTbl { addGatyaID = 2, openStg = 4, openStgLv = 4, addItemID = -1 } );
+		Assert.True( cgm.IsGatyaOpen( EGatyaType.C ) );
+		Assert.False( cgm.GetSaveDataLevelPlay( EStageType.STG_04, EStageLevel.Lv04 ) );
+		pd.OpenLevelBonus( new ParamLevelTbl { addGatyaID = -1, openStg = 4, openStgLv = 4, addCategory = 1, addItemID = 7 } );
+		Assert.True( cgm.GetSaveDataLevelPlay( EStageType.STG_04, EStageLevel.Lv04 ) );
+		Assert.Null( cgm.GetItemBoxItemFromItemID( EItemCategory.Acce, 7 ) );
+		pd.OpenLevelBonus( new ParamLevelTbl { addGatyaID = -1, openStg = -1, openStgLv = -1, addCategory = 1, addItemID = 7 } );
+		Assert.NotNull( cgm.GetItemBoxItemFromItemID( EItemCategory.Acce, 7 ) );
+	}
+
+	// ---- helpers
+
+	static readonly Lazy<string> s_save = new Lazy<string>( () => GameRun.Start( "wait 5\npause\nquit\n" ).Prefs()["RacAppSD"] );
+
+	// A run from the title with a save whose tutorial is finished (2 rabbits), changed by `edit`.
+	static GameRun Start( string script, Action<JsonNode> edit = null )
+	{
+		JsonNode save = JsonNode.Parse( s_save.Value );
+		JsonNode data = save["Data"];
+		data["tutorialFinish"] = 1;
+		data["myUsakoreNum"] = 2;
+		edit?.Invoke( data );
+		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
+		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), new JsonObject { ["RacAppSD"] = save.ToJsonString() }.ToJsonString() );
+		return GameRun.Start( script, folder );
+	}
+
+	static readonly object s_lock = new object();
+	static PlazaDirector s_director;
+
+	// The plaza director with its params and menu buttons, over placeholders (saves go to a temporary folder).
+	static PlazaDirector Director()
+	{
+		lock( s_lock ) {
+			if( s_director == null ) {
+				Environment.SetEnvironmentVariable( "USAKORE_DATA", Directory.CreateTempSubdirectory( "usakore" ).FullName );
+				SystemManager.GetCoreGameManager().GetUICommonManger().Init();
+				s_director = new GameObject( "plaza" ).AddComponent<PlazaDirector>();
+				PlazaDirector.GetParamManager().Load();
+				PlazaDirector.GetParamManager().Init();
+				PlazaObjMenuButton menu = new PlazaObjMenuButton();
+				menu.Init();
+				typeof( PlazaDirector ).GetField( "m_menuBtn", BindingFlags.NonPublic | BindingFlags.Instance ).SetValue( s_director, menu );
+			}
+			return s_director;
+		}
+	}
+}
