@@ -207,7 +207,7 @@ namespace Customize
 			
 			
 			GameObject grid = Utility.FindChild(getRoot(CustomizeObjTabBase.eRootObj.ItemList), "grid");
-			int cnt = grid.transform.GetChildCount();
+			int cnt = kMaxPageIconNum;
 			for(int i = 0; i < cnt; i++){
 				ItemIcon icon = new ItemIcon();
 				GameObject childIcon = Utility.FindChild(grid, (i+1).ToString());
