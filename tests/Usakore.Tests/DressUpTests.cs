@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Issue: dress-up in the plaza (Customize window): browse, equip, take over, colour, exp / level bonus, remove, rename.
+// Each run starts at the logo with a save whose tutorial is finished and that owns some items.
+public class DressUpTests
+{
+	const string Open = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 5\nsend UICommonButtonCallback Callback_ChangeHuku\nwait 3\n";
+	const string Grid = "UI change/07_camera/Anchor/Panel/buttom_waku_1";
+	const string Info = "UI change/07_camera/Anchor/Panel/usakore_info";
+	const string Name = "UI change/00_camera/Anchor/Panel/name";
+	// equipping goes through the confirm window; a NEW item then runs the exp window (and the present window on a level-up)
+	const string Yes = "send UICommonButtonCallback Callback_Yes\n";
+
+	static string Tap( int icon ) { return "click " + Grid + "/grid/" + icon + "/button\nwait 2\n"; }
+
+	// ---------------------------------------------------------------- jobs
+
+	[Fact]
+	public void OpenShowsTheRabbitAndItsItemsAndKeepsTheSortOnClose()
+	{
+		string data = Prepare( new[] { Huku( 0, true ), Huku( 3, true ), Huku( 6 ), Acce( 2 ), Color( 0 ) },
+			d => Wear( d, 0, 0, 6 ) );
+		GameRun run = GameRun.Start( Open + "show " + Name + "\nshow " + Info + "\nshow " + Grid + "\n"
+			+ "send UICommonButtonCallback Callback_Next\nwait 1\nshow " + Name + "\n"
+			+ "send UIChangeButtonCallback Callback_TabAcce\nwait 1\nshow UI common/10_camera/Anchor/Panel/page_2\n"
+			+ "send UIChangeButtonCallback Callback_SelectionChange Rarity\nwait 1\n"
+			+ "send UICommonButtonCallback Callback_Back\nwait 3\nsend UICommonButtonCallback Callback_ChangeHuku\nwait 3\nshow " + Grid + "\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		List<string> names = Blocks( run.Output, "name" );
+		Assert.Contains( "label:\"Usako\"", names[0] );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", Blocks( run.Output, "usakore_info" )[0] );
+		Assert.Contains( "txt_acce (0, 0, 0) label:\"---\"", Blocks( run.Output, "usakore_info" )[0] );
+		// Get order: the NEW items first (newest first), then the rest; rarity frames and stars; the worn one masked
+		List<string> grids = Blocks( run.Output, "buttom_waku_1" );
+		Assert.Equal( new[] { "star_2", "star_1", "star_3" }, Stars( grids[0] ) );
+		Assert.Equal( new[] { "waku_white_1", "waku_white_1", "waku_copper_1" }, Frames( grids[0] ).Take( 3 ) );
+		Assert.Equal( 2, Regex.Matches( grids[0], @"\n\s+new \(" ).Count );
+		Assert.Contains( "mask (0, 0, 0)", grids[0].Substring( grids[0].IndexOf( "star_1" ) ) );
+		Assert.Equal( 7, Frames( grids[0] ).Count( f => f == "waku_no_1" ) );
+		Assert.Contains( "label:\"Pyon\"", names[1] );
+		Assert.Contains( "txt_pagenum (0, 0, 0) label:\"1/6\"", run.Output );
+		// the rarity order chosen before closing is used again
+		Assert.Equal( new[] { "star_3", "star_2", "star_1" }, Stars( grids[1] ) );
+	}
+
+	[Fact]
+	public void EquipAsksThenDressesTheRabbit()
+	{
+		string data = Prepare( new[] { Huku( 6 ), Color( 0 ) } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + "show UI common\n" + Yes + "wait 3\nshow " + Info + "\npause\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Contains( "label:\"Put this item on?\\n(Free to use: 1)\"", run.Output );
+		Assert.Contains( "txt_name (0, 0, 0) label:\"Maid dress\"", run.Output );
+		Assert.Contains( "sound: se_023", run.Output );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", Blocks( run.Output, "usakore_info" )[0] );
+		Assert.DoesNotContain( "sound: se_025", run.Output );	// not NEW: no exp
+
+		JsonElement save = run.Save();
+		JsonElement usa = save.GetProperty( "aryMyUsakore" )[0];
+		Assert.Equal( 1, usa.GetProperty( "bitFlg" ).GetInt32() );
+		Assert.Equal( 6, usa.GetProperty( "aryEquipID" )[0].GetInt32() );
+		Assert.Equal( 0, save.GetProperty( "exp" ).GetInt32() );
+		Assert.Equal( 6, save.GetProperty( "aryTabHistory" )[0].GetProperty( "aryHisItemID" )[0].GetInt32() );
+	}
+
+	[Fact]
+	public void AnItemWornByAnotherRabbitIsTakenOverAfterAsking()
+	{
+		string data = Prepare( new[] { Huku( 0 ), Color( 0 ) }, d => Wear( d, 1, 0, 0 ) );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + "show UI common\n" + Yes + "wait 2\nshow UI common\n" + Yes + "wait 2\nshow " + Info + "\npause\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Contains( "(Free to use: 0)", run.Output );
+		Assert.Contains( "label:\"Another bunny is wearing it.\\nMove it to this bunny?\"", run.Output );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Yukata\"", Blocks( run.Output, "usakore_info" )[0] );
+
+		JsonElement usa = run.Save().GetProperty( "aryMyUsakore" );
+		Assert.Equal( 1, usa[0].GetProperty( "bitFlg" ).GetInt32() );
+		Assert.Equal( 0, usa[1].GetProperty( "bitFlg" ).GetInt32() );
+	}
+
+	[Fact]
+	public void AColourIsAppliedAtOnce()
+	{
+		string data = Prepare( new[] { Color( 0 ), Color( 1, true ) } );
+		GameRun run = GameRun.Start( Open + "send UIChangeButtonCallback Callback_TabColor\nwait 1\n" + Tap( 2 ) + "pause\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Contains( "sound: se_023", run.Output );
+		Assert.DoesNotContain( "Put this item on?", run.Output );
+		JsonElement save = run.Save();
+		Assert.Equal( 1, save.GetProperty( "aryMyUsakore" )[0].GetProperty( "aryEquipID" )[2].GetInt32() );
+		Assert.Equal( 1, save.GetProperty( "aryGetItemData" )[1].GetProperty( "state" ).GetInt32() );	// NEW cleared
+		Assert.Equal( 0, save.GetProperty( "exp" ).GetInt32() );
+	}
+
+	[Fact]
+	public void ANewItemGivesExpAndTheLevelUpOpensAStageAndIsSaved()
+	{
+		string data = Prepare( new[] { Huku( 0, true ), Color( 0 ) }, d => d["aryStageData"][0]["aryLevelData"][0]["canPlay"] = 0 );
+		// no pause: the level bonus saves
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 12\nshow UI common\n" + Yes + "wait 2\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Equal( 2, Regex.Matches( run.Output, "sound: se_025" ).Count );	// rarity 1: two hearts
+		Assert.Contains( "sound: se_026", run.Output );
+		Assert.Contains( "txt_midashi (0, 0, 0) label:\"Level up!\"", run.Output );
+		Assert.Contains( "label:\"A new stage\\nis now open!\"", run.Output );
+
+		JsonElement save = run.Save();
+		Assert.Equal( 1, save.GetProperty( "level" ).GetInt32() );
+		Assert.Equal( 10, save.GetProperty( "exp" ).GetInt32() );
+		Assert.Equal( 1, save.GetProperty( "aryStageData" )[0].GetProperty( "aryLevelData" )[0].GetProperty( "canPlay" ).GetInt32() );
+		Assert.Equal( 1, save.GetProperty( "aryMyUsakore" )[0].GetProperty( "bitFlg" ).GetInt32() );
+		Assert.Equal( 1, save.GetProperty( "aryGetItemData" )[0].GetProperty( "state" ).GetInt32() );
+	}
+
+	[Fact]
+	public void TappingTheRabbitTakesAnItemOff()
+	{
+		string data = Prepare( new[] { Huku( 6 ), Acce( 2 ), Color( 0 ) }, d => { Wear( d, 0, 0, 6 ); Wear( d, 0, 1, 2 ); } );
+		GameRun run = GameRun.Start( Open + "touch 320 810\nrelease\nwait 2\nshow UI common\n"
+			+ "send UICommonButtonCallback Callback_RemoveAcce\nwait 2\nshow " + Info + "\npause\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Contains( "label:\"What do you want to take off?\"", run.Output );
+		string info = Blocks( run.Output, "usakore_info" )[0];
+		Assert.Contains( "txt_acce (0, 0, 0) label:\"---\"", info );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", info );
+		Assert.Equal( 1, run.Save().GetProperty( "aryMyUsakore" )[0].GetProperty( "bitFlg" ).GetInt32() );
+	}
+
+	[Fact]
+	public void RenameIsCutToTenLettersAndLastsThroughThePause()
+	{
+		string data = Prepare( new[] { Huku( 0 ) } );
+		GameRun first = GameRun.Start( Open + "send UIChangeButtonCallback Callback_ChangeName\nwait 1\ntype Fluffykinsbunny\nwait 1\nshow " + Name + "\npause\nquit\n", data );
+		Assert.DoesNotContain( "exception:", first.Output );
+		Assert.Contains( "label:\"Fluffykins\"", Blocks( first.Output, "name" )[0] );
+
+		GameRun second = GameRun.Start( Open + "show " + Name + "\nquit\n", data );
+		Assert.Contains( "label:\"Fluffykins\"", Blocks( second.Output, "name" )[0] );
+	}
+
+	// ---------------------------------------------------------------- rules
+
+	// Japanese names keep 5 characters; characters outside extract.txt become ■.
+	[Fact]
+	public void JapaneseNameIsCutToFiveAndUnknownCharactersAreMarked()
+	{
+		string data = Prepare( new[] { Huku( 0 ) } );
+		GameRun run = GameRun.Start( Open + "send UIChangeButtonCallback Callback_ChangeName\nwait 1\ntype うさ漢字αさんです\nwait 1\nshow " + Name + "\nquit\n", data, "Japanese" );
+		Assert.Contains( "label:\"うさ■■■\"", Blocks( run.Output, "name" )[0] );
+	}
+
+	// Free count = copies owned - copies worn by other rabbits: with one copy left the item is put on without a take-over.
+	[Fact]
+	public void ASpareCopyIsPutOnWithoutTakingItFromTheOtherRabbit()
+	{
+		string data = Prepare( new[] { Huku( 6, false, 2 ), Color( 0 ) }, d => Wear( d, 1, 0, 6 ) );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + "show UI common\n" + Yes + "wait 3\nshow UI common\npause\nquit\n", data );
+
+		Assert.Contains( "(Free to use: 1)", run.Output );
+		Assert.DoesNotContain( "Another bunny", run.Output );
+		JsonElement usa = run.Save().GetProperty( "aryMyUsakore" );
+		Assert.Equal( 1, usa[0].GetProperty( "bitFlg" ).GetInt32() );
+		Assert.Equal( 1, usa[1].GetProperty( "bitFlg" ).GetInt32() );
+	}
+
+	// useExp is the total exp of a level; one equip raises at most one level; at the top level exp stops.
+	[Theory]
+	[InlineData( 0, 0, 1, 80, "1" )]		// 80 exp would reach level 3, but one level a call
+	[InlineData( 10, 550, 10, 550, "MAX" )]
+	public void ExpRaisesOneLevelAtMostAndStopsAtTheTop( int level, int exp, int newLevel, int newExp, string shown )
+	{
+		string data = Prepare( new[] { Huku( 10, true ), Color( 0 ) }, d => { d["level"] = level; d["exp"] = exp; } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 2\nshow UI common/16_camera\nwait 12\n" + Yes + "wait 2\npause\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		Assert.Equal( 10, Regex.Matches( run.Output, "sound: se_025" ).Count );	// rarity 5: ten hearts
+		Assert.Contains( "level_num (0, 0, 0) label:\"" + ( shown == "MAX" ? shown : level.ToString() ) + "\"", run.Output );
+		JsonElement save = run.Save();
+		Assert.Equal( newLevel, save.GetProperty( "level" ).GetInt32() );
+		Assert.Equal( newExp, save.GetProperty( "exp" ).GetInt32() );
+	}
+
+	// A level gives the first bonus of its row: coins, a gacha, a rabbit, (a stage,) an item; nothing else.
+	[Theory]
+	[InlineData( 1, 20, 3, 0, 2, 0 )]		// level 2: 3 coins
+	[InlineData( 3, 90, 0, 1, 2, 0 )]		// level 4: gacha B
+	[InlineData( 5, 200, 0, 0, 3, 0 )]		// level 6: a third rabbit
+	[InlineData( 6, 270, 0, 0, 2, 1 )]		// level 7: colour 1
+	public void LevelBonusGivesOnlyItsRowsBonus( int level, int exp, int coins, int gachaB, int rabbits, int colour1 )
+	{
+		string data = Prepare( new[] { Huku( 0, true ), Color( 0 ) }, d => { d["level"] = level; d["exp"] = exp; } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 12\n" + Yes + "wait 2\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		JsonElement save = run.Save();
+		Assert.Equal( level + 1, save.GetProperty( "level" ).GetInt32() );
+		Assert.Equal( coins, save.GetProperty( "coinNum" ).GetInt32() );
+		Assert.Equal( gachaB, save.GetProperty( "aryGatyaData" )[1].GetProperty( "openFlg" ).GetInt32() );
+		Assert.Equal( rabbits, save.GetProperty( "myUsakoreNum" ).GetInt32() );
+		JsonElement slot = save.GetProperty( "aryGetItemData" )[2];
+		Assert.Equal( colour1, slot.GetProperty( "category" ).GetInt32() == 2 && slot.GetProperty( "id" ).GetInt32() == 1 ? slot.GetProperty( "num" ).GetInt32() : 0 );
+	}
+
+	// ---------------------------------------------------------------- helpers
+
+	static readonly Lazy<string> s_freshPrefs = new Lazy<string>( () =>
+		File.ReadAllText( Path.Combine( GameRun.Start( "wait 5\npause\nquit\n" ).DataFolder, "PlayerPrefs.json" ) ) );
+
+	static int[] Huku( int id, bool isNew = false, int num = 1 ) { return new[] { 0, id, num, isNew ? 0 : 1 }; }
+	static int[] Acce( int id ) { return new[] { 1, id, 1, 1 }; }
+	static int[] Color( int id, bool isNew = false ) { return new[] { 2, id, 1, isNew ? 0 : 1 }; }
+
+	static void Wear( JsonNode data, int usa, int category, int id )
+	{
+		JsonNode rabbit = data["aryMyUsakore"][usa];
+		rabbit["bitFlg"] = (int)rabbit["bitFlg"] | ( 1 << category );
+		rabbit["aryEquipID"][category] = id;
+	}
+
+	// A data folder holding a save with the tutorial done, two rabbits and these items (category, id, num, state).
+	static string Prepare( int[][] items, Action<JsonNode> edit = null )
+	{
+		JsonNode prefs = JsonNode.Parse( s_freshPrefs.Value );
+		JsonNode save = JsonNode.Parse( (string)prefs["RacAppSD"] );
+		JsonNode data = save["Data"];
+		data["tutorialFinish"] = 1;
+		data["myUsakoreNum"] = 2;
+		for( int i = 0; i < items.Length; i++ ) {
+			data["aryGetItemData"][i] = new JsonObject { ["category"] = items[i][0], ["id"] = items[i][1], ["num"] = items[i][2], ["state"] = items[i][3] };
+		}
+		if( edit != null ) edit( data );
+		prefs["RacAppSD"] = save.ToJsonString();
+		prefs.AsObject().Remove( "RacAppSD_Hash" );
+		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
+		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), prefs.ToJsonString() );
+		return folder;
+	}
+
+	// the blocks that `show <path>` printed for an object of that name (its line and the indented lines under it)
+	static List<string> Blocks( string output, string name )
+	{
+		return Regex.Matches( output, "^" + Regex.Escape( name ) + @" \(.*\)\n(?:[ ]+.*\n?)*", RegexOptions.Multiline ).Select( m => m.Value ).ToList();
+	}
+
+	static List<string> Frames( string grid ) { return Regex.Matches( grid, @"waku \(.*\) sprite:(\S+)" ).Select( m => m.Groups[1].Value ).ToList(); }
+	static string[] Stars( string grid ) { return Regex.Matches( grid, @"(star_\d) \(" ).Select( m => m.Groups[1].Value ).ToArray(); }
+}
