@@ -44,8 +44,8 @@ namespace Shop{
 		private EGatyaType[] m_openGatyaTbl;
 
 		private string[] kAnimNameTbl = new string[]{
-			"gacya_prev",
 			"gacya_next",
+			"gacya_prev",
 			"gacyaname_in",
 			"gacyaname_out",
 		};
