@@ -108,7 +108,7 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			if (activeInHierarchy) Collect(this, found, true);
 			if (found.Count > 0) return found[0];
-			if (m_placeholder && !m_destroyed) return (T)AddComponent(typeof(T), true);
+			if (m_placeholder && !m_destroyed) return GetComponent<T>();   // (inactive) the placeholder's own, made once
 			return null;
 		}
 
