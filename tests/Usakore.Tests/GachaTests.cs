@@ -8,6 +8,8 @@ using System.Text.Json;
 using Xunit;
 
 // Issue 6: the gacha (Shop menu): browse the open gachas, draw with money x1/x5/x10, the coin gacha, completion presents.
+// Its rule tests share the game's static state in this process: one collection runs them one at a time.
+[Collection( "game in this process" )]
 public class GachaTests
 {
 	const string kToPlaza = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 5\nsend UICommonButtonCallback Callback_Shop\nwait 3\n";

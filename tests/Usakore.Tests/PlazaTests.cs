@@ -10,6 +10,8 @@ using Xunit;
 
 // Issue 4: the plaza (hub) with a save whose tutorial is finished: enter, the rabbits, scrolling, help, back to title.
 // Rabbit i stands at local x = 230 i - 120 (2 rabbits), y 0; on the screen that is (x + 320 + scroll, 480).
+// Its rule tests share the game's static state in this process: one collection runs them one at a time.
+[Collection( "game in this process" )]
 public class PlazaTests
 {
 	const string kEnter = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 2\n";

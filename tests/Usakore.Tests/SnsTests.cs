@@ -6,6 +6,8 @@ using Xunit;
 
 // Issue 8: the plaza's camera photo (save, post), the coin list's posts/follows/likes, the result tweet, ads and the
 // ranking, over the Java-side stand-ins answering as a user who accepts.
+// Its rule tests share the game's static state in this process: one collection runs them one at a time.
+[Collection( "game in this process" )]
 public class SnsTests
 {
 	const string kPlaza = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 5\n";
