@@ -35,7 +35,6 @@ public class UsakoreManager : MonoBehaviour
 	private static UsakoreManager s_m_Instance = null;
 
 	private List<UsakoreBase> m_usaList = new List<UsakoreBase>();
-	private List<UsakoreBase> m_startList = new List<UsakoreBase>();
 	private CallbackUsakore m_callback = null;
 	private bool m_panelDepthPathEnable = true;	// パネルの奥行き並べ替え(描画側の設定)
 
@@ -65,7 +64,6 @@ public class UsakoreManager : MonoBehaviour
 		initData.baseObj = UICommonManager.GetInstance().GetRootObj( UICommonManager.eRootType.CharaResource );
 
 		m_usaList.Add( usa );
-		m_startList.Add( usa );
 		usa.Init( initData );
 		usa.SetCallback( m_callback );
 		return initData.id;
@@ -141,16 +139,10 @@ public class UsakoreManager : MonoBehaviour
 			usa.Destroy();
 		}
 		m_usaList.Clear();
-		m_startList.Clear();
 	}
 
 	public void Update()
 	{
-		foreach( UsakoreBase usa in m_startList ) {
-			usa.Start();
-		}
-		m_startList.Clear();
-
 		foreach( UsakoreBase usa in m_usaList.ToArray() ) {
 			usa.Update();
 		}
