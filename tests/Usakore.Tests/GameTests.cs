@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Issue: stage select and the main game (a round, stripping, bubbles, round end, pause, result, ranking).
+// Every run starts from the logo with a save whose tutorial is finished.
+public class GameTests
+{
+	const string kPos = "UI select/07_camera/Anchor/Panel/button/scllor_panel/pos";
+	const string kUsa = "UI common/02_camera/Anchor/Panel/scroll_obj";
+	const string kTime = "UI maingame/07_camera/Anchor/Panel/time";
+	const string kScore = "UI maingame/07_camera/Anchor/Panel/usadoru/txt_num";
+	const string kResult = "UI maingame/08_camera/Anchor/Panel/result";
+
+	static readonly Lazy<string> s_basePrefs = new Lazy<string>( () => {
+		GameRun run = GameRun.Start( "wait 5\npause\nquit\n" );
+		return File.ReadAllText( Path.Combine( run.DataFolder, "PlayerPrefs.json" ) );
+	} );
+
+	// a data folder holding a save: tutorial finished, the given (stage, level, best score, best rank) unlocked
+	static string save( int money, params (int t, int l, int score, int rank)[] levels )
+	{
+		JsonObject prefs = JsonNode.Parse( s_basePrefs.Value ).AsObject();
+		JsonObject sd = JsonNode.Parse( (string)prefs["RacAppSD"] ).AsObject();
+		JsonNode data = sd["Data"];
+		data["tutorialFinish"] = 1;
+		data["money"] = money;
+		foreach ( var lv in levels ) {
+			JsonNode d = data["aryStageData"][lv.t]["aryLevelData"][lv.l];
+			d["canPlay"] = 1;
+			d["score"] = lv.score;
+			d["rank"] = lv.rank;
+		}
+		prefs["RacAppSD"] = sd.ToJsonString();
+		prefs.Remove( "RacAppSD_Hash" );
+		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
+		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), prefs.ToJsonString() );
+		return folder;
+	}
+
+	static string saveStd() { return save( 100, (0, 0, 0, 3), (0, 1, 0, 3), (1, 0, 0, 3) ); }
+
+	const string kToSelect = "wait 5\nsend TitleButtonCallback Callback_Start\nwait 5\nsend UICommonButtonCallback Callback_StageSelect\nwait 4\n";
+
+	// from the logo into a round of stage panel t, level panel l
+	static string toRound( int t, int l )
+	{
+		return kToSelect + "send UIStgSelectButtonCallback Callback_Button_" + t + "\nwait 6\nsend UIStgSelectButtonCallback Callback_Button_" + l + "\n";
+	}
+
+	static GameRun play( string script, string folder, bool debug = false )
+	{
+		GameRun run = GameRun.Start( script + "quit\n", folder, debug: debug );
+		Assert.Equal( 0, run.ExitCode );
+		Assert.DoesNotContain( "exception:", run.Output );
+		return run;
+	}
+
+	// the blocks a `show path` printed (the line of the object and its indented children)
+	static List<string> shows( string output, string name )
+	{
+		List<string> list = new List<string>();
+		string[] lines = output.Split( '\n' );
+		for ( int i = 0; i < lines.Length; i++ ) {
+			if ( !lines[i].StartsWith( name + " (" ) ) continue;
+			string block = lines[i];
+			while ( i + 1 < lines.Length && lines[i + 1].StartsWith( " " ) ) block += "\n" + lines[++i];
+			list.Add( block );
+		}
+		return list;
+	}
+
+	// what each `show path` of an object printed, in order ("" where it was not there)
+	static List<string> watch( string output, string name )
+	{
+		return output.Split( '\n' ).Where( l => l.StartsWith( name + " (" ) || l.StartsWith( "no active object: " ) ).Select( l => l.StartsWith( name ) ? l : "" ).ToList();
+	}
+
+	static int timer( string block )
+	{
+		int ones = int.Parse( Regex.Match( block, @"num_0 .*temi_num_(\d+)" ).Groups[1].Value );
+		int tens = int.Parse( Regex.Match( block, @"num_1 .*temi_num_(\d+)" ).Groups[1].Value );
+		return tens * 10 + ones;
+	}
+
+	static (int x, int y) pos( string block, string name )
+	{
+		Match m = Regex.Match( block, Regex.Escape( name ) + @" \((-?[\d.]+), (-?[\d.]+), " );
+		Assert.True( m.Success, name + " not shown" );
+		return ( (int)float.Parse( m.Groups[1].Value ), (int)float.Parse( m.Groups[2].Value ) );
+	}
+
+	// a stroke on a rabbit shown at local (x, y): touch its centre (+20 up), move by (dx, dy) in two steps, let go
+	static string stroke( (int x, int y) p, int dx, int dy )
+	{
+		int sx = p.x + 320, sy = p.y + 500;
+		return $"touch {sx} {sy}\ndrag {sx + dx / 2} {sy + dy / 2}\ndrag {sx + dx} {sy + dy}\nrelease\n";
+	}
+
+	static string label( string block, string name )
+	{
+		return Regex.Match( block, Regex.Escape( name ) + " \\(.*label:\"([^\"]*)\"" ).Groups[1].Value;
+	}
+
+	[Fact]
+	public void StageSelectListsUnlockedStagesThenLevelsAndBackCloses()
+	{
+		string folder = save( 100, (0, 0, 300, 2), (0, 1, 0, 3), (1, 0, 0, 3) );
+		GameRun run = play( kToSelect + "show " + kPos + "\nsend UIStgSelectButtonCallback Callback_Button_0\nwait 6\nshow " + kPos
+			+ "\nsend UICommonButtonCallback Callback_Back\nwait 6\nshow " + kPos + "\nsend UICommonButtonCallback Callback_Back\nwait 6\nshow UI select\n", folder );
+		List<string> s = shows( run.Output, "pos" );
+		Assert.Equal( 3, s.Count );
+		Assert.Contains( "\"Steamy Onsen\"", s[0] );
+		Assert.Contains( "\"Forest Onsen\"", s[0] );
+		Assert.DoesNotContain( "Snowy Onsen", s[0] );
+		Assert.Equal( 2, Regex.Matches( s[0], " new \\(" ).Count );	// both stages have an unplayed level
+		Assert.Contains( "label:\"Lv.1\"", s[1] );
+		Assert.Contains( "label:\"Lv.2\"", s[1] );
+		Assert.Contains( "label:\"B\"", s[1] );
+		Assert.Contains( "label:\"300\"", s[1] );
+		Assert.Contains( "label:\"-\"", s[1] );
+		Assert.Single( Regex.Matches( s[1], " new \\(" ) );			// only Lv.2 is unplayed
+		Assert.Contains( "\"Steamy Onsen\"", s[2] );
+		Assert.Contains( "no active object: UI select", run.Output );
+	}
+
+	[Fact]
+	public void LevelPanelStartsTheMainSceneWithThatStageAndLevel()
+	{
+		GameRun run = play( toRound( 1, 0 ) + "wait 3\nshow\n", saveStd(), debug: true );
+		Assert.Contains( "StageSelect SelectStage Type = STG_02 Level = Lv01", run.Output );
+		Assert.Contains( "MainGame SelectStage Type = STG_02 Level = Lv01", run.Output );
+		Assert.Contains( "\nUI stage2 (", run.Output );
+		Assert.Contains( "sound: bgm_001", run.Output );
+	}
+
+	[Fact]
+	public void RoundBringsRabbitsDownFromTheTopAndCountsDownTheStageTime()
+	{
+		GameRun run = play( toRound( 0, 0 ) + "wait 2\nshow " + kTime + "\nwait 6\nshow " + kUsa + "\nshow " + kTime + "\nwait 5\nshow " + kUsa + "\nshow " + kTime + "\n", saveStd() );
+		List<string> t = shows( run.Output, "time" );
+		Assert.Equal( 30, timer( t[0] ) );		// ParamStage.time of 1-1
+		Assert.Equal( timer( t[1] ) - 5, timer( t[2] ) );
+		List<string> u = shows( run.Output, "scroll_obj" );
+		var first = pos( u[0], "Usa_0" );
+		var later = pos( u[1], "Usa_0" );
+		Assert.InRange( first.y, 200, 400 );
+		Assert.Equal( first.x, later.x );
+		Assert.Equal( first.y - 100, later.y );	// -20 px/s (usa pattern)
+		Assert.Contains( "Usa_2 (", u[1] );
+	}
+
+	[Fact]
+	public void StrokesStripByAngleMissAgainstAndTheBubblePaysItsBonus()
+	{
+		string start = toRound( 0, 0 ) + "wait 8\n";
+		GameRun look = play( start + "show " + kUsa + "\n", saveStd() );
+		string u = shows( look.Output, "scroll_obj" )[0];
+		var a = pos( u, "Usa_0" );	// faces right
+		var b = pos( u, "Usa_1" );	// faces left
+		string strokes = stroke( a, 30, 40 ) + stroke( b, 60, 0 ) + stroke( b, -60, 0 ) + "wait 3\n";
+		GameRun run = play( start + strokes + "show " + kScore + "\n", saveStd(), debug: true );
+		Assert.Contains( "AddScore = 70\n", run.Output );		// Normal: 100 x lerp(0.5, 1.0, (54-30)/60)
+		Assert.Contains( "sound: se_031", run.Output );		// the stroke against the leave direction
+		Assert.Contains( "AddScore = 150\n", run.Output );		// Best: 100 x 1.5
+		Assert.Equal( "220", label( run.Output, "txt_num" ) );
+
+		// 220 >= B norma 200: the rank rises and a bubble comes up; tap it while it shows the bonus
+		string steps = string.Concat( Enumerable.Repeat( "wait 0.1\nshow UI maingame/07_camera/Anchor/Panel/ItemBubble_0/soap_icon\n", 30 ) );
+		List<string> icons = watch( play( start + strokes + steps, saveStd() ).Output, "soap_icon" );
+		Assert.Contains( "sound: se_014", run.Output );
+		int bonus = Enumerable.Range( 0, icons.Count - 1 ).First( i => icons[i].Contains( "soap_bonus" ) && icons[i + 1].Contains( "soap_bonus" ) );
+		GameRun tap = play( start + strokes + $"wait {( bonus + 1 ) * 0.1:0.0}\ntouch 320 480\nrelease\nwait 4\nshow {kScore}\n", saveStd() );
+		int score = int.Parse( label( tap.Output, "txt_num" ) );
+		Assert.InRange( score - 220, 60, 120 );			// 2 to 4 icons of bubbleBonusScore 30
+		Assert.Equal( 0, ( score - 220 ) % 30 );
+	}
+
+	[Fact]
+	public void LayeredRabbitLosesOneLayerAStroke()
+	{
+		string start = toRound( 0, 1 );	// 1-2 sends a three-layer rabbit (Usa_12) a little after 20 s
+		string steps = string.Concat( Enumerable.Repeat( "wait 1\nshow " + kUsa + "/Usa_12\n", 35 ) );
+		int seconds = watch( play( start + steps, saveStd() ).Output, "Usa_12" ).FindIndex( l => l != "" ) + 2;
+		Assert.True( seconds > 1 );
+		string at = start + $"wait {seconds}\n";
+		var p = pos( play( at + "show " + kUsa + "/Usa_12\n", saveStd() ).Output, "Usa_12" );
+		string layer = "wait 2\nshow UI maingame/03_camera/Anchor/Panel\n";
+		GameRun run = play( at + stroke( p, 60, 0 ) + layer + stroke( p, 60, 0 ) + layer + stroke( p, 60, 0 ) + layer, saveStd(), debug: true );
+		List<string> s = shows( run.Output, "Panel" );
+		Assert.Contains( "atugiHuku_12_2 (", s[0] );
+		Assert.DoesNotContain( "atugiHuku_12_3 (", s[0] );
+		Assert.Contains( "atugiHuku_12_1 (", s[1] );
+		Assert.DoesNotContain( "atugiHuku_12_2 (", s[1] );
+		Assert.DoesNotContain( "atugiHuku_12", s[2] );
+		// usaAtugiScore 60 a layer, atugiLastPoint 400 for the last
+		Assert.Equal( new[] { "60", "60", "400" }, Regex.Matches( run.Output, @"AddScore = (\d+)" ).Select( m => m.Groups[1].Value ).ToArray() );
+	}
+
+	[Fact]
+	public void TimeUpFinishesAndAClothedRabbitInTheOnsenIsGameOver()
+	{
+		GameRun time = play( toRound( 0, 0 ) + "wait 40\nshow " + kResult + "\n", saveStd() );
+		Assert.Contains( "sound: se_011", time.Output );
+		Assert.Equal( "100", label( time.Output, "txt_bonus_nomiss" ) );
+
+		GameRun over = play( toRound( 0, 1 ) + "wait 45\nshow " + kResult + "\n", saveStd() );
+		Assert.Contains( "sound: se_012", over.Output );
+		Assert.DoesNotContain( "sound: se_011", over.Output );
+		Assert.Equal( "0", label( over.Output, "txt_bonus_nomiss" ) );
+		Assert.Equal( "1-2", label( over.Output, "stagelevel" ) );
+	}
+
+	[Fact]
+	public void PauseStopsTheRoundAndResumeRetrySoundAndBackSelectWork()
+	{
+		string look = "show " + kTime + "\nshow " + kUsa + "/Usa_0\n";
+		GameRun run = play( toRound( 0, 0 ) + "wait 8\nsend MainGameButtonCallback Callback_Pause\nwait 1\n" + look + "wait 3\n" + look
+			+ "send UICommonButtonCallback Callback_Sound\nwait 1\nshow UI common/16_camera/Anchor/Panel/button\nsend UICommonButtonCallback Callback_Sound\nwait 1\n"
+			+ "send UICommonButtonCallback Callback_Resume\nwait 2\n" + look
+			+ "key Escape\nwait 1\nsend UICommonButtonCallback Callback_Retry\nwait 2\n" + look
+			+ "wait 3\nkey Escape\nwait 1\nsend UICommonButtonCallback Callback_BackSelect\nwait 8\nshow " + kPos + "\n", saveStd() );
+		List<string> t = shows( run.Output, "time" );
+		List<string> u = shows( run.Output, "Usa_0" );
+		Assert.Equal( timer( t[0] ), timer( t[1] ) );			// paused: the timer and the rabbits stand
+		Assert.Equal( pos( u[0], "Usa_0" ), pos( u[1], "Usa_0" ) );
+		Assert.Contains( "sprite:button_sound_off", run.Output );
+		Assert.Contains( "sound: se_001 0", run.Output );
+		Assert.True( timer( t[2] ) < timer( t[1] ) );			// resumed
+		Assert.True( pos( u[2], "Usa_0" ).y < pos( u[1], "Usa_0" ).y );
+		Assert.InRange( timer( t[3] ), 29, 30 );				// retried from the start
+		Assert.Contains( "\"Steamy Onsen\"", shows( run.Output, "pos" )[0] );	// back to the plaza with stage select open
+	}
+
+	[Fact]
+	public void ResultAddsBonusesPaysMoneyAndKeepsTheBest()
+	{
+		string start = toRound( 0, 0 ) + "wait 8\n";
+		string u = shows( play( start + "show " + kUsa + "\n", saveStd() ).Output, "scroll_obj" )[0];
+		string strokes = stroke( pos( u, "Usa_0" ), 60, 0 ) + stroke( pos( u, "Usa_1" ), -60, 0 );
+		GameRun run = play( start + strokes + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n", saveStd() );
+		string r = shows( run.Output, "result" )[0];
+		Assert.Equal( "300", label( r, "txt_bonus_score" ) );		// two Best strokes
+		Assert.Equal( "100", label( r, "txt_bonus_rank" ) );		// rank B
+		Assert.Equal( "100", label( r, "txt_bonus_nomiss" ) );
+		Assert.Equal( "500", label( r, "txt_bonus_totalscore" ) );
+		Assert.Equal( "50", label( r, "kakutoku_usa_1" ) );		// 500 x stgRate 0.1
+		Assert.Equal( "150", label( r, "total_usa_1" ) );
+		Assert.Contains( "sprite:result_B", r );
+		Assert.Equal( 150, run.Save().GetProperty( "money" ).GetInt32() );
+		var lv = run.Save().GetProperty( "aryStageData" )[0].GetProperty( "aryLevelData" )[0];
+		Assert.Equal( 500, lv.GetProperty( "score" ).GetInt32() );
+		Assert.Equal( 2, lv.GetProperty( "rank" ).GetInt32() );
+		Assert.InRange( timer( shows( run.Output, "time" )[0] ), 29, 30 );	// Retry
+
+		// a weaker round keeps the saved best; StgSel goes back to stage select
+		GameRun weak = play( toRound( 0, 0 ) + "wait 40\nsend UICommonButtonCallback Callback_BackSelect\nwait 8\nshow " + kPos + "\n",
+			save( 100, (0, 0, 1000, 0), (0, 1, 0, 3) ) );
+		var kept = weak.Save().GetProperty( "aryStageData" )[0].GetProperty( "aryLevelData" )[0];
+		Assert.Equal( 1000, kept.GetProperty( "score" ).GetInt32() );
+		Assert.Equal( 0, kept.GetProperty( "rank" ).GetInt32() );
+		Assert.Equal( 110, weak.Save().GetProperty( "money" ).GetInt32() );	// (0 + 0 + 100) x 0.1
+		Assert.Contains( "\"Steamy Onsen\"", shows( weak.Output, "pos" )[0] );
+	}
+
+	[Fact]
+	public void RankingLogsInThenSendsTheScoreSumsAndShowsTheBoard()
+	{
+		string folder = save( 100, (0, 0, 50, 3), (0, 1, 200, 2), (1, 0, 70, 3) );
+		GameRun run = play( kToSelect + "send UIStgSelectButtonCallback Callback_Ranking\nwait 1\nsend UIStgSelectButtonCallback Callback_Ranking\nwait 1\n"
+			+ "send UIStgSelectButtonCallback Callback_Button_0\nwait 6\nsend UIStgSelectButtonCallback Callback_Button_0\nwait 40\nsend UICommonButtonCallback Callback_Ranking\nwait 1\n", folder );
+		string o = run.Output;
+		int login = o.IndexOf( "pankia: PankiaLogin" );
+		int first = o.IndexOf( "pankia: PankiaLbSendScore 250 2" );
+		Assert.True( login >= 0 && first > login );
+		Assert.Contains( "pankia: PankiaLbSendScore 70 3", o );
+		Assert.Contains( "pankia: PankiaLbSendScore 320 6", o );
+		Assert.True( o.IndexOf( "pankia: PankiaLbShow" ) > first );
+		// from the result: 1-1 now holds 100 (no-miss bonus), sent at once as the player is logged in
+		Assert.True( o.IndexOf( "pankia: PankiaLbSendScore 300 2" ) > first );
+		Assert.Contains( "pankia: PankiaLbSendScore 370 6", o );
+		Assert.Equal( 2, Regex.Matches( o, "pankia: PankiaLbShow" ).Count );
+	}
+
+	[Fact]
+	public void StageParamsOfEveryStageAndLevelResolveToTheirFiles()
+	{
+		ResourcePath.SetResourcePath( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "AssetList.txt" ) ) );
+		for ( EStageType t = EStageType.STG_01; (int)t < 4; t++ ) {
+			for ( EStageLevel l = EStageLevel.Lv01; (int)l < 4; l++ ) {
+				string n = ( (int)t + 1 ) + "_" + ( (int)l + 1 );
+				Assert.Equal( "Param/stage/stage_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_Stage( t, l ) ) );
+				Assert.Equal( "Param/stage/usa_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaPattern( t, l ) ) );
+				Assert.Equal( "Param/stage/entry_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_EntryPattern( t, l ) ) );
+			}
+			Assert.Equal( "Param/stage/usa_cos_" + ( (int)t + 1 ), ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_StgUsaCos( t ) ) );
+		}
+		Assert.Equal( "Param/stage_common", ResourcePath.GetPathString( EResource.PARAM, 15u ) );
+		Assert.Equal( "Param/usa/usa_30", ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaParam( 30 ) ) );
+	}
+}
