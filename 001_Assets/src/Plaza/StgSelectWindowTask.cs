@@ -586,7 +586,7 @@ namespace StgSelect
 
 							// チュートリアルで、戻った時（この時点で）チュートリアルの次のステップが来ていたら次へ
 							if(m_director.IsTutorial() 
-							   && m_director.GetTutoStep() > ETutoStep.StgSel_AnnoPush_Back)
+							   && m_director.GetTutoStep() >= ETutoStep.StgSel_AnnoPush_Back)
 							{
 								m_director.SetTutoStep(ETutoStep.StgSel_AnnoPush_Back_Wait);
 							}
