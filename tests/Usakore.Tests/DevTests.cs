@@ -76,11 +76,6 @@ public class DevTests
 	// a data folder holding a save with 12345 money (hash dropped: a mismatch only logs)
 	static string RichSave()
 	{
-		GameRun first = GameRun.Start( "wait 5\npause\nquit\n" );
-		JsonNode save = JsonNode.Parse( first.Prefs()["RacAppSD"] );
-		save["Data"]["money"] = 12345;
-		var prefs = new JsonObject { ["RacAppSD"] = save.ToJsonString() };
-		File.WriteAllText( Path.Combine( first.DataFolder, "PlayerPrefs.json" ), prefs.ToJsonString() );
-		return first.DataFolder;
+		return GameRun.PreparedSave( data => data["money"] = 12345 );
 	}
 }

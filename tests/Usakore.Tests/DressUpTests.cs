@@ -216,9 +216,6 @@ public class DressUpTests
 
 	// ---------------------------------------------------------------- helpers
 
-	static readonly Lazy<string> s_freshPrefs = new Lazy<string>( () =>
-		File.ReadAllText( Path.Combine( GameRun.Start( "wait 5\npause\nquit\n" ).DataFolder, "PlayerPrefs.json" ) ) );
-
 	static int[] Huku( int id, bool isNew = false, int num = 1 ) { return new[] { 0, id, num, isNew ? 0 : 1 }; }
 	static int[] Acce( int id ) { return new[] { 1, id, 1, 1 }; }
 	static int[] Color( int id, bool isNew = false ) { return new[] { 2, id, 1, isNew ? 0 : 1 }; }
@@ -233,20 +230,14 @@ public class DressUpTests
 	// A data folder holding a save with the tutorial done, two rabbits and these items (category, id, num, state).
 	static string Prepare( int[][] items, Action<JsonNode> edit = null )
 	{
-		JsonNode prefs = JsonNode.Parse( s_freshPrefs.Value );
-		JsonNode save = JsonNode.Parse( (string)prefs["RacAppSD"] );
-		JsonNode data = save["Data"];
-		data["tutorialFinish"] = 1;
-		data["myUsakoreNum"] = 2;
-		for( int i = 0; i < items.Length; i++ ) {
-			data["aryGetItemData"][i] = new JsonObject { ["category"] = items[i][0], ["id"] = items[i][1], ["num"] = items[i][2], ["state"] = items[i][3] };
-		}
-		if( edit != null ) edit( data );
-		prefs["RacAppSD"] = save.ToJsonString();
-		prefs.AsObject().Remove( "RacAppSD_Hash" );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), prefs.ToJsonString() );
-		return folder;
+		return GameRun.PreparedSave( data => {
+			data["tutorialFinish"] = 1;
+			data["myUsakoreNum"] = 2;
+			for( int i = 0; i < items.Length; i++ ) {
+				data["aryGetItemData"][i] = new JsonObject { ["category"] = items[i][0], ["id"] = items[i][1], ["num"] = items[i][2], ["state"] = items[i][3] };
+			}
+			if( edit != null ) edit( data );
+		} );
 	}
 
 	// the blocks that `show <path>` printed for an object of that name (its line and the indented lines under it)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 public class GameRun
 {
@@ -35,6 +36,19 @@ public class GameRun
 			run.ExitCode = p.ExitCode;
 		}
 		return run;
+	}
+
+	static readonly Lazy<string> s_newSave = new Lazy<string>( () => Start( "wait 5\npause\nquit\n" ).Prefs()["RacAppSD"] );
+
+	// A new data folder holding the save a first run leaves, its SaveData (TemplateSaveData.Data) changed by `edit`
+	// (no hash: a mismatch only logs and the data is still used).
+	public static string PreparedSave( Action<JsonNode> edit )
+	{
+		JsonNode save = JsonNode.Parse( s_newSave.Value );
+		edit( save["Data"] );
+		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
+		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), new JsonObject { ["RacAppSD"] = save.ToJsonString() }.ToJsonString() );
+		return folder;
 	}
 
 	// PlayerPrefs as the game left them

@@ -16,30 +16,19 @@ public class GameTests
 	const string kScore = "UI maingame/07_camera/Anchor/Panel/usadoru/txt_num";
 	const string kResult = "UI maingame/08_camera/Anchor/Panel/result";
 
-	static readonly Lazy<string> s_basePrefs = new Lazy<string>( () => {
-		GameRun run = GameRun.Start( "wait 5\npause\nquit\n" );
-		return File.ReadAllText( Path.Combine( run.DataFolder, "PlayerPrefs.json" ) );
-	} );
-
 	// a data folder holding a save: tutorial finished, the given (stage, level, best score, best rank) unlocked
 	static string save( int money, params (int t, int l, int score, int rank)[] levels )
 	{
-		JsonObject prefs = JsonNode.Parse( s_basePrefs.Value ).AsObject();
-		JsonObject sd = JsonNode.Parse( (string)prefs["RacAppSD"] ).AsObject();
-		JsonNode data = sd["Data"];
-		data["tutorialFinish"] = 1;
-		data["money"] = money;
-		foreach ( var lv in levels ) {
-			JsonNode d = data["aryStageData"][lv.t]["aryLevelData"][lv.l];
-			d["canPlay"] = 1;
-			d["score"] = lv.score;
-			d["rank"] = lv.rank;
-		}
-		prefs["RacAppSD"] = sd.ToJsonString();
-		prefs.Remove( "RacAppSD_Hash" );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), prefs.ToJsonString() );
-		return folder;
+		return GameRun.PreparedSave( data => {
+			data["tutorialFinish"] = 1;
+			data["money"] = money;
+			foreach ( var lv in levels ) {
+				JsonNode d = data["aryStageData"][lv.t]["aryLevelData"][lv.l];
+				d["canPlay"] = 1;
+				d["score"] = lv.score;
+				d["rank"] = lv.rank;
+			}
+		} );
 	}
 
 	static string saveStd() { return save( 100, (0, 0, 0, 3), (0, 1, 0, 3), (1, 0, 0, 3) ); }

@@ -155,18 +155,14 @@ public class PlazaTests
 
 	// ---- helpers
 
-	static readonly Lazy<string> s_save = new Lazy<string>( () => GameRun.Start( "wait 5\npause\nquit\n" ).Prefs()["RacAppSD"] );
-
 	// A run from the title with a save whose tutorial is finished (2 rabbits), changed by `edit`.
 	static GameRun Start( string script, Action<JsonNode> edit = null )
 	{
-		JsonNode save = JsonNode.Parse( s_save.Value );
-		JsonNode data = save["Data"];
-		data["tutorialFinish"] = 1;
-		data["myUsakoreNum"] = 2;
-		edit?.Invoke( data );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), new JsonObject { ["RacAppSD"] = save.ToJsonString() }.ToJsonString() );
+		string folder = GameRun.PreparedSave( data => {
+			data["tutorialFinish"] = 1;
+			data["myUsakoreNum"] = 2;
+			edit?.Invoke( data );
+		} );
 		return GameRun.Start( script, folder );
 	}
 

@@ -16,24 +16,14 @@ public class SnsTests
 		+ "send UICommonButtonCallback Callback_Gatya_AddCoin\nwait 3\n";
 	const string kYes = "send UICommonButtonCallback Callback_Yes\nwait 3\n";
 
-	// The save a first run leaves (made once).
-	static readonly Lazy<string> s_newSave = new Lazy<string>( () =>
-		File.ReadAllText( Path.Combine( GameRun.Start( "wait 5\npause\nquit\n" ).DataFolder, "PlayerPrefs.json" ) ) );
-
 	// A data folder holding a save whose tutorial is finished and stage 1-1 is playable, with these SaveData fields set.
 	static string FinishedSave( params (string name, int value)[] fields )
 	{
-		JsonObject prefs = JsonNode.Parse( s_newSave.Value ).AsObject();
-		JsonNode save = JsonNode.Parse( (string)prefs["RacAppSD"] );
-		JsonNode data = save["Data"];
-		data["tutorialFinish"] = 1;
-		data["aryStageData"][0]["aryLevelData"][0]["canPlay"] = 1;
-		foreach ( var f in fields ) data[f.name] = f.value;
-		prefs["RacAppSD"] = save.ToJsonString();
-		prefs.Remove( "RacAppSD_Hash" );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), prefs.ToJsonString() );
-		return folder;
+		return GameRun.PreparedSave( data => {
+			data["tutorialFinish"] = 1;
+			data["aryStageData"][0]["aryLevelData"][0]["canPlay"] = 1;
+			foreach ( var f in fields ) data[f.name] = f.value;
+		} );
 	}
 
 	static GameRun Play( string script, params (string, int)[] fields )

@@ -74,7 +74,7 @@ public class TutorialTests
 	[Fact]
 	public void TheFirstVisitResetsMoneyLevelItemsAndRabbitZerosClothes()
 	{
-		GameRun run = GameRun.Start( kEnter + "pause\nquit\n", Prepared( d => {
+		GameRun run = GameRun.Start( kEnter + "pause\nquit\n", GameRun.PreparedSave( d => {
 			d["money"] = 5000; d["level"] = 3; d["exp"] = 70; d["myUsakoreNum"] = 2;
 			d["aryGetItemData"][1] = new JsonObject { ["category"] = 0, ["id"] = 6, ["num"] = 2, ["state"] = 1 };
 			d["aryGetItemData"][2] = new JsonObject { ["category"] = 1, ["id"] = 2, ["num"] = 1, ["state"] = 1 };
@@ -129,18 +129,6 @@ public class TutorialTests
 	}
 
 	//------------------------------------------------------------ helpers
-	static readonly Lazy<string> s_save = new Lazy<string>( () => GameRun.Start( "wait 5\npause\nquit\n" ).Prefs()["RacAppSD"] );
-
-	// a data folder with a new game's save (tutorial not finished), changed by edit
-	static string Prepared( Action<JsonNode> edit )
-	{
-		JsonNode save = JsonNode.Parse( s_save.Value );
-		edit( save["Data"] );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), new JsonObject { ["RacAppSD"] = save.ToJsonString() }.ToJsonString() );
-		return folder;
-	}
-
 	// each text found after the one before it
 	static void InOrder( string output, params string[] texts )
 	{
