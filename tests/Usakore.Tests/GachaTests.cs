@@ -115,9 +115,9 @@ public class GachaTests
 		Shop.ShopWindowTask shop = ShopOn( EGatyaType.A, new SaveData() );
 		PlazaParamManager param = PlazaDirector.GetParamManager();
 		for( EGatyaType type = EGatyaType.A; type < EGatyaType.Max; type++ ) {
-			((Shop.GatyaList)Get( shop, "m_gatya" )).m_nowGatyaIndex = (int)type;
+			((Shop.GatyaList)Reflect.Get( shop, "m_gatya" )).m_nowGatyaIndex = (int)type;
 			UnityEngine.Random.seed = 7;
-			ItemData[] draws = (ItemData[])Call( shop, "createGatyaGetItemData", 4000 );
+			ItemData[] draws = (ItemData[])Reflect.Call( shop, "createGatyaGetItemData", 4000 );
 			ParamGatya gatya = param.getGatyaParam( type );
 			for( int r = 1; r <= 5; r++ ) {
 				double share = draws.Count( i => i.rarity == r ) / 4000.0;
@@ -140,8 +140,8 @@ public class GachaTests
 		data.coinNum = 2;
 		Shop.ShopWindowTask shop = ShopOn( EGatyaType.A, data );
 
-		Assert.Null( Call( shop, "useMoneyGatya", 500, 5 ) );
-		Assert.Null( Call( shop, "useCoinGatya", 3, 1 ) );
+		Assert.Null( Reflect.Call( shop, "useMoneyGatya", 500, 5 ) );
+		Assert.Null( Reflect.Call( shop, "useCoinGatya", 3, 1 ) );
 		Assert.Equal( 499, data.money );
 		Assert.Equal( 2, data.coinNum );
 		Assert.Equal( 0, data.aryGetItemData[1].num );
@@ -153,7 +153,7 @@ public class GachaTests
 	{
 		Shop.ShopWindowTask shop = ShopOn( EGatyaType.A, new SaveData() );
 		PlazaDirector plaza = PlazaDirector.GetInstance();
-		CoreGameManager core = (CoreGameManager)Get( shop, "m_coreMgr" );
+		CoreGameManager core = (CoreGameManager)Reflect.Get( shop, "m_coreMgr" );
 		int id;
 
 		Assert.True( plaza.IsPresent( EPresentCondition.TotalItemNum, 3, out id ) );
@@ -216,45 +216,29 @@ public class GachaTests
 	static Shop.ShopWindowTask ShopOn( EGatyaType type, SaveData data )
 	{
 		PlazaParamManager param = new PlazaParamManager();
-		Set( param, "m_aryHukuParam", Param<ParamHuku>( "huku" ) );
-		Set( param, "m_aryAcceParam", Param<ParamAcce>( "acce" ) );
-		Set( param, "m_aryParamGatya", Param<ParamGatya>( "gatya" ) );
-		var tables = (Dictionary<int, ParamGatyaItem[]>)Get( param, "m_gatyaItemDic" );
+		Reflect.Set( param, "m_aryHukuParam", Param<ParamHuku>( "huku" ) );
+		Reflect.Set( param, "m_aryAcceParam", Param<ParamAcce>( "acce" ) );
+		Reflect.Set( param, "m_aryParamGatya", Param<ParamGatya>( "gatya" ) );
+		var tables = (Dictionary<int, ParamGatyaItem[]>)Reflect.Get( param, "m_gatyaItemDic" );
 		foreach( ParamGatya gatya in Param<ParamGatya>( "gatya" ) ) {
 			tables[gatya.gatyaTblID] = GatyaTable( "abcd"[gatya.gatyaTblID].ToString() );
 		}
-		Set( param, "m_presentParamTbl", new[] { Param<PresentParam>( "present_item_num" ), Param<PresentParam>( "present_gatya_comp" ), Param<PresentParam>( "present_post_sns" ) } );
+		Reflect.Set( param, "m_presentParamTbl", new[] { Param<PresentParam>( "present_item_num" ), Param<PresentParam>( "present_gatya_comp" ), Param<PresentParam>( "present_post_sns" ) } );
 
 		TemplateSaveData save = new TemplateSaveData();
 		save.Data = data;
 		CoreGameManager core = new CoreGameManager( save );
 		PlazaDirector plaza = (PlazaDirector)RuntimeHelpers.GetUninitializedObject( typeof( PlazaDirector ) );
-		Set( plaza, "m_paramMgr", param );
-		Set( plaza, "m_CoreGameManager", core );
+		Reflect.Set( plaza, "m_paramMgr", param );
+		Reflect.Set( plaza, "m_CoreGameManager", core );
 		typeof( PlazaDirector ).GetField( "s_m_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, plaza );
 
 		Shop.GatyaList list = new Shop.GatyaList();
-		Set( list, "m_openGatyaTbl", new[] { EGatyaType.A, EGatyaType.B, EGatyaType.C, EGatyaType.D } );
+		Reflect.Set( list, "m_openGatyaTbl", new[] { EGatyaType.A, EGatyaType.B, EGatyaType.C, EGatyaType.D } );
 		list.m_nowGatyaIndex = (int)type;
 		Shop.ShopWindowTask shop = new Shop.ShopWindowTask();
-		Set( shop, "m_coreMgr", core );
-		Set( shop, "m_gatya", list );
+		Reflect.Set( shop, "m_coreMgr", core );
+		Reflect.Set( shop, "m_gatya", list );
 		return shop;
-	}
-
-	static FieldInfo Field( Type type, string name )
-	{
-		for( ; type != null; type = type.BaseType ) {
-			FieldInfo f = type.GetField( name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance );
-			if( f != null ) return f;
-		}
-		throw new MissingFieldException( name );
-	}
-
-	static void Set( object o, string name, object value ) { Field( o.GetType(), name ).SetValue( o, value ); }
-	static object Get( object o, string name ) { return Field( o.GetType(), name ).GetValue( o ); }
-	static object Call( object o, string name, params object[] args )
-	{
-		return o.GetType().GetMethod( name, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( o, args );
 	}
 }

@@ -105,10 +105,10 @@ public class TutorialTests
 		PlazaObjMenuButton menu = new PlazaObjMenuButton();
 		menu.Init();
 		PlazaDirector pd = (PlazaDirector)RuntimeHelpers.GetUninitializedObject( typeof( PlazaDirector ) );
-		Set( pd, "m_menuBtn", menu );
-		Set( pd, "m_CoreGameManager", core );
-		Set( pd, "m_aryGuide", new[] { new GameObject( "hand" ), new GameObject( "arrow" ) } );
-		GameObject[] parts = (GameObject[])Get( menu, "m_aryParts" );
+		Reflect.Set( pd, "m_menuBtn", menu );
+		Reflect.Set( pd, "m_CoreGameManager", core );
+		Reflect.Set( pd, "m_aryGuide", new[] { new GameObject( "hand" ), new GameObject( "arrow" ) } );
+		GameObject[] parts = (GameObject[])Reflect.Get( menu, "m_aryParts" );
 		Func<PlazaObjMenuButton.eParts[]> open = () => Enumerable.Range( 0, parts.Length ).Where( i => parts[i].collider.enabled ).Select( i => (PlazaObjMenuButton.eParts)i ).ToArray();
 
 		var steps = new (ETutoStep step, PlazaObjMenuButton.eParts part)[] {
@@ -118,12 +118,12 @@ public class TutorialTests
 		};
 		foreach( var s in steps ) {
 			pd.SetMenuBtnTouchFlg( false );
-			Call( pd, "changeTutoStep", s.step );
+			Reflect.Call( pd, "changeTutoStep", s.step );
 			Assert.Equal( new[] { s.part }, open() );
 			Assert.Equal( s.step, core.GetTutoStep() );
 		}
 		pd.SetMenuBtnTouchFlg( true );
-		Call( pd, "changeTutoStep", ETutoStep.StgSel_AnnoPush_Back );
+		Reflect.Call( pd, "changeTutoStep", ETutoStep.StgSel_AnnoPush_Back );
 		Assert.Equal( new[] { PlazaObjMenuButton.eParts.Back }, open() );
 		core.SetTutoStep( ETutoStep.None );
 	}
@@ -138,21 +138,5 @@ public class TutorialTests
 			Assert.True( i >= 0, "not found after the previous step: " + t );
 			at = i + t.Length;
 		}
-	}
-
-	static FieldInfo Field( Type type, string name )
-	{
-		for( ; type != null; type = type.BaseType ) {
-			FieldInfo f = type.GetField( name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance );
-			if( f != null ) return f;
-		}
-		throw new MissingFieldException( name );
-	}
-
-	static void Set( object o, string name, object value ) { Field( o.GetType(), name ).SetValue( o, value ); }
-	static object Get( object o, string name ) { return Field( o.GetType(), name ).GetValue( o ); }
-	static void Call( object o, string name, params object[] args )
-	{
-		o.GetType().GetMethod( name, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( o, args );
 	}
 }
