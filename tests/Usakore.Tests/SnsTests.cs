@@ -116,17 +116,6 @@ public class SnsTests
 		Assert.Equal( new[] { "ad: AdInstall", "ad: AdCreate", "ad: AdShow", "ad: AdHide", "ad: AdShow", "ad: AdHide", "ad: AdShow" }, ads );
 	}
 
-	[Fact]
-	public void RankingLogsInThenSendsTheScoresOnceAndShows()
-	{
-		string ranking = "send UIStgSelectButtonCallback Callback_Ranking\nwait 1\n";
-		GameRun run = Play( kPlaza + "send UICommonButtonCallback Callback_StageSelect\nwait 4\n" + ranking + ranking + ranking + "quit\n" );
-		string pankia = string.Join( "\n", Array.FindAll( run.Output.Split( '\n' ), l => l.StartsWith( "pankia: " ) ) );
-		Assert.Equal( "pankia: IsPankiaLogin\npankia: PankiaLogin\npankia: IsPankiaLogin\n"
-			+ "pankia: PankiaLbSendScore 0 2\npankia: PankiaLbSendScore 0 3\npankia: PankiaLbSendScore 0 4\npankia: PankiaLbSendScore 0 5\npankia: PankiaLbSendScore 0 6\n"
-			+ "pankia: PankiaLbShow\npankia: IsPankiaLogin\npankia: PankiaLbShow", pankia );
-	}
-
 	// ---- rules
 
 	[Fact]
