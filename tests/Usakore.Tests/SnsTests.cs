@@ -4,8 +4,8 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Issue 8: the plaza's camera photo (save, post), the coin list's posts/follows/likes, the result tweet, ads and the
-// ranking, over the Java-side stand-ins answering as a user who accepts.
+// Issue 8: the plaza's camera photo (save, post), the coin list's posts/follows/likes, the result tweet and ads,
+// over the Java-side stand-ins answering as a user who accepts (the ranking is in GameTests).
 // Its rule tests share the game's static state in this process: one collection runs them one at a time.
 [Collection( "game in this process" )]
 public class SnsTests
