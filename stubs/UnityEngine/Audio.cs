@@ -20,7 +20,8 @@ namespace UnityEngine
 		bool m_playing;
 		float m_time;
 
-		public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
+		// As in Unity, another clip stops the source.
+		public AudioClip clip { get { return m_clip; } set { if (value != m_clip) Stop(); m_clip = value; } }
 		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
 		public float pitch { get { return m_pitch; } set { m_pitch = value; } }
 		public bool loop { get { return m_loop; } set { m_loop = value; } }

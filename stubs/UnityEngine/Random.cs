@@ -1,13 +1,12 @@
-// Stand-in for UnityEngine.Random (Unity 4 engine, not available here): xorshift128 generator with a fixed start seed, so runs repeat.
+// Stand-in for UnityEngine.Random (Unity 4 engine, not available here): xorshift128 generator, seeded anew at each launch as in Unity.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		const int kStartSeed = 12345;
 		static int s_seed;
 		static uint s_x, s_y, s_z, s_w;
 
-		static Random() { seed = kStartSeed; }
+		static Random() { seed = System.Random.Shared.Next(); }
 
 		// Setting the seed restarts the sequence.
 		public static int seed

@@ -32,12 +32,12 @@ public class GachaTests
 		Assert.Contains( "label:\"Fluffy Gacha\"", view[0] );
 		Assert.Contains( "label:\"10%\"", view[0] );
 		Assert.DoesNotContain( "new (", view[0] );
-		Assert.Contains( "gacya (0, 0, 0) anim:gacya_next", view[1] );
+		Assert.Contains( "gacya (0, 0, 0) anim:gacya_prev", view[1] );
 		Assert.Contains( "label:\"Sparkle Gacha\"", view[2] );
 		Assert.Contains( "new (", view[2] );
 		Assert.Contains( "label:\"200 Usadoru\"", view[2] );
 		Assert.Contains( "label:\"Coin Gacha\"", view[3] );
-		Assert.Contains( "gacya (0, 0, 0) anim:gacya_prev", view[4] );
+		Assert.Contains( "gacya (0, 0, 0) anim:gacya_next", view[4] );
 		Assert.Contains( "no active object: UI gacya", run.Output );
 		Assert.Contains( "label:\"Coin Gacha\"", view[5] );
 		Assert.DoesNotContain( "exception:", run.Output );

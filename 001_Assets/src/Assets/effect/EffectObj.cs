@@ -225,7 +225,7 @@ public class EffectObj : MonoBehaviour {
 	 */
 	public bool IsPlaying(){
 
-		if( m_aPartcleSystem.Length > 0 ){
+		if( m_aPartcleSystem != null && m_aPartcleSystem.Length > 0 ){
 			// 再生が終わったかチェック
 			foreach( ParticleSystem particle in m_aPartcleSystem ){
 				if( particle.isPlaying ){

@@ -1463,6 +1463,7 @@ public class PlazaDirector : DirectorBase
         if (prm.addMoney > 0) {
             m_presentInitData.panelType = PresentWindowTask.ePanleType.Face;
             m_CoreGameManager.AddMoney(prm.addMoney);
+            this.SetMoney(m_CoreGameManager.GetMoney());
         }
         if (prm.addCoin > 0) {
             m_presentInitData.panelType = PresentWindowTask.ePanleType.Coin;

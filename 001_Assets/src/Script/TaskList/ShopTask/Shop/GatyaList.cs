@@ -44,8 +44,8 @@ namespace Shop{
 		private EGatyaType[] m_openGatyaTbl;
 
 		private string[] kAnimNameTbl = new string[]{
-			"gacya_next",
 			"gacya_prev",
+			"gacya_next",
 			"gacyaname_in",
 			"gacyaname_out",
 		};
