@@ -13,7 +13,18 @@ public class GameRun
 	public int ExitCode;
 	public string DataFolder;
 
+	Process m_process;
+	System.Threading.Tasks.Task<string> m_errors;
+
 	public static GameRun Start( string script, string dataFolder = null, string language = "English", bool debug = false, string scene = null )
+	{
+		GameRun run = Open( dataFolder, language, debug, scene );
+		run.m_process.StandardInput.Write( script );
+		return run.Quit();
+	}
+
+	// A run that waits for each Send, so that a test can read the screen before it acts.
+	public static GameRun Open( string dataFolder = null, string language = "English", bool debug = false, string scene = null )
 	{
 		GameRun run = new GameRun();
 		run.DataFolder = dataFolder ?? Directory.CreateTempSubdirectory( "usakore" ).FullName;
@@ -26,16 +37,31 @@ public class GameRun
 		info.Environment["USAKORE_DATA"] = run.DataFolder;
 		info.Environment["USAKORE_LANGUAGE"] = language;
 		info.Environment["USAKORE_DEBUG"] = debug ? "1" : "0";
-		using ( Process p = Process.Start( info ) )
-		{
-			var err = p.StandardError.ReadToEndAsync();
-			p.StandardInput.Write( script );
-			p.StandardInput.Close();
-			run.Output = p.StandardOutput.ReadToEnd() + err.Result;
-			p.WaitForExit();
-			run.ExitCode = p.ExitCode;
-		}
+		run.m_process = Process.Start( info );
+		run.m_errors = run.m_process.StandardError.ReadToEndAsync();
 		return run;
+	}
+
+	// Runs the commands and answers what the game printed for them (up to the `show` of an object that is not there).
+	public string Send( string script )
+	{
+		m_process.StandardInput.Write( script + "show sync\n" );
+		m_process.StandardInput.Flush();
+		string printed = "", line;
+		while ( ( line = m_process.StandardOutput.ReadLine() ) != null && line != "no active object: sync" ) printed += line + "\n";
+		Output += printed;
+		return printed;
+	}
+
+	// The end of input ends the run.
+	public GameRun Quit()
+	{
+		m_process.StandardInput.Close();
+		Output += m_process.StandardOutput.ReadToEnd() + m_errors.Result;
+		m_process.WaitForExit();
+		ExitCode = m_process.ExitCode;
+		m_process.Dispose();
+		return this;
 	}
 
 	static readonly Lazy<string> s_newSave = new Lazy<string>( () => Start( "wait 5\npause\nquit\n" ).Prefs()["RacAppSD"] );
