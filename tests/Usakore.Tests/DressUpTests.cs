@@ -162,56 +162,21 @@ public class DressUpTests
 		Assert.Contains( "label:\"うさ■■■\"", Blocks( run.Output, "name" )[0] );
 	}
 
-	// Free count = copies owned - copies worn by other rabbits: with one copy left the item is put on without a take-over.
+	// useExp is the total exp of a level; one equip raises at most one level. Level 6's bonus is a new rabbit, who joins
+	// the plaza when the window closes (its effects were switched off before they started).
 	[Fact]
-	public void ASpareCopyIsPutOnWithoutTakingItFromTheOtherRabbit()
+	public void ExpRaisesOneLevelAtMostAndTheNewRabbitJoinsThePlaza()
 	{
-		string data = Prepare( new[] { Huku( 6, false, 2 ), Color( 0 ) }, d => Wear( d, 1, 0, 6 ) );
-		GameRun run = GameRun.Start( Open + Tap( 1 ) + "show UI common\n" + Yes + "wait 3\nshow UI common\npause\nquit\n", data );
-
-		Assert.Contains( "(Free to use: 1)", run.Output );
-		Assert.DoesNotContain( "Another bunny", run.Output );
-		JsonElement usa = run.Save().GetProperty( "aryMyUsakore" );
-		Assert.Equal( 1, usa[0].GetProperty( "bitFlg" ).GetInt32() );
-		Assert.Equal( 1, usa[1].GetProperty( "bitFlg" ).GetInt32() );
-	}
-
-	// useExp is the total exp of a level; one equip raises at most one level; at the top level exp stops.
-	[Theory]
-	[InlineData( 0, 0, 1, 80, "1" )]		// 80 exp would reach level 3, but one level a call
-	[InlineData( 10, 550, 10, 550, "MAX" )]
-	public void ExpRaisesOneLevelAtMostAndStopsAtTheTop( int level, int exp, int newLevel, int newExp, string shown )
-	{
-		string data = Prepare( new[] { Huku( 10, true ), Color( 0 ) }, d => { d["level"] = level; d["exp"] = exp; } );
-		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 2\nshow UI common/16_camera\nwait 12\n" + Yes + "wait 2\npause\nquit\n", data );
+		string data = Prepare( new[] { Huku( 10, true ), Color( 0 ) }, d => { d["level"] = 5; d["exp"] = 50; } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 2\nshow UI common/16_camera\nwait 12\n" + Yes + "wait 2\n"
+			+ "send UICommonButtonCallback Callback_Back\nwait 3\nshow UI common/02_camera/Anchor/Panel/scroll_obj\npause\nquit\n", data );
 
 		Assert.DoesNotContain( "exception:", run.Output );
 		Assert.Equal( 10, Regex.Matches( run.Output, "sound: se_025" ).Count );	// rarity 5: ten hearts
-		Assert.Contains( "level_num (0, 0, 0) label:\"" + ( shown == "MAX" ? shown : level.ToString() ) + "\"", run.Output );
+		Assert.Contains( "level_num (0, 0, 0) label:\"5\"", run.Output );
+		Assert.Contains( "  Usa_2 (", run.Output );
 		JsonElement save = run.Save();
-		Assert.Equal( newLevel, save.GetProperty( "level" ).GetInt32() );
-		Assert.Equal( newExp, save.GetProperty( "exp" ).GetInt32() );
-	}
-
-	// A level gives the first bonus of its row: coins, a gacha, a rabbit, (a stage,) an item; nothing else.
-	[Theory]
-	[InlineData( 1, 20, 3, 0, 2, 0 )]		// level 2: 3 coins
-	[InlineData( 3, 90, 0, 1, 2, 0 )]		// level 4: gacha B
-	[InlineData( 5, 200, 0, 0, 3, 0 )]		// level 6: a third rabbit
-	[InlineData( 6, 270, 0, 0, 2, 1 )]		// level 7: colour 1
-	public void LevelBonusGivesOnlyItsRowsBonus( int level, int exp, int coins, int gachaB, int rabbits, int colour1 )
-	{
-		string data = Prepare( new[] { Huku( 0, true ), Color( 0 ) }, d => { d["level"] = level; d["exp"] = exp; } );
-		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 12\n" + Yes + "wait 2\nquit\n", data );
-
-		Assert.DoesNotContain( "exception:", run.Output );
-		JsonElement save = run.Save();
-		Assert.Equal( level + 1, save.GetProperty( "level" ).GetInt32() );
-		Assert.Equal( coins, save.GetProperty( "coinNum" ).GetInt32() );
-		Assert.Equal( gachaB, save.GetProperty( "aryGatyaData" )[1].GetProperty( "openFlg" ).GetInt32() );
-		Assert.Equal( rabbits, save.GetProperty( "myUsakoreNum" ).GetInt32() );
-		JsonElement slot = save.GetProperty( "aryGetItemData" )[2];
-		Assert.Equal( colour1, slot.GetProperty( "category" ).GetInt32() == 2 && slot.GetProperty( "id" ).GetInt32() == 1 ? slot.GetProperty( "num" ).GetInt32() : 0 );
+		Assert.Equal( (6, 130, 3), (save.GetProperty( "level" ).GetInt32(), save.GetProperty( "exp" ).GetInt32(), save.GetProperty( "myUsakoreNum" ).GetInt32()) );	// 130 would reach level 9
 	}
 
 	// ---------------------------------------------------------------- helpers

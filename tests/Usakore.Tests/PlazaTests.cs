@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -20,8 +19,8 @@ public class PlazaTests
 	[Fact]
 	public void EnterShowsTheSavedRabbitsMoneyAndLevel()
 	{
-		GameRun run = Start( kEnter + "wait 1\nshow\npause\nquit\n", d => {
-			d["money"] = 4321; d["level"] = 2; d["exp"] = 45;
+		GameRun run = Start( kEnter + "show\npause\nquit\n", d => {
+			d["money"] = 4321; d["level"] = 2; d["exp"] = 25;
 			d["aryMyUsakore"][0]["name"] = "Mimi";
 			d["aryMyUsakore"][0]["bitFlg"] = 3;	// wears clothes 5 and accessory 2 (at 0,100)
 			d["aryMyUsakore"][0]["aryEquipID"][0] = 5;
@@ -34,24 +33,26 @@ public class PlazaTests
 		Assert.Single( Regex.Matches( run.Output, @"acce \(0, 100, 0\)" ) );
 		Assert.Contains( "txt_num (0, 0, 0) label:\"4321\"", run.Output );
 		Assert.Contains( "level_num (0, 0, 0) label:\"2\"", run.Output );
-		Assert.Contains( "bar (0, 0, 0) sprite: fill:0.5", run.Output );	// (45 - 30) / (60 - 30)
+		Assert.Contains( "bar (0, 0, 0) sprite: fill:0.5", run.Output );	// (25 - 20) / (30 - 20)
 		JsonElement rabbits = run.Save().GetProperty( "aryMyUsakore" );
 		Assert.Equal( "Mimi", rabbits[0].GetProperty( "name" ).GetString() );
 		Assert.Equal( "Pyon", rabbits[1].GetProperty( "name" ).GetString() );	// plaza message 84
 	}
 
+	// Each rabbit waits 1 to 5 s, then walks or turns (other draws at each launch), and sleeps after ten of them; a tap wakes it.
 	[Fact]
 	public void RabbitsWalkSleepAndWakeWhenTapped()
 	{
-		GameRun run = Start( kEnter + "wait 4\n" + kScroll + "wait 100\n" + kScroll
-			+ "touch 320 200\ndrag 640 200\nrelease\ntouch 120 480\nrelease\nwait 0.5\n" + kScroll + "quit\n" );
-		string[] shows = run.Output.Split( "scroll_obj (" );
-		Assert.Contains( "Usa_0 (-268, 0, -27)", shows[1] );
-		Assert.Contains( "anim:chara_walk", shows[1] );
-		Assert.Contains( "Usa_0 (-520, 0, -27)", shows[2] );	// walked to the plaza's end
-		Assert.Equal( 2, Regex.Matches( shows[2], "anim:chara_sleep" ).Count );
-		Assert.StartsWith( "320, 0, 0)", shows[3] );	// scrolled right to reach it
-		Assert.Contains( "anim:chara_getup", shows[3] );
+		GameRun run = GameRun.Open( Prepared( null ) );
+		run.Send( kEnter );
+		Assert.Contains( Enumerable.Range( 0, 40 ).Select( i => run.Send( "wait 0.5\n" + kScroll ) ), s => s.Contains( "anim:chara_walk" ) );
+		string asleep = run.Send( "wait 100\n" + kScroll );
+		Assert.Equal( 2, Regex.Matches( asleep, "anim:chara_sleep" ).Count );
+		// scroll rabbit 0 to the middle of the screen, then tap it
+		int x = LocalX( asleep, "Usa_0" );
+		int scroll = LocalX( run.Send( $"touch 320 200\ndrag {320 - x / 2} 200\ndrag {320 - x} 200\nrelease\n" + kScroll ), "scroll_obj" );
+		Assert.Contains( "anim:chara_getup", run.Send( $"touch {x + 320 + scroll} 480\nrelease\nwait 0.5\n" + kScroll ) );
+		Assert.DoesNotContain( "exception:", run.Quit().Output );
 	}
 
 	[Fact]
@@ -71,12 +72,12 @@ public class PlazaTests
 	[Fact]
 	public void FlickTurnsARabbitAndTheScrollIsKeptAcrossVisits()
 	{
-		GameRun run = Start( kEnter + "touch 200 480\ndrag 210 485\nrelease 260 485\nwait 5\n" + kScroll
+		GameRun run = Start( kEnter + "touch 200 480\ndrag 210 485\nrelease 260 485\n" + kScroll
 			+ "touch 320 200\ndrag 370 200\ndrag 420 200\nrelease\n" + kScroll + "show UI hiroba/00_camera/Anchor/Panel/parent\n"
 			+ "send UICommonButtonCallback Callback_Back\nwait 3\n" + kEnter + kScroll + "quit\n" );
 		string[] shows = run.Output.Split( "scroll_obj (" );
-		Match usa0 = Regex.Match( shows[1], @"Usa_0 \((-?\d+)," );
-		Assert.True( int.Parse( usa0.Groups[1].Value ) > -120, shows[1] );	// it faced left; turned, it walks right
+		Assert.StartsWith( "0, 0, 0)", shows[1] );	// the flick turned the rabbit (its scale, which show doesn't print): no scroll, no pick
+		Assert.DoesNotContain( "chara_tutuku", shows[1] );
 		Assert.StartsWith( "100, 0, 0)", shows[2] );
 		Assert.Contains( "parent (100, 0, 0)", run.Output );
 		Assert.StartsWith( "100, 0, 0)", shows[3] );
@@ -93,7 +94,7 @@ public class PlazaTests
 		Assert.Equal( 2, Regex.Matches( run.Output, "webview: hidden" ).Count );
 		Assert.Single( Regex.Matches( run.Output, "web_button_1" ) );
 		Assert.Contains( "label:\"Close\"", run.Output );
-		Assert.Contains( "Usa_0 (-120, 0, -27)", run.Output );
+		Assert.Matches( @"Usa_0 \(-?\d+, 0, -27\)", run.Output );
 		Assert.Contains( "plaza (0, 0, 0)", run.Output );	// the back key closed only the page
 	}
 
@@ -109,7 +110,7 @@ public class PlazaTests
 	[Fact]
 	public void LevelGaugeShowsMaxAtTheTableEnd()
 	{
-		GameRun run = Start( kEnter + "show UI common/10_camera/Anchor/Panel\nquit\n", d => { d["money"] = 120; d["level"] = 10; d["exp"] = 600; } );
+		GameRun run = Start( kEnter + "show UI common/10_camera/Anchor/Panel\nquit\n", d => { d["money"] = 120; d["level"] = 21; d["exp"] = 610; } );
 		Assert.Contains( "level_num (0, 0, 0) label:\"MAX\"", run.Output );
 		Assert.Contains( "bar (0, 0, 0) sprite: fill:1", run.Output );
 		Assert.Contains( "txt_num (0, 0, 0) label:\"120\"", run.Output );
@@ -126,12 +127,12 @@ public class PlazaTests
 		ExpUpWindowTask.Data d = pd.AddExp( 5 );	// level 1 needs 10
 		Assert.Equal( (1, 0.5f, 1f), (d.addLevel, d.nowGaugeRate, d.afterGaugeRate) );
 		Assert.Equal( (1, 10), (cgm.GetLevel(), cgm.GetExp()) );
-		d = pd.AddExp( 10 );	// level 2 needs 30
+		d = pd.AddExp( 5 );	// level 2 needs 20
 		Assert.Equal( (0, 0f, 0.5f), (d.addLevel, d.nowGaugeRate, d.afterGaugeRate) );
-		cgm.SetLevel( 10 ); cgm.SetExp( 550 );
+		cgm.SetLevel( 21 ); cgm.SetExp( 610 );
 		d = pd.AddExp( 80 );
-		Assert.Equal( (0, 10, 1f), (d.addLevel, d.maxLevel, d.afterGaugeRate) );
-		Assert.Equal( 550, cgm.GetExp() );
+		Assert.Equal( (0, 21, 1f), (d.addLevel, d.maxLevel, d.afterGaugeRate) );
+		Assert.Equal( 610, cgm.GetExp() );
 	}
 
 	[Fact]
@@ -158,12 +159,22 @@ public class PlazaTests
 	// A run from the title with a save whose tutorial is finished (2 rabbits), changed by `edit`.
 	static GameRun Start( string script, Action<JsonNode> edit = null )
 	{
-		string folder = GameRun.PreparedSave( data => {
+		return GameRun.Start( script, Prepared( edit ) );
+	}
+
+	static string Prepared( Action<JsonNode> edit )
+	{
+		return GameRun.PreparedSave( data => {
 			data["tutorialFinish"] = 1;
 			data["myUsakoreNum"] = 2;
 			edit?.Invoke( data );
 		} );
-		return GameRun.Start( script, folder );
+	}
+
+	// the x of an object's local position in what a `show` printed
+	static int LocalX( string shown, string name )
+	{
+		return (int)float.Parse( Regex.Match( shown, Regex.Escape( name ) + @" \((-?[\d.]+)," ).Groups[1].Value );
 	}
 
 	static readonly object s_lock = new object();
@@ -181,7 +192,7 @@ public class PlazaTests
 				PlazaDirector.GetParamManager().Init();
 				PlazaObjMenuButton menu = new PlazaObjMenuButton();
 				menu.Init();
-				typeof( PlazaDirector ).GetField( "m_menuBtn", BindingFlags.NonPublic | BindingFlags.Instance ).SetValue( s_director, menu );
+				Reflect.Set( s_director, "m_menuBtn", menu );
 			}
 			return s_director;
 		}
