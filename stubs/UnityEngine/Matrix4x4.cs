@@ -110,14 +110,5 @@ namespace UnityEngine
 				m10 * v.x + m11 * v.y + m12 * v.z + m13,
 				m20 * v.x + m21 * v.y + m22 * v.z + m23);
 		}
-
-		// Point through a general matrix (with the projective divide).
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector3 p = MultiplyPoint3x4(v);
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			if (w == 0f) return p;
-			return p / w;
-		}
 	}
 }
