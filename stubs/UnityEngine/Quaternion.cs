@@ -39,7 +39,6 @@ namespace UnityEngine
 		{
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
 		// Euler angles in degrees, each 0..360.
 		public Vector3 eulerAngles
@@ -65,7 +64,6 @@ namespace UnityEngine
 				double ey = -m12 <= 0 ? Math.Atan2(-(m01 + m20), m00 - m21) - ez : Math.Atan2(m01 - m20, m00 + m21) + ez;
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(double rad)

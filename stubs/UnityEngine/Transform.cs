@@ -15,11 +15,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-		}
+		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } }
 
 		// ---- world space
 		internal Vector3 TransformPoint(Vector3 p)
@@ -165,7 +161,6 @@ namespace UnityEngine
 			return m_children[index];
 		}
 		public int GetChildCount() { return m_children.Count; }
-		public int childCount { get { return m_children.Count; } }
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 	}
