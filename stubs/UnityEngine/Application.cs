@@ -79,7 +79,6 @@ namespace UnityEngine
 		internal static double FrameTime(int frame) { return frame / 30.0; }
 
 		public static float deltaTime { get { return Step; } }
-		public static float time { get { return (float)FrameTime(Engine.Frame); } }
 		public static float realtimeSinceStartup { get { return (float)FrameTime(Engine.Frame); } }
 	}
 

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public static void EndGroup() { if (s_groups.Count > 0) s_groups.RemoveAt(s_groups.Count - 1); }
 
 		public static string TextArea(Rect position, string text, GUIStyle style) { Record(text); return text; }
-		public static void Label(Rect position, string text) { Record(text); }
 
 		// True on the frame a touch falls inside the rect (GUI space: y down from the top, through the groups and the matrix).
 		public static bool Button(Rect position, string text)

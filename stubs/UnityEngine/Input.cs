@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static bool s_down;                 // a finger is on the screen
 		static Vector2 s_pos;               // screen pixels, origin bottom-left
-		static Vector2 s_delta;
 		static TouchPhase s_phase = TouchPhase.Ended;
 		static bool s_pressed, s_released;  // on this frame
 		static HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
@@ -23,12 +22,10 @@ namespace UnityEngine
 				s_down = true;
 				s_pressed = true;
 				s_phase = TouchPhase.Began;
-				s_delta = Vector2.zero;
 			}
 			else
 			{
 				s_phase = TouchPhase.Moved;
-				s_delta = p - s_pos;
 			}
 			s_pos = p;
 		}
@@ -40,7 +37,6 @@ namespace UnityEngine
 			s_down = false;
 			s_released = true;
 			s_phase = TouchPhase.Ended;
-			s_delta = moved ? p - s_pos : Vector2.zero;
 			if (moved) s_pos = p;
 		}
 
@@ -52,7 +48,6 @@ namespace UnityEngine
 			s_pressed = false;
 			s_released = false;
 			s_keys.Clear();
-			s_delta = Vector2.zero;
 			if (s_down) s_phase = TouchPhase.Stationary;
 		}
 
@@ -62,7 +57,7 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			if (touchCount == 0 || index != 0) throw new System.ArgumentException("Index out of bounds.");
-			return new Touch { fingerId = 0, position = s_pos, deltaPosition = s_delta, phase = s_phase };
+			return new Touch { position = s_pos, phase = s_phase };
 		}
 
 		public static Vector3 mousePosition { get { return new Vector3(s_pos.x, s_pos.y, 0f); } }
