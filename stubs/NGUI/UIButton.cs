@@ -1,10 +1,6 @@
-// Stand-in for NGUI 2's UIButtonColor and UIButton (NGUI, not available here): a button's tint; nothing is drawn.
+// Stand-in for NGUI 2's UIButton (NGUI, not available here): a button's tint on hover and press; nothing is drawn, the game only switches it off.
 using UnityEngine;
 
-public class UIButtonColor : MonoBehaviour
-{
-}
-
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
 }
