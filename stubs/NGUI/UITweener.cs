@@ -8,7 +8,6 @@ public class UITweener : MonoBehaviour
 	{
 		Once,		// plays once, then disables itself
 		Loop,		// starts over at the end
-		PingPong,	// turns back at each end
 	}
 
 	public Style style = Style.Once;
@@ -32,10 +31,6 @@ public class UITweener : MonoBehaviour
 			break;
 		case Style.Loop:
 			if (mFactor > 1f || mFactor < 0f) mFactor -= (float)Math.Floor(mFactor);
-			break;
-		case Style.PingPong:
-			if (mFactor > 1f) { mFactor = 2f - mFactor; mDirection = -mDirection; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mDirection = -mDirection; }
 			break;
 		}
 

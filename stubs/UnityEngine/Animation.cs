@@ -32,13 +32,12 @@ namespace UnityEngine
 			return new AnimationState(m_clip) { m_speed = m_speed, m_wrapMode = m_wrapMode };
 		}
 
-		// A looping state plays on, a ClampForever one holds its end; another stops at its end (at 0 when running backwards) and rewinds.
+		// A looping state plays on; another stops at its end (at 0 when running backwards) and rewinds.
 		internal void Advance(float dt)
 		{
 			if (!m_playing) return;
 			m_time += m_speed * dt;
-			if (m_wrapMode == WrapMode.Loop || m_wrapMode == WrapMode.PingPong) return;
-			if (m_wrapMode == WrapMode.ClampForever) { m_time = Mathf.Clamp(m_time, 0f, length); return; }
+			if (m_wrapMode == WrapMode.Loop) return;
 			if ((m_speed > 0f && m_time >= length - 1e-4f) || (m_speed < 0f && m_time <= 1e-4f))
 			{
 				m_playing = false;
