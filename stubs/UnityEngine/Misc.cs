@@ -7,7 +7,7 @@ namespace UnityEngine
 	// A plain orthographic mapping: the screen centre is the world origin, one unit a pixel.
 	public class Camera : Behaviour
 	{
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags { get; set; }
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 100f;
 		public float depth { get; set; }
@@ -23,7 +23,7 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
+		public LightType type { get; set; }
 		public float range { get; set; } = 10f;
 		public float spotAngle { get; set; } = 30f;
 	}
