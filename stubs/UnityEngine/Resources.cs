@@ -9,7 +9,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		// Extensions in the order they are looked for.
-		static readonly string[] s_exts = { ".txt", ".json", ".bytes", ".csv", ".png", ".jpg", ".prefab", ".wav", ".ogg", ".mp3", ".mat", ".ttf", ".fontsettings", ".anim" };
+		static readonly string[] s_exts = { ".txt", ".json", ".png", ".prefab", ".ttf" };
 		static Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
 
 		internal static IEnumerable<Object> LoadedAssets() { return new List<Object>(s_loaded.Values); }
@@ -64,9 +64,9 @@ namespace UnityEngine
 			string name = Path.GetFileNameWithoutExtension(file);
 			switch (ext)
 			{
-				case ".txt": case ".json": case ".bytes": case ".csv":
+				case ".txt": case ".json":
 					return new TextAsset(File.ReadAllBytes(file)) { m_name = name };
-				case ".png": case ".jpg":
+				case ".png":
 					{
 						Texture2D tex = Texture2D.FromBytes(File.ReadAllBytes(file));
 						tex.m_name = name;
@@ -80,14 +80,8 @@ namespace UnityEngine
 						go.m_asset = name;
 						return go;
 					}
-				case ".wav": case ".ogg": case ".mp3":
-					return new AudioClip(name);
-				case ".mat":
-					return new Material((Material)null) { m_name = name };
-				case ".ttf": case ".fontsettings":
+				case ".ttf":
 					return new Font { m_name = name };
-				case ".anim":
-					return new AnimationClip(name);
 			}
 			return null;
 		}
