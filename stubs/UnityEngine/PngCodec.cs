@@ -46,7 +46,7 @@ namespace UnityEngine
 			return outStream.ToArray();
 		}
 
-		// 8-bit grey, grey+alpha, RGB, RGBA or palette; not interlaced. False when the data is not such a PNG.
+		// 8-bit RGBA (what Encode writes and the data folder's PNG is), not interlaced. False when the data is not such a PNG.
 		public static bool Decode(byte[] data, out int w, out int h, out Color32[] px)
 		{
 			w = 0; h = 0; px = null;
@@ -61,7 +61,6 @@ namespace UnityEngine
 			for (int i = 0; i < 8; i++) if (data[i] != s_signature[i]) return false;
 
 			int colorType = -1;
-			byte[] palette = null, trns = null;
 			MemoryStream idat = new MemoryStream();
 			bool seenEnd = false;
 			int pos = 8;
@@ -82,16 +81,8 @@ namespace UnityEngine
 						colorType = data[body + 9];
 						// compression 0, filter method 0, no interlace
 						if (depth != 8 || data[body + 10] != 0 || data[body + 11] != 0 || data[body + 12] != 0) return false;
-						if (colorType != 0 && colorType != 2 && colorType != 3 && colorType != 4 && colorType != 6) return false;
+						if (colorType != 6) return false;
 						if (w <= 0 || h <= 0) return false;
-						break;
-					case "PLTE":
-						palette = new byte[len];
-						Array.Copy(data, body, palette, 0, len);
-						break;
-					case "tRNS":
-						trns = new byte[len];
-						Array.Copy(data, body, trns, 0, len);
 						break;
 					case "IDAT":
 						idat.Write(data, body, len);
@@ -103,9 +94,8 @@ namespace UnityEngine
 				pos += 12 + len;
 			}
 			if (colorType < 0 || idat.Length == 0) return false;
-			if (colorType == 3 && palette == null) return false;
 
-			int bpp = colorType == 0 || colorType == 3 ? 1 : colorType == 4 ? 2 : colorType == 2 ? 3 : 4;
+			int bpp = 4;
 			int stride = w * bpp;
 			byte[] raw = new byte[(long)h * (stride + 1)];
 			idat.Position = 0;
@@ -145,39 +135,10 @@ namespace UnityEngine
 				}
 				int dst = (h - 1 - row) * w;
 				for (int i = 0; i < w; i++)
-					px[dst + i] = ToColor(cur, i * bpp, colorType, palette, trns);
+					px[dst + i] = new Color32(cur[i * bpp], cur[i * bpp + 1], cur[i * bpp + 2], cur[i * bpp + 3]);
 				byte[] t = prev; prev = cur; cur = t;
 			}
 			return true;
-		}
-
-		static Color32 ToColor(byte[] s, int o, int colorType, byte[] palette, byte[] trns)
-		{
-			switch (colorType)
-			{
-				case 0:
-				{
-					byte a = 255;
-					if (trns != null && trns.Length >= 2 && trns[1] == s[o] && trns[0] == 0) a = 0;
-					return new Color32(s[o], s[o], s[o], a);
-				}
-				case 2:
-				{
-					byte a = 255;
-					if (trns != null && trns.Length >= 6 && trns[0] == 0 && trns[1] == s[o] && trns[2] == 0 && trns[3] == s[o + 1]
-						&& trns[4] == 0 && trns[5] == s[o + 2]) a = 0;
-					return new Color32(s[o], s[o + 1], s[o + 2], a);
-				}
-				case 3:
-				{
-					int k = s[o];
-					if (k * 3 + 2 >= palette.Length) return new Color32(0, 0, 0, 255);
-					byte a = trns != null && k < trns.Length ? trns[k] : (byte)255;
-					return new Color32(palette[k * 3], palette[k * 3 + 1], palette[k * 3 + 2], a);
-				}
-				case 4: return new Color32(s[o], s[o], s[o], s[o + 1]);
-				default: return new Color32(s[o], s[o + 1], s[o + 2], s[o + 3]);
-			}
 		}
 
 		static int Paeth(int a, int b, int c)
