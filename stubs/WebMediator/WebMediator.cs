@@ -1,24 +1,20 @@
-// Stand-in for WebMediator (the unity-webview native web-view plug-in, not available here): keeps url, margins and visibility and prints what it would show.
-using System;
+// Stand-in for WebMediator (the unity-webview native web-view plug-in, not available here): keeps url and visibility and prints what it would show.
+// Install and SetMargin do nothing: whether it is installed and its margins would only be written, never read.
+using UnityEngine;
 
 public static class WebMediator
 {
-	static bool s_installed;
 	static string s_url;
-	static int s_left, s_top, s_right, s_bottom;
 	static bool s_visible;
 
 	public static void Install()
 	{
-		s_installed = true;
 	}
 
 	// Drops the view and everything it kept.
 	public static void unInstall()
 	{
-		s_installed = false;
 		s_url = null;
-		s_left = s_top = s_right = s_bottom = 0;
 		s_visible = false;
 	}
 
@@ -29,21 +25,18 @@ public static class WebMediator
 
 	public static void SetMargin(int left, int top, int right, int bottom)
 	{
-		s_left = left; s_top = top; s_right = right; s_bottom = bottom;
 	}
 
 	public static void Show()
 	{
 		s_visible = true;
-		Console.WriteLine("webview: " + s_url);
-		Console.Out.Flush();
+		Engine.Print("webview: " + s_url);
 	}
 
 	public static void Hide()
 	{
 		s_visible = false;
-		Console.WriteLine("webview: hidden");
-		Console.Out.Flush();
+		Engine.Print("webview: hidden");
 	}
 
 	public static bool IsVisible()
