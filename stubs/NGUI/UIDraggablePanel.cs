@@ -1,4 +1,5 @@
-// Stand-in for NGUI 2's UIDraggablePanel and UIDragPanelContents (NGUI, not available here): a panel scrolled by dragging.
+// Stand-in for NGUI 2's UIDraggablePanel and UIDragPanelContents (NGUI, not available here): the panel only holds its vertical scroll bar,
+// which the game's own code moves from the finger's drag (staff roll, SNS list, gacha list); a content item only keeps its panel.
 using UnityEngine;
 
 public class UIDraggablePanel : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the Unity 4 player (not available here): the game's start registers its scenes and runs the player's commands (DESIGN.md "The player's commands").
+// Stand-in for the Unity 4 player (not available here): the game's start registers its scenes and runs the player's commands (README.md "The player's commands").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
