@@ -34,12 +34,12 @@ public class DressUpTests
 			+ "send UICommonButtonCallback Callback_Back\nwait 3\nsend UICommonButtonCallback Callback_ChangeHuku\nwait 3\nshow " + Grid + "\nquit\n", data );
 
 		Assert.DoesNotContain( "exception:", run.Output );
-		List<string> names = Blocks( run.Output, "name" );
+		List<string> names = GameRun.Blocks( run.Output, "name" );
 		Assert.Contains( "label:\"Usako\"", names[0] );
-		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", Blocks( run.Output, "usakore_info" )[0] );
-		Assert.Contains( "txt_acce (0, 0, 0) label:\"---\"", Blocks( run.Output, "usakore_info" )[0] );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", GameRun.Blocks( run.Output, "usakore_info" )[0] );
+		Assert.Contains( "txt_acce (0, 0, 0) label:\"---\"", GameRun.Blocks( run.Output, "usakore_info" )[0] );
 		// Get order: the NEW items first (newest first), then the rest; rarity frames and stars; the worn one masked
-		List<string> grids = Blocks( run.Output, "buttom_waku_1" );
+		List<string> grids = GameRun.Blocks( run.Output, "buttom_waku_1" );
 		Assert.Equal( new[] { "star_2", "star_1", "star_3" }, Stars( grids[0] ) );
 		Assert.Equal( new[] { "waku_white_1", "waku_white_1", "waku_copper_1" }, Frames( grids[0] ).Take( 3 ) );
 		Assert.Equal( 2, Regex.Matches( grids[0], @"\n\s+new \(" ).Count );
@@ -61,7 +61,7 @@ public class DressUpTests
 		Assert.Contains( "label:\"Put this item on?\\n(Free to use: 1)\"", run.Output );
 		Assert.Contains( "txt_name (0, 0, 0) label:\"Maid dress\"", run.Output );
 		Assert.Contains( "sound: se_023", run.Output );
-		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", Blocks( run.Output, "usakore_info" )[0] );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", GameRun.Blocks( run.Output, "usakore_info" )[0] );
 		Assert.DoesNotContain( "sound: se_025", run.Output );	// not NEW: no exp
 
 		JsonElement save = run.Save();
@@ -81,7 +81,7 @@ public class DressUpTests
 		Assert.DoesNotContain( "exception:", run.Output );
 		Assert.Contains( "(Free to use: 0)", run.Output );
 		Assert.Contains( "label:\"Another bunny is wearing it.\\nMove it to this bunny?\"", run.Output );
-		Assert.Contains( "txt_huku (0, 0, 0) label:\"Yukata\"", Blocks( run.Output, "usakore_info" )[0] );
+		Assert.Contains( "txt_huku (0, 0, 0) label:\"Yukata\"", GameRun.Blocks( run.Output, "usakore_info" )[0] );
 
 		JsonElement usa = run.Save().GetProperty( "aryMyUsakore" );
 		Assert.Equal( 1, usa[0].GetProperty( "bitFlg" ).GetInt32() );
@@ -133,7 +133,7 @@ public class DressUpTests
 
 		Assert.DoesNotContain( "exception:", run.Output );
 		Assert.Contains( "label:\"What do you want to take off?\"", run.Output );
-		string info = Blocks( run.Output, "usakore_info" )[0];
+		string info = GameRun.Blocks( run.Output, "usakore_info" )[0];
 		Assert.Contains( "txt_acce (0, 0, 0) label:\"---\"", info );
 		Assert.Contains( "txt_huku (0, 0, 0) label:\"Maid dress\"", info );
 		Assert.Equal( 1, run.Save().GetProperty( "aryMyUsakore" )[0].GetProperty( "bitFlg" ).GetInt32() );
@@ -145,10 +145,10 @@ public class DressUpTests
 		string data = Prepare( new[] { Huku( 0 ) } );
 		GameRun first = GameRun.Start( Open + "send UIChangeButtonCallback Callback_ChangeName\nwait 1\ntype Fluffykinsbunny\nwait 1\nshow " + Name + "\npause\nquit\n", data );
 		Assert.DoesNotContain( "exception:", first.Output );
-		Assert.Contains( "label:\"Fluffykins\"", Blocks( first.Output, "name" )[0] );
+		Assert.Contains( "label:\"Fluffykins\"", GameRun.Blocks( first.Output, "name" )[0] );
 
 		GameRun second = GameRun.Start( Open + "show " + Name + "\nquit\n", data );
-		Assert.Contains( "label:\"Fluffykins\"", Blocks( second.Output, "name" )[0] );
+		Assert.Contains( "label:\"Fluffykins\"", GameRun.Blocks( second.Output, "name" )[0] );
 	}
 
 	// ---------------------------------------------------------------- rules
@@ -159,7 +159,7 @@ public class DressUpTests
 	{
 		string data = Prepare( new[] { Huku( 0 ) } );
 		GameRun run = GameRun.Start( Open + "send UIChangeButtonCallback Callback_ChangeName\nwait 1\ntype うさ漢字αさんです\nwait 1\nshow " + Name + "\nquit\n", data, "Japanese" );
-		Assert.Contains( "label:\"うさ■■■\"", Blocks( run.Output, "name" )[0] );
+		Assert.Contains( "label:\"うさ■■■\"", GameRun.Blocks( run.Output, "name" )[0] );
 	}
 
 	// useExp is the total exp of a level; one equip raises at most one level. Level 6's bonus is a new rabbit, who joins
@@ -203,12 +203,6 @@ public class DressUpTests
 			}
 			if( edit != null ) edit( data );
 		} );
-	}
-
-	// the blocks that `show <path>` printed for an object of that name (its line and the indented lines under it)
-	static List<string> Blocks( string output, string name )
-	{
-		return Regex.Matches( output, "^" + Regex.Escape( name ) + @" \(.*\)\n(?:[ ]+.*\n?)*", RegexOptions.Multiline ).Select( m => m.Value ).ToList();
 	}
 
 	static List<string> Frames( string grid ) { return Regex.Matches( grid, @"waku \(.*\) sprite:(\S+)" ).Select( m => m.Groups[1].Value ).ToList(); }

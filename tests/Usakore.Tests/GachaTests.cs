@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 // Issue 6: the gacha (Shop menu): browse the open gachas, draw with money x1/x5/x10, the coin gacha, completion presents.
@@ -26,7 +26,7 @@ public class GachaTests
 			+ "send UICommonButtonCallback Callback_Prev\n" + kShowGatya + "wait 3\n"
 			+ "send UICommonButtonCallback Callback_Next\nwait 3\nkey Escape\nwait 3\nshow UI gacya\n"
 			+ "send UICommonButtonCallback Callback_Shop\nwait 3\n" + kShowGatya,
-			Prepared( d => { d.aryGatyaData[1].openFlg = 1; own( d, 0, 0 ); } ) );
+			Prepared( d => { d["aryGatyaData"][1]["openFlg"] = 1; own( d, 0, 0 ); } ) );
 		string[] view = run.Output.Split( "\nPanel (" ).Skip( 1 ).ToArray();
 
 		Assert.Contains( "label:\"Fluffy Gacha\"", view[0] );
@@ -52,7 +52,7 @@ public class GachaTests
 			+ "send UICommonButtonCallback Callback_Gatya_5\nwait 10\nshow UI common/16_camera\nsend UICommonButtonCallback Callback_Yes\nwait 3\n"
 			+ "send UICommonButtonCallback Callback_Gatya_1\nwait 8\nshow UI common/16_camera\nsend UICommonButtonCallback Callback_Yes\nwait 3\n"
 			+ "show UI common/10_camera/Anchor/Panel/button_menu\n",
-			Prepared( d => { d.money = 650; d.aryPresentState[(int)EPresentCondition.TotalItemNum] = 31; } ) );
+			Prepared( d => { d["money"] = 650; d["aryPresentState"][(int)EPresentCondition.TotalItemNum] = 31; } ) );
 		JsonElement save = run.Save();
 
 		Assert.Equal( 50, save.GetProperty( "money" ).GetInt32() );
@@ -75,7 +75,7 @@ public class GachaTests
 			+ "send UICommonButtonCallback Callback_Gatya_UseCoin\nwait 8\nsend UICommonButtonCallback Callback_Yes\nwait 3\n"
 			+ "send UICommonButtonCallback Callback_Gatya_UseCoin\nwait 3\nshow UI common/10_camera/Anchor/Panel/gacya_win_2/coin\n"
 			+ "send UICommonButtonCallback Callback_Gatya_AddCoin\nwait 3\nshow UI common/16_camera\n",
-			Prepared( d => d.coinNum = 4 ) );
+			Prepared( d => d["coinNum"] = 4 ) );
 		JsonElement save = run.Save();
 
 		Assert.Equal( 1, save.GetProperty( "coinNum" ).GetInt32() );
@@ -97,7 +97,7 @@ public class GachaTests
 			+ "send UICommonButtonCallback Callback_Back\nwait 3\nsend UICommonButtonCallback Callback_Shop\nwait 5\n" + show,
 			Prepared( d => {
 				foreach( ParamGatyaItem e in GatyaTable( "a" ) ) own( d, e.category, e.itemID );
-				d.aryPresentState[(int)EPresentCondition.TotalItemNum] = 31;
+				d["aryPresentState"][(int)EPresentCondition.TotalItemNum] = 31;
 			} ) );
 		JsonElement save = run.Save();
 
@@ -172,28 +172,18 @@ public class GachaTests
 
 	//------------------------------------------------------------ helpers
 	// a save whose tutorial is finished (new-game values otherwise), changed by edit, in a new data folder
-	static string Prepared( Action<SaveData> edit )
+	static string Prepared( Action<JsonNode> edit )
 	{
-		TemplateSaveData save = new TemplateSaveData();
-		save.BGMVolume = 255;
-		save.SEVolume = 255;
-		save.Data = new SaveData();
-		save.Data.SetInitData();
-		save.Data.tutorialFinish = 1;
-		edit( save.Data );
-		string folder = Directory.CreateTempSubdirectory( "usakore" ).FullName;
-		var prefs = new Dictionary<string, string> { { "RacAppSD", LitJson.JsonMapper.ToJson( save ) } };
-		File.WriteAllText( Path.Combine( folder, "PlayerPrefs.json" ), JsonSerializer.Serialize( prefs ) );
-		return folder;
+		return GameRun.PreparedSave( d => { d["tutorialFinish"] = 1; edit( d ); } );
 	}
 
-	static void own( SaveData d, int category, int id )
+	static void own( JsonNode d, int category, int id )
 	{
-		GetItemData slot = d.aryGetItemData.First( i => i.num <= 0 );
-		slot.category = (short)category;
-		slot.id = (short)id;
-		slot.num = 1;
-		slot.state = (int)GetItemData.eState.NewEnd;
+		JsonNode slot = d["aryGetItemData"].AsArray().First( i => (int)i["num"] <= 0 );
+		slot["category"] = category;
+		slot["id"] = id;
+		slot["num"] = 1;
+		slot["state"] = (int)GetItemData.eState.NewEnd;
 	}
 
 	static IEnumerable<JsonElement> Items( JsonElement save )
@@ -231,7 +221,7 @@ public class GachaTests
 		PlazaDirector plaza = (PlazaDirector)RuntimeHelpers.GetUninitializedObject( typeof( PlazaDirector ) );
 		Reflect.Set( plaza, "m_paramMgr", param );
 		Reflect.Set( plaza, "m_CoreGameManager", core );
-		typeof( PlazaDirector ).GetField( "s_m_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, plaza );
+		Reflect.SetStatic( typeof( PlazaDirector ), "s_m_instance", plaza );
 
 		Shop.GatyaList list = new Shop.GatyaList();
 		Reflect.Set( list, "m_openGatyaTbl", new[] { EGatyaType.A, EGatyaType.B, EGatyaType.C, EGatyaType.D } );

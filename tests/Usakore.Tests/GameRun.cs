@@ -4,8 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 public class GameRun
 {
@@ -88,5 +90,11 @@ public class GameRun
 	public JsonElement Save()
 	{
 		return JsonDocument.Parse( Prefs()["RacAppSD"] ).RootElement.GetProperty( "Data" );
+	}
+
+	// the blocks that `show <path>` printed for an object of that name (its line and the indented lines under it)
+	public static List<string> Blocks( string output, string name )
+	{
+		return Regex.Matches( output, "^" + Regex.Escape( name ) + @" \(.*\n(?:[ ]+.*\n?)*", RegexOptions.Multiline ).Select( m => m.Value ).ToList();
 	}
 }

@@ -7,13 +7,14 @@ static class Reflect
 	static FieldInfo Field( Type type, string name )
 	{
 		for( ; type != null; type = type.BaseType ) {
-			FieldInfo f = type.GetField( name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance );
+			FieldInfo f = type.GetField( name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static );
 			if( f != null ) return f;
 		}
 		throw new MissingFieldException( name );
 	}
 
 	public static void Set( object o, string name, object value ) { Field( o.GetType(), name ).SetValue( o, value ); }
+	public static void SetStatic( Type type, string name, object value ) { Field( type, name ).SetValue( null, value ); }
 	public static object Get( object o, string name ) { return Field( o.GetType(), name ).GetValue( o ); }
 	public static object Call( object o, string name, params object[] args )
 	{

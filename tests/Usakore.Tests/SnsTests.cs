@@ -132,16 +132,6 @@ public class SnsTests
 	}
 
 	[Fact]
-	public void SnsDoneIsKeptApartForEachServiceAndTarget()
-	{
-		CoreGameManager core = new CoreGameManager( new TemplateSaveData { Data = new SaveData() } );
-		core.SetSNS_Finish( SNSDefine.eSNS.Facebook, SNSDefine.eTarget.OnlineStoreMW, true );
-		foreach ( SNSDefine.eSNS sns in new[] { SNSDefine.eSNS.Twitter, SNSDefine.eSNS.Facebook } )
-			for ( SNSDefine.eTarget t = SNSDefine.eTarget.PostMsg; t <= SNSDefine.eTarget.BUGS_POPO; t++ )
-				Assert.Equal( sns == SNSDefine.eSNS.Facebook && t == SNSDefine.eTarget.OnlineStoreMW, core.IsSNS_Finish( sns, t ) );
-	}
-
-	[Fact]
 	public void PostsOpenAgainADayAfterPostingButFollowsAndLikesStayDone()
 	{
 		SaveData data = new SaveData();

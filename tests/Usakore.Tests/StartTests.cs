@@ -1,18 +1,8 @@
 using Xunit;
 
-// Issue: the whole game builds and starts to the title; the save is written and read back.
+// Issue: the whole game builds and starts (the logo and the title: TitleTests); the save is written and read back.
 public class StartTests
 {
-	[Fact]
-	public void LogoMovesToTitleWithItsTextAndMusic()
-	{
-		GameRun run = GameRun.Start( "wait 5\nshow\nquit\n" );
-		Assert.Equal( 0, run.ExitCode );
-		Assert.Contains( "label:\"Tap to start\"", run.Output );
-		Assert.Contains( "sound: bgm_000", run.Output );
-		Assert.DoesNotContain( "exception:", run.Output );
-	}
-
 	[Fact]
 	public void PauseSavesAndTheNextRunLoadsIt()
 	{

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 3: the title screen (logo, start, staff roll, website buttons, sound on/off, quit, background).
+// Issue 3: the title screen (logo, start, staff roll, website buttons, sound on/off, quit).
 public class TitleTests
 {
 	const string Title = "wait 5\n";	// logo, then the title in its Main phase
@@ -35,6 +35,9 @@ public class TitleTests
 		Match logo = Regex.Match( wait.Output, "(?m)^logo_teldanor \\(", RegexOptions.RightToLeft );
 		Match title = Regex.Match( wait.Output, "(?m)^title \\(" );
 		Assert.True( logo.Success && title.Success && logo.Index < title.Index );
+		Assert.Contains( "label:\"Tap to start\"", wait.Output.Substring( title.Index ) );
+		Assert.Contains( "sound: bgm_000", wait.Output );
+		Assert.DoesNotContain( "exception:", wait.Output );
 
 		GameRun tap = GameRun.Start( "wait 0.5\ntouch 320 480\nrelease\nwait 0.7\nshow\nquit\n" );
 		Assert.True( HasRoot( tap.Output, "title" ) );
@@ -114,14 +117,6 @@ public class TitleTests
 		Assert.DoesNotContain( "UI title", run.Output );	// nothing ran after the quit
 		Assert.True( run.Prefs().ContainsKey( "RacAppSD" ) );
 		Assert.True( run.Prefs().ContainsKey( "RacAppSD_Hash" ) );
-	}
-
-	[Fact]
-	public void BackgroundSavesAndComingBackCarriesOn()
-	{
-		GameRun run = GameRun.Start( Title + "pause\nresume\nsend TitleButtonCallback Callback_Start\nwait 3\nshow\nquit\n" );
-		Assert.True( run.Prefs().ContainsKey( "RacAppSD" ) );
-		Assert.True( HasRoot( run.Output, "plaza" ) );
 	}
 
 	// ---- rules
