@@ -36,7 +36,6 @@ public class UsakoreManager : MonoBehaviour
 
 	private List<UsakoreBase> m_usaList = new List<UsakoreBase>();
 	private CallbackUsakore m_callback = null;
-	private bool m_panelDepthPathEnable = true;	// パネルの奥行き並べ替え(描画側の設定)
 
 	public static UsakoreManager GetInstance()
 	{
@@ -130,7 +129,7 @@ public class UsakoreManager : MonoBehaviour
 
 	public void SetPanelDepthPathEnable( bool enable )
 	{
-		m_panelDepthPathEnable = enable;
+		// パネルの奥行き並べ替えは描画側の設定(ここでは描画を再現しない)
 	}
 
 	public void DestroyUsakoreAll()
