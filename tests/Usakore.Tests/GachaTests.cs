@@ -44,18 +44,24 @@ public class GachaTests
 	}
 
 	// Job 2: x5 then x1 on gacha A take 500 + 100 money, add six draws to the item box as NEW, save,
-	// show the item list then the single item window, and give the Customize menu its NEW mark.
+	// show the item list then the single item window, and give the Customize menu its NEW mark;
+	// the first items bring the item-count present (+100 money), which the money panel shows. Another launch draws others.
 	[Fact]
 	public void DrawWithMoneyTakesThePriceAndAddsTheItems()
 	{
-		GameRun run = GameRun.Start( kToPlaza
+		string script = kToPlaza
 			+ "send UICommonButtonCallback Callback_Gatya_5\nwait 10\nshow UI common/16_camera\nsend UICommonButtonCallback Callback_Yes\nwait 3\n"
+			+ "send UICommonButtonCallback Callback_Yes\nwait 3\nsend UICommonButtonCallback Callback_Yes\nwait 3\nshow UI common/10_camera/Anchor/Panel/usadoru\n"
 			+ "send UICommonButtonCallback Callback_Gatya_1\nwait 8\nshow UI common/16_camera\nsend UICommonButtonCallback Callback_Yes\nwait 3\n"
-			+ "show UI common/10_camera/Anchor/Panel/button_menu\n",
-			Prepared( d => { d["money"] = 650; d["aryPresentState"][(int)EPresentCondition.TotalItemNum] = 31; } ) );
+			+ "show UI common/10_camera/Anchor/Panel/button_menu\n";
+		Action<JsonNode> edit = d => { d["money"] = 650; d["aryPresentState"][(int)EPresentCondition.TotalItemNum] = 30; };
+		GameRun run = GameRun.Start( script, Prepared( edit ) );
 		JsonElement save = run.Save();
+		Func<JsonElement, string> drawn = sv => string.Join( " ", Items( sv ).Select( i => i.GetProperty( "category" ) + "/" + i.GetProperty( "id" ) + "x" + i.GetProperty( "num" ) ) );
+		Assert.NotEqual( drawn( save ), drawn( GameRun.Start( script, Prepared( edit ) ).Save() ) );
 
-		Assert.Equal( 50, save.GetProperty( "money" ).GetInt32() );
+		Assert.Equal( 150, save.GetProperty( "money" ).GetInt32() );
+		Assert.Contains( "usadoru (0, 0, 0)\n  ita (0, 0, 0)\n  txt_num (0, 0, 0) label:\"250\"", run.Output );
 		List<JsonElement> got = Items( save ).Where( i => i.GetProperty( "category" ).GetInt32() < 2 ).ToList();
 		Assert.Equal( 6, got.Sum( i => i.GetProperty( "num" ).GetInt32() ) );
 		Assert.All( got, i => Assert.Equal( 0, i.GetProperty( "state" ).GetInt32() ) );
