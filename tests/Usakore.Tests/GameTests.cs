@@ -43,10 +43,27 @@ public class GameTests
 
 	static GameRun play( string script, string folder, bool debug = false )
 	{
-		GameRun run = GameRun.Start( script + "quit\n", folder, debug: debug );
+		return ended( GameRun.Start( script + "quit\n", folder, debug: debug ) );
+	}
+
+	// a run that ended well: exit code 0, no exception printed
+	static GameRun ended( GameRun run )
+	{
 		Assert.Equal( 0, run.ExitCode );
 		Assert.DoesNotContain( "exception:", run.Output );
 		return run;
+	}
+
+	// the pause menu's Retry: the round starts again (its rabbits come 3 s after)
+	const string kRetry = "key Escape\nwait 1\nsend UICommonButtonCallback Callback_Retry\n";
+
+	// 1-1 opens with a lone rabbit facing right or, half the time (drawn at random), a pair: Usa_0 facing right, Usa_1 facing left
+	// 0.5 or 1 s after, the next ones 3 s after that. Goes into 1-1 and retries it until it opens with a pair; answers the rabbits 2 s in.
+	static string pair( GameRun run )
+	{
+		string u = run.Send( toRound( 0, 0 ) + "wait 6.5\nshow " + kUsa + "\n" );
+		for ( int i = 0; i < 30 && !u.Contains( "  Usa_1 (" ); i++ ) u = run.Send( kRetry + "wait 5\nshow " + kUsa + "\n" );
+		return shows( u, "scroll_obj" )[0];
 	}
 
 	// the blocks a `show path` printed (the line of the object and its indented children)
@@ -63,12 +80,6 @@ public class GameTests
 		return list;
 	}
 
-	// what each `show path` of an object printed, in order ("" where it was not there)
-	static List<string> watch( string output, string name )
-	{
-		return output.Split( '\n' ).Where( l => l.StartsWith( name + " (" ) || l.StartsWith( "no active object: " ) ).Select( l => l.StartsWith( name ) ? l : "" ).ToList();
-	}
-
 	static int timer( string block )
 	{
 		int ones = int.Parse( Regex.Match( block, @"num_0 .*temi_num_(\d+)" ).Groups[1].Value );
@@ -83,7 +94,28 @@ public class GameTests
 		return ( (int)float.Parse( m.Groups[1].Value ), (int)float.Parse( m.Groups[2].Value ) );
 	}
 
-	// a stroke on a rabbit shown at local (x, y): touch its centre (+20 up), move by (dx, dy) in two steps, let go
+	// the rabbits of a `show` of kUsa: name and local position
+	static List<(string name, float x, float y)> rabbits( string block )
+	{
+		return Regex.Matches( block, @"^  (Usa_\d+) \((-?[\d.]+), (-?[\d.]+), ", RegexOptions.Multiline ).Select( m => ( m.Groups[1].Value, float.Parse( m.Groups[2].Value ), float.Parse( m.Groups[3].Value ) ) ).ToList();
+	}
+
+	// where to stroke a rabbit of a kUsa block so that the stroke takes it alone (a touch takes every rabbit within 130 px):
+	// within 126 px of it, 134 or more from the others (4 px for a frame's move and show's rounding), as low as can be (new
+	// rabbits come in at the top); null if there is no such place
+	static (int x, int y)? clear( string block, string name )
+	{
+		var p = pos( block, name );
+		var others = rabbits( block ).Where( r => r.name != name ).ToList();
+		for ( int dy = -120; dy <= 120; dy += 10 )
+			for ( int dx = -120; dx <= 120; dx += 10 )
+				if ( dx * dx + dy * dy <= 126 * 126 && others.All( r => Math.Pow( p.x + dx - r.x, 2 ) + Math.Pow( p.y + dy - r.y, 2 ) >= 134 * 134 ) )
+					return ( p.x + dx, p.y + dy );
+		return null;
+	}
+
+	// a stroke on a rabbit shown at local (x, y) (or at a place clear() gave): touch its centre (+20 up), move by (dx, dy) in two
+	// steps, let go
 	static string stroke( (int x, int y) p, int dx, int dy )
 	{
 		int sx = p.x + 320, sy = p.y + 500;
@@ -127,16 +159,19 @@ public class GameTests
 		Assert.Contains( "sound: bgm_001", run.Output );
 	}
 
+	// followed: a rabbit that comes straight down (1-1's diagonal pair, drawn at random, starts at x = -220 and 220 and moves in 8 px/s:
+	// past 180 until 5 s into the round)
 	[Fact]
 	public void RoundBringsRabbitsDownFromTheTopAndCountsDownTheStageTime()
 	{
-		GameRun run = play( toRound( 0, 0 ) + "wait 2\nshow " + kTime + "\nwait 6\nshow " + kUsa + "\nshow " + kTime + "\nwait 5\nshow " + kUsa + "\nshow " + kTime + "\n", saveStd() );
+		GameRun run = play( toRound( 0, 0 ) + "wait 2\nshow " + kTime + "\nwait 7\nshow " + kUsa + "\nshow " + kTime + "\nwait 5\nshow " + kUsa + "\nshow " + kTime + "\n", saveStd() );
 		List<string> t = shows( run.Output, "time" );
 		Assert.Equal( 30, timer( t[0] ) );		// ParamStage.time of 1-1
 		Assert.Equal( timer( t[1] ) - 5, timer( t[2] ) );
 		List<string> u = shows( run.Output, "scroll_obj" );
-		var first = pos( u[0], "Usa_0" );
-		var later = pos( u[1], "Usa_0" );
+		string usa = rabbits( u[0] ).First( r => Math.Abs( r.x ) <= 180 ).name;
+		var first = pos( u[0], usa );
+		var later = pos( u[1], usa );
 		Assert.InRange( first.y, 200, 400 );
 		Assert.Equal( first.x, later.x );
 		Assert.Equal( first.y - 100, later.y );	// -20 px/s (usa pattern)
@@ -146,41 +181,51 @@ public class GameTests
 	[Fact]
 	public void StrokesStripByAngleMissAgainstAndTheBubblePaysItsBonus()
 	{
-		string start = toRound( 0, 0 ) + "wait 8\n";
-		GameRun look = play( start + "show " + kUsa + "\n", saveStd() );
-		string u = shows( look.Output, "scroll_obj" )[0];
+		GameRun run = GameRun.Open( saveStd(), debug: true );
+		string u = pair( run );
 		var a = pos( u, "Usa_0" );	// faces right
 		var b = pos( u, "Usa_1" );	// faces left
-		string strokes = stroke( a, 30, 40 ) + stroke( b, 60, 0 ) + stroke( b, -60, 0 ) + "wait 3\n";
-		GameRun run = play( start + strokes + "show " + kScore + "\n", saveStd(), debug: true );
-		Assert.Contains( "AddScore = 70\n", run.Output );		// Normal: 100 x lerp(0.5, 1.0, (54-30)/60)
-		Assert.Contains( "sound: se_031", run.Output );		// the stroke against the leave direction
-		Assert.Contains( "AddScore = 150\n", run.Output );		// Best: 100 x 1.5
-		Assert.Equal( "220", label( run.Output, "txt_num" ) );
-
-		// 220 >= B norma 200: the rank rises and a bubble comes up; tap it while it shows the bonus
-		string steps = string.Concat( Enumerable.Repeat( "wait 0.1\nshow UI maingame/07_camera/Anchor/Panel/ItemBubble_0/soap_icon\n", 30 ) );
-		List<string> icons = watch( play( start + strokes + steps, saveStd() ).Output, "soap_icon" );
-		Assert.Contains( "sound: se_014", run.Output );
-		int bonus = Enumerable.Range( 0, icons.Count - 1 ).First( i => icons[i].Contains( "soap_bonus" ) && icons[i + 1].Contains( "soap_bonus" ) );
-		GameRun tap = play( start + strokes + $"wait {( bonus + 1 ) * 0.1:0.0}\ntouch 320 480\nrelease\nwait 4\nshow {kScore}\n", saveStd() );
-		int score = int.Parse( label( tap.Output, "txt_num" ) );
+		string strokes = run.Send( stroke( a, 30, 40 ) + stroke( b, 60, 0 ) + stroke( b, -60, 0 ) + "wait 3\nshow " + kScore + "\n" );
+		// 220 >= B norma 200: the rank rises and a bubble comes up; its icon turns every 0.3 s: tap it while it shows the bonus
+		// (a new one, seen twice in a row)
+		string icons = "";
+		for ( int i = 0; i < 30 && !icons.EndsWith( "-BB" ); i++ )
+			icons += run.Send( "wait 0.1\nshow UI maingame/07_camera/Anchor/Panel/ItemBubble_0/soap_icon\n" ).Contains( "soap_bonus" ) ? "B" : "-";
+		string tap = run.Send( "touch 320 480\nrelease\nwait 4\nshow " + kScore + "\n" );
+		ended( run.Quit() );
+		Assert.Contains( "AddScore = 70\n", strokes );		// Normal: 100 x lerp(0.5, 1.0, (54-30)/60)
+		Assert.Contains( "sound: se_031", strokes );		// the stroke against the leave direction
+		Assert.Contains( "AddScore = 150\n", strokes );		// Best: 100 x 1.5
+		Assert.Equal( "220", label( strokes, "txt_num" ) );
+		Assert.Contains( "sound: se_014", strokes );
+		Assert.EndsWith( "-BB", icons );
+		int score = int.Parse( label( tap, "txt_num" ) );
 		Assert.InRange( score - 220, 60, 120 );			// 2 to 4 icons of bubbleBonusScore 30
 		Assert.Equal( 0, ( score - 220 ) % 30 );
 	}
 
+	// 1-2 may send a three-layer rabbit (Usa_12; its pattern is drawn at random) from 13 s on. One come with 22 s or more left has
+	// the time to lose its layers before the first clothed rabbit reaches the onsen (14 s left): the round is retried until one does.
 	[Fact]
 	public void LayeredRabbitLosesOneLayerAStroke()
 	{
-		string start = toRound( 0, 1 );	// 1-2 sends a three-layer rabbit (Usa_12) a little after 20 s
-		string steps = string.Concat( Enumerable.Repeat( "wait 1\nshow " + kUsa + "/Usa_12\n", 35 ) );
-		int seconds = watch( play( start + steps, saveStd() ).Output, "Usa_12" ).FindIndex( l => l != "" ) + 2;
-		Assert.True( seconds > 1 );
-		string at = start + $"wait {seconds}\n";
-		var p = pos( play( at + "show " + kUsa + "/Usa_12\n", saveStd() ).Output, "Usa_12" );
-		string layer = "wait 2\nshow UI maingame/03_camera/Anchor/Panel\n";
-		GameRun run = play( at + stroke( p, 60, 0 ) + layer + stroke( p, 60, 0 ) + layer + stroke( p, 60, 0 ) + layer, saveStd(), debug: true );
-		List<string> s = shows( run.Output, "Panel" );
+		GameRun run = GameRun.Open( saveStd(), debug: true );
+		string look = "show " + kTime + "\nshow " + kUsa + "\n";
+		string u = run.Send( toRound( 0, 1 ) + "wait 16\n" + look );
+		int left() => timer( shows( u, "time" )[0] );		// seconds left
+		for ( int i = 0; i < 1000 && !( u.Contains( "  Usa_12 (" ) && left() >= 22 ); i++ )
+			u = run.Send( ( left() < 22 ? kRetry + "wait 14\n" : "wait 0.5\n" ) + look );
+		bool came = u.Contains( "  Usa_12 (" );
+		string layers = "";
+		for ( int n = 0; n < 3 && came; n++ ) {
+			var p = clear( u, "Usa_12" );
+			for ( int i = 0; i < 8 && p == null; i++ ) p = clear( u = run.Send( "wait 0.5\n" + look ), "Usa_12" );
+			u = run.Send( stroke( p ?? pos( u, "Usa_12" ), 60, 0 ) + "wait 1\nshow UI maingame/03_camera/Anchor/Panel\n" + look );
+			layers += u;
+		}
+		ended( run.Quit() );
+		Assert.True( came, "no three-layer rabbit" );
+		List<string> s = shows( layers, "Panel" );
 		Assert.Contains( "atugiHuku_12_2 (", s[0] );
 		Assert.DoesNotContain( "atugiHuku_12_3 (", s[0] );
 		Assert.Contains( "atugiHuku_12_1 (", s[1] );
@@ -228,10 +273,10 @@ public class GameTests
 	[Fact]
 	public void ResultAddsBonusesPaysMoneyAndKeepsTheBest()
 	{
-		string start = toRound( 0, 0 ) + "wait 8\n";
-		string u = shows( play( start + "show " + kUsa + "\n", saveStd() ).Output, "scroll_obj" )[0];
-		string strokes = stroke( pos( u, "Usa_0" ), 60, 0 ) + stroke( pos( u, "Usa_1" ), -60, 0 );
-		GameRun run = play( start + strokes + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n", saveStd() );
+		GameRun run = GameRun.Open( saveStd() );
+		string u = pair( run );
+		run.Send( stroke( pos( u, "Usa_0" ), 60, 0 ) + stroke( pos( u, "Usa_1" ), -60, 0 ) + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n" );
+		ended( run.Quit() );
 		string r = shows( run.Output, "result" )[0];
 		Assert.Equal( "300", label( r, "txt_bonus_score" ) );		// two Best strokes
 		Assert.Equal( "100", label( r, "txt_bonus_rank" ) );		// rank B
