@@ -63,21 +63,7 @@ public class GameTests
 	{
 		string u = run.Send( toRound( 0, 0 ) + "wait 6.5\nshow " + kUsa + "\n" );
 		for ( int i = 0; i < 30 && !u.Contains( "  Usa_1 (" ); i++ ) u = run.Send( kRetry + "wait 5\nshow " + kUsa + "\n" );
-		return shows( u, "scroll_obj" )[0];
-	}
-
-	// the blocks a `show path` printed (the line of the object and its indented children)
-	static List<string> shows( string output, string name )
-	{
-		List<string> list = new List<string>();
-		string[] lines = output.Split( '\n' );
-		for ( int i = 0; i < lines.Length; i++ ) {
-			if ( !lines[i].StartsWith( name + " (" ) ) continue;
-			string block = lines[i];
-			while ( i + 1 < lines.Length && lines[i + 1].StartsWith( " " ) ) block += "\n" + lines[++i];
-			list.Add( block );
-		}
-		return list;
+		return GameRun.Blocks( u, "scroll_obj" )[0];
 	}
 
 	static int timer( string block )
@@ -133,7 +119,7 @@ public class GameTests
 		string folder = save( 100, (0, 0, 300, 2), (0, 1, 0, 3), (1, 0, 0, 3) );
 		GameRun run = play( kToSelect + "show " + kPos + "\nsend UIStgSelectButtonCallback Callback_Button_0\nwait 6\nshow " + kPos
 			+ "\nsend UICommonButtonCallback Callback_Back\nwait 6\nshow " + kPos + "\nsend UICommonButtonCallback Callback_Back\nwait 6\nshow UI select\n", folder );
-		List<string> s = shows( run.Output, "pos" );
+		List<string> s = GameRun.Blocks( run.Output, "pos" );
 		Assert.Equal( 3, s.Count );
 		Assert.Contains( "\"Steamy Onsen\"", s[0] );
 		Assert.Contains( "\"Forest Onsen\"", s[0] );
@@ -165,10 +151,10 @@ public class GameTests
 	public void RoundBringsRabbitsDownFromTheTopAndCountsDownTheStageTime()
 	{
 		GameRun run = play( toRound( 0, 0 ) + "wait 2\nshow " + kTime + "\nwait 7\nshow " + kUsa + "\nshow " + kTime + "\nwait 5\nshow " + kUsa + "\nshow " + kTime + "\n", saveStd() );
-		List<string> t = shows( run.Output, "time" );
+		List<string> t = GameRun.Blocks( run.Output, "time" );
 		Assert.Equal( 30, timer( t[0] ) );		// ParamStage.time of 1-1
 		Assert.Equal( timer( t[1] ) - 5, timer( t[2] ) );
-		List<string> u = shows( run.Output, "scroll_obj" );
+		List<string> u = GameRun.Blocks( run.Output, "scroll_obj" );
 		string usa = rabbits( u[0] ).First( r => Math.Abs( r.x ) <= 180 ).name;
 		var first = pos( u[0], usa );
 		var later = pos( u[1], usa );
@@ -212,7 +198,7 @@ public class GameTests
 		GameRun run = GameRun.Open( saveStd(), debug: true );
 		string look = "show " + kTime + "\nshow " + kUsa + "\n";
 		string u = run.Send( toRound( 0, 1 ) + "wait 16\n" + look );
-		int left() => timer( shows( u, "time" )[0] );		// seconds left
+		int left() => timer( GameRun.Blocks( u, "time" )[0] );		// seconds left
 		for ( int i = 0; i < 1000 && !( u.Contains( "  Usa_12 (" ) && left() >= 22 ); i++ )
 			u = run.Send( ( left() < 22 ? kRetry + "wait 14\n" : "wait 0.5\n" ) + look );
 		bool came = u.Contains( "  Usa_12 (" );
@@ -225,7 +211,7 @@ public class GameTests
 		}
 		ended( run.Quit() );
 		Assert.True( came, "no three-layer rabbit" );
-		List<string> s = shows( layers, "Panel" );
+		List<string> s = GameRun.Blocks( layers, "Panel" );
 		Assert.Contains( "atugiHuku_12_2 (", s[0] );
 		Assert.DoesNotContain( "atugiHuku_12_3 (", s[0] );
 		Assert.Contains( "atugiHuku_12_1 (", s[1] );
@@ -258,8 +244,8 @@ public class GameTests
 			+ "send UICommonButtonCallback Callback_Resume\nwait 2\n" + look
 			+ "key Escape\nwait 1\nsend UICommonButtonCallback Callback_Retry\nwait 2\n" + look
 			+ "wait 3\nkey Escape\nwait 1\nsend UICommonButtonCallback Callback_BackSelect\nwait 8\nshow " + kPos + "\n", saveStd() );
-		List<string> t = shows( run.Output, "time" );
-		List<string> u = shows( run.Output, "Usa_0" );
+		List<string> t = GameRun.Blocks( run.Output, "time" );
+		List<string> u = GameRun.Blocks( run.Output, "Usa_0" );
 		Assert.Equal( timer( t[0] ), timer( t[1] ) );			// paused: the timer and the rabbits stand
 		Assert.Equal( pos( u[0], "Usa_0" ), pos( u[1], "Usa_0" ) );
 		Assert.Contains( "sprite:button_sound_off", run.Output );
@@ -267,7 +253,8 @@ public class GameTests
 		Assert.True( timer( t[2] ) < timer( t[1] ) );			// resumed
 		Assert.True( pos( u[2], "Usa_0" ).y < pos( u[1], "Usa_0" ).y );
 		Assert.InRange( timer( t[3] ), 29, 30 );				// retried from the start
-		Assert.Contains( "\"Steamy Onsen\"", shows( run.Output, "pos" )[0] );	// back to the plaza with stage select open
+		Assert.Contains( "\"Steamy Onsen\"", GameRun.Blocks( run.Output, "pos" )[0] );	// back to the plaza with stage select open
+		Assert.Contains( "sound: bgm_000", run.Output.Substring( run.Output.LastIndexOf( "sound: bgm_001" ) ) );	// and its music
 	}
 
 	[Fact]
@@ -277,7 +264,7 @@ public class GameTests
 		string u = pair( run );
 		run.Send( stroke( pos( u, "Usa_0" ), 60, 0 ) + stroke( pos( u, "Usa_1" ), -60, 0 ) + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n" );
 		ended( run.Quit() );
-		string r = shows( run.Output, "result" )[0];
+		string r = GameRun.Blocks( run.Output, "result" )[0];
 		Assert.Equal( "300", label( r, "txt_bonus_score" ) );		// two Best strokes
 		Assert.Equal( "100", label( r, "txt_bonus_rank" ) );		// rank B
 		Assert.Equal( "100", label( r, "txt_bonus_nomiss" ) );
@@ -289,7 +276,7 @@ public class GameTests
 		var lv = run.Save().GetProperty( "aryStageData" )[0].GetProperty( "aryLevelData" )[0];
 		Assert.Equal( 500, lv.GetProperty( "score" ).GetInt32() );
 		Assert.Equal( 2, lv.GetProperty( "rank" ).GetInt32() );
-		Assert.InRange( timer( shows( run.Output, "time" )[0] ), 29, 30 );	// Retry
+		Assert.InRange( timer( GameRun.Blocks( run.Output, "time" )[0] ), 29, 30 );	// Retry
 
 		// a weaker round keeps the saved best; StgSel goes back to stage select
 		GameRun weak = play( toRound( 0, 0 ) + "wait 40\nsend UICommonButtonCallback Callback_BackSelect\nwait 8\nshow " + kPos + "\n",
@@ -298,7 +285,7 @@ public class GameTests
 		Assert.Equal( 1000, kept.GetProperty( "score" ).GetInt32() );
 		Assert.Equal( 0, kept.GetProperty( "rank" ).GetInt32() );
 		Assert.Equal( 110, weak.Save().GetProperty( "money" ).GetInt32() );	// (0 + 0 + 100) x 0.1
-		Assert.Contains( "\"Steamy Onsen\"", shows( weak.Output, "pos" )[0] );
+		Assert.Contains( "\"Steamy Onsen\"", GameRun.Blocks( weak.Output, "pos" )[0] );
 	}
 
 	[Fact]
@@ -321,11 +308,14 @@ public class GameTests
 	}
 
 	[Fact]
-	public void StageParamsOfEveryStageAndLevelResolveToTheirFiles()
+	public void EveryStageLevelHasItsParamFilesAndALevelThatOpensIt()
 	{
 		ResourcePath.SetResourcePath( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "AssetList.txt" ) ) );
+		ParamLevelTbl[] rows = LitJson.JsonMapper.ToObject<ParamLevelTbl[]>( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Param", "level.json" ) ) );
 		for ( EStageType t = EStageType.STG_01; (int)t < 4; t++ ) {
 			for ( EStageLevel l = EStageLevel.Lv01; (int)l < 4; l++ ) {
+				// a row's first bonus (PlazaDirector.OpenLevelBonus): coins, a gacha, a rabbit, then a stage
+				Assert.Contains( rows, r => r.addCoin <= 0 && r.addGatyaID < 0 && r.addMyUsa <= 0 && r.openStg == (int)t + 1 && r.openStgLv == (int)l + 1 );
 				string n = ( (int)t + 1 ) + "_" + ( (int)l + 1 );
 				Assert.Equal( "Param/stage/stage_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_Stage( t, l ) ) );
 				Assert.Equal( "Param/stage/usa_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaPattern( t, l ) ) );
