@@ -47,7 +47,7 @@ public class PlazaTests
 		run.Send( kEnter );
 		Assert.Contains( Enumerable.Range( 0, 40 ).Select( i => run.Send( "wait 0.5\n" + kScroll ) ), s => s.Contains( "anim:chara_walk" ) );
 		string asleep = run.Send( "wait 100\n" + kScroll );
-		Assert.Equal( 2, Regex.Matches( asleep, "anim:chara_sleep" ).Count );
+		Assert.Equal( 2, Regex.Matches( asleep, "sprite:face_6" ).Count );	// the sleep face (the sleep clip restarts each 2 s, off for a frame)
 		// scroll rabbit 0 to the middle of the screen, then tap it
 		int x = LocalX( asleep, "Usa_0" );
 		int scroll = LocalX( run.Send( $"touch 320 200\ndrag {320 - x / 2} 200\ndrag {320 - x} 200\nrelease\n" + kScroll ), "scroll_obj" );
