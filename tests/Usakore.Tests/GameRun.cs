@@ -97,4 +97,12 @@ public class GameRun
 	{
 		return Regex.Matches( output, "^" + Regex.Escape( name ) + @" \(.*\n(?:[ ]+.*\n?)*", RegexOptions.Multiline ).Select( m => m.Value ).ToList();
 	}
+
+	// the local (x, y) of an object in what a `show` printed
+	public static (int x, int y) Position( string shown, string name )
+	{
+		Match m = Regex.Match( shown, Regex.Escape( name ) + @" \((-?[\d.]+), (-?[\d.]+), " );
+		Xunit.Assert.True( m.Success, name + " not shown" );
+		return ( (int)float.Parse( m.Groups[1].Value ), (int)float.Parse( m.Groups[2].Value ) );
+	}
 }

@@ -73,13 +73,6 @@ public class GameTests
 		return tens * 10 + ones;
 	}
 
-	static (int x, int y) pos( string block, string name )
-	{
-		Match m = Regex.Match( block, Regex.Escape( name ) + @" \((-?[\d.]+), (-?[\d.]+), " );
-		Assert.True( m.Success, name + " not shown" );
-		return ( (int)float.Parse( m.Groups[1].Value ), (int)float.Parse( m.Groups[2].Value ) );
-	}
-
 	// the rabbits of a `show` of kUsa: name and local position
 	static List<(string name, float x, float y)> rabbits( string block )
 	{
@@ -91,7 +84,7 @@ public class GameTests
 	// rabbits come in at the top); null if there is no such place
 	static (int x, int y)? clear( string block, string name )
 	{
-		var p = pos( block, name );
+		var p = GameRun.Position( block, name );
 		var others = rabbits( block ).Where( r => r.name != name ).ToList();
 		for ( int dy = -120; dy <= 120; dy += 10 )
 			for ( int dx = -120; dx <= 120; dx += 10 )
@@ -156,8 +149,8 @@ public class GameTests
 		Assert.Equal( timer( t[1] ) - 5, timer( t[2] ) );
 		List<string> u = GameRun.Blocks( run.Output, "scroll_obj" );
 		string usa = rabbits( u[0] ).First( r => Math.Abs( r.x ) <= 180 ).name;
-		var first = pos( u[0], usa );
-		var later = pos( u[1], usa );
+		var first = GameRun.Position( u[0], usa );
+		var later = GameRun.Position( u[1], usa );
 		Assert.InRange( first.y, 200, 400 );
 		Assert.Equal( first.x, later.x );
 		Assert.Equal( first.y - 100, later.y );	// -20 px/s (usa pattern)
@@ -169,8 +162,8 @@ public class GameTests
 	{
 		GameRun run = GameRun.Open( saveStd(), debug: true );
 		string u = pair( run );
-		var a = pos( u, "Usa_0" );	// faces right
-		var b = pos( u, "Usa_1" );	// faces left
+		var a = GameRun.Position( u, "Usa_0" );	// faces right
+		var b = GameRun.Position( u, "Usa_1" );	// faces left
 		string strokes = run.Send( stroke( a, 30, 40 ) + stroke( b, 60, 0 ) + stroke( b, -60, 0 ) + "wait 3\nshow " + kScore + "\n" );
 		// 220 >= B norma 200: the rank rises and a bubble comes up; its icon turns every 0.3 s: tap it while it shows the bonus
 		// (a new one, seen twice in a row)
@@ -206,7 +199,7 @@ public class GameTests
 		for ( int n = 0; n < 3 && came; n++ ) {
 			var p = clear( u, "Usa_12" );
 			for ( int i = 0; i < 8 && p == null; i++ ) p = clear( u = run.Send( "wait 0.5\n" + look ), "Usa_12" );
-			u = run.Send( stroke( p ?? pos( u, "Usa_12" ), 60, 0 ) + "wait 1\nshow UI maingame/03_camera/Anchor/Panel\n" + look );
+			u = run.Send( stroke( p ?? GameRun.Position( u, "Usa_12" ), 60, 0 ) + "wait 1\nshow UI maingame/03_camera/Anchor/Panel\n" + look );
 			layers += u;
 		}
 		ended( run.Quit() );
@@ -247,11 +240,11 @@ public class GameTests
 		List<string> t = GameRun.Blocks( run.Output, "time" );
 		List<string> u = GameRun.Blocks( run.Output, "Usa_0" );
 		Assert.Equal( timer( t[0] ), timer( t[1] ) );			// paused: the timer and the rabbits stand
-		Assert.Equal( pos( u[0], "Usa_0" ), pos( u[1], "Usa_0" ) );
+		Assert.Equal( GameRun.Position( u[0], "Usa_0" ), GameRun.Position( u[1], "Usa_0" ) );
 		Assert.Contains( "sprite:button_sound_off", run.Output );
 		Assert.Contains( "sound: se_001 0", run.Output );
 		Assert.True( timer( t[2] ) < timer( t[1] ) );			// resumed
-		Assert.True( pos( u[2], "Usa_0" ).y < pos( u[1], "Usa_0" ).y );
+		Assert.True( GameRun.Position( u[2], "Usa_0" ).y < GameRun.Position( u[1], "Usa_0" ).y );
 		Assert.InRange( timer( t[3] ), 29, 30 );				// retried from the start
 		Assert.Contains( "\"Steamy Onsen\"", GameRun.Blocks( run.Output, "pos" )[0] );	// back to the plaza with stage select open
 		Assert.Contains( "sound: bgm_000", run.Output.Substring( run.Output.LastIndexOf( "sound: bgm_001" ) ) );	// and its music
@@ -262,7 +255,7 @@ public class GameTests
 	{
 		GameRun run = GameRun.Open( saveStd() );
 		string u = pair( run );
-		run.Send( stroke( pos( u, "Usa_0" ), 60, 0 ) + stroke( pos( u, "Usa_1" ), -60, 0 ) + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n" );
+		run.Send( stroke( GameRun.Position( u, "Usa_0" ), 60, 0 ) + stroke( GameRun.Position( u, "Usa_1" ), -60, 0 ) + "wait 35\nshow " + kResult + "\nsend UICommonButtonCallback Callback_Retry\nwait 2\nshow " + kTime + "\n" );
 		ended( run.Quit() );
 		string r = GameRun.Blocks( run.Output, "result" )[0];
 		Assert.Equal( "300", label( r, "txt_bonus_score" ) );		// two Best strokes

@@ -49,8 +49,8 @@ public class PlazaTests
 		string asleep = run.Send( "wait 100\n" + kScroll );
 		Assert.Equal( 2, Regex.Matches( asleep, "sprite:face_6" ).Count );	// the sleep face (the sleep clip restarts each 2 s, off for a frame)
 		// scroll rabbit 0 to the middle of the screen, then tap it
-		int x = LocalX( asleep, "Usa_0" );
-		int scroll = LocalX( run.Send( $"touch 320 200\ndrag {320 - x / 2} 200\ndrag {320 - x} 200\nrelease\n" + kScroll ), "scroll_obj" );
+		int x = GameRun.Position( asleep, "Usa_0" ).x;
+		int scroll = GameRun.Position( run.Send( $"touch 320 200\ndrag {320 - x / 2} 200\ndrag {320 - x} 200\nrelease\n" + kScroll ), "scroll_obj" ).x;
 		Assert.Contains( "anim:chara_getup", run.Send( $"touch {x + 320 + scroll} 480\nrelease\nwait 0.5\n" + kScroll ) );
 		Assert.DoesNotContain( "exception:", run.Quit().Output );
 	}
@@ -169,12 +169,6 @@ public class PlazaTests
 			data["myUsakoreNum"] = 2;
 			edit?.Invoke( data );
 		} );
-	}
-
-	// the x of an object's local position in what a `show` printed
-	static int LocalX( string shown, string name )
-	{
-		return (int)float.Parse( Regex.Match( shown, Regex.Escape( name ) + @" \((-?[\d.]+)," ).Groups[1].Value );
 	}
 
 	static readonly object s_lock = new object();
