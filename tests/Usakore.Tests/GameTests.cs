@@ -318,5 +318,18 @@ public class GameTests
 		}
 		Assert.Equal( "Param/stage_common", ResourcePath.GetPathString( EResource.PARAM, 15u ) );
 		Assert.Equal( "Param/usa/usa_30", ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaParam( 30 ) ) );
+
+		// every row is reached by play in any order: exp comes once from each distinct huku/acce that a gacha draws
+		// (CustomizeWindowTask, its rarity's getExp) and one equip raises at most one level (PlazaDirector.AddExp)
+		T[] param<T>( string name ) => LitJson.JsonMapper.ToObject<T[]>( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Param", name + ".json" ) ) );
+		ParamHuku[] huku = param<ParamHuku>( "huku" );
+		ParamAcce[] acce = param<ParamAcce>( "acce" );
+		ParamRarity[] rarity = param<ParamRarity>( "rarity" );
+		List<int> exps = "abcd".SelectMany( t => param<ParamGatyaItem>( "gatya_item_" + t ) ).Select( i => (i.category, i.itemID) ).Distinct()
+			.Select( i => rarity[( i.category == 0 ? huku[i.itemID].rarity : acce[i.itemID].rarity ) - 1].getExp ).OrderBy( e => e ).ToList();
+		Assert.True( rows.Length <= exps.Count, rows.Length + " levels, " + exps.Count + " items" );
+		for ( int k = 1; k <= rows.Length; k++ ) {
+			Assert.True( rows[k - 1].useExp <= exps.Take( k ).Sum(), "level " + k );
+		}
 	}
 }
