@@ -197,12 +197,12 @@ public class GachaTests
 		return save.GetProperty( "aryGetItemData" ).EnumerateArray().Where( i => i.GetProperty( "num" ).GetInt32() > 0 );
 	}
 
-	static T[] Param<T>( string name )
+	internal static T[] Param<T>( string name )
 	{
 		return LitJson.JsonMapper.ToObject<T[]>( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Param", name + ".json" ) ) );
 	}
 
-	static ParamGatyaItem[] GatyaTable( string letter )
+	internal static ParamGatyaItem[] GatyaTable( string letter )
 	{
 		return Param<ParamGatyaItem>( "gatya_item_" + letter );
 	}

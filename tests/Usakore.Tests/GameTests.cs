@@ -304,7 +304,7 @@ public class GameTests
 	public void EveryStageLevelHasItsParamFilesAndALevelThatOpensIt()
 	{
 		ResourcePath.SetResourcePath( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "AssetList.txt" ) ) );
-		ParamLevelTbl[] rows = LitJson.JsonMapper.ToObject<ParamLevelTbl[]>( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Param", "level.json" ) ) );
+		ParamLevelTbl[] rows = GachaTests.Param<ParamLevelTbl>( "level" );
 		for ( EStageType t = EStageType.STG_01; (int)t < 4; t++ ) {
 			for ( EStageLevel l = EStageLevel.Lv01; (int)l < 4; l++ ) {
 				// a row's first bonus (PlazaDirector.OpenLevelBonus): coins, a gacha, a rabbit, then a stage
@@ -321,11 +321,10 @@ public class GameTests
 
 		// every row is reached by play in any order: exp comes once from each distinct huku/acce that a gacha draws
 		// (CustomizeWindowTask, its rarity's getExp) and one equip raises at most one level (PlazaDirector.AddExp)
-		T[] param<T>( string name ) => LitJson.JsonMapper.ToObject<T[]>( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Param", name + ".json" ) ) );
-		ParamHuku[] huku = param<ParamHuku>( "huku" );
-		ParamAcce[] acce = param<ParamAcce>( "acce" );
-		ParamRarity[] rarity = param<ParamRarity>( "rarity" );
-		List<int> exps = "abcd".SelectMany( t => param<ParamGatyaItem>( "gatya_item_" + t ) ).Select( i => (i.category, i.itemID) ).Distinct()
+		ParamHuku[] huku = GachaTests.Param<ParamHuku>( "huku" );
+		ParamAcce[] acce = GachaTests.Param<ParamAcce>( "acce" );
+		ParamRarity[] rarity = GachaTests.Param<ParamRarity>( "rarity" );
+		List<int> exps = "abcd".SelectMany( t => GachaTests.GatyaTable( t.ToString() ) ).Select( i => (i.category, i.itemID) ).Distinct()
 			.Select( i => rarity[( i.category == 0 ? huku[i.itemID].rarity : acce[i.itemID].rarity ) - 1].getExp ).OrderBy( e => e ).ToList();
 		Assert.True( rows.Length <= exps.Count, rows.Length + " levels, " + exps.Count + " items" );
 		for ( int k = 1; k <= rows.Length; k++ ) {
