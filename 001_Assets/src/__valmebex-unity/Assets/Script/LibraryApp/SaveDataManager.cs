@@ -153,6 +153,7 @@ public class SaveDataManager
             if ( Debug.isDebugBuild ) {
                 Debug.LogWarning( "Save Error !=" + e );
             }
+			return false;
         }
 		
 		if ( Debug.isDebugBuild ) {
@@ -218,6 +219,11 @@ public class SaveDataManager
             if ( Debug.isDebugBuild ) {
                 Debug.LogWarning( "Load Error=" + e );
             }
+			// 読めないデータは初期化.
+			m_SaveData = new TemplateSaveData();
+			m_SaveData.Data = new SaveData();
+			initSaveData();
+			return ELoadResult.ERROR_UNKNOWN;
 		}
 
 		// ロードはできて特に問題なし.
