@@ -38,6 +38,7 @@ namespace UnityEngine
 		public static string GetString(string key) { string v; return Values.TryGetValue(key, out v) ? v : ""; }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 		public static void DeleteAll() { Values.Clear(); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
 
 		// Written here and at the end of the run.
 		public static void Save()

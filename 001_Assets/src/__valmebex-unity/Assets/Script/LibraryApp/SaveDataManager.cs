@@ -249,7 +249,8 @@ public class SaveDataManager
 	/// セーブデータ削除
 	/// </summary>
     public void SaveDataDelete() {
-        PlayerPrefs.DeleteAll();
+        PlayerPrefs.DeleteKey( m_kSavaDataName );
+        PlayerPrefs.DeleteKey( m_kHashName );
 		
 		initSaveData();
     }
