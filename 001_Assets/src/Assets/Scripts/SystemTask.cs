@@ -563,6 +563,7 @@ public class SystemTask : MonoBehaviour
 
 				SystemManager.GetMessageManager().SetTimeStampList(www.text);
 
+				www = SystemIO.DownloadObj(ResourcePath.GetSplitListPath());
 				while(!www.isDone)
 				{
 					yield return www;
