@@ -134,6 +134,7 @@ namespace UnityEngine
 		public int size { get { return m_bytes.Length; } }
 		public Texture2D texture { get { return Texture2D.FromBytes(m_bytes); } }
 		public AssetBundle assetBundle { get { return m_error == null ? new AssetBundle() : null; } }
+		public void Dispose() { }
 	}
 
 	// Asset bundles hold nothing here (the game's own assets ship in the data folder).

@@ -449,10 +449,10 @@ public class SystemIO : MonoBehaviour
 		return null;
 	}
 	
-    public string		GetBinary(EResource categoryId, uint uiObjId)
+    public byte[]		GetBinary(EResource categoryId, uint uiObjId)
 	{
 		uint uiId = (uint)categoryId | uiObjId;
-		return GetText(uiId);
+		return GetBinary(uiId);
 	}	
 
     public byte[]		GetBinary(uint uiId)
