@@ -640,6 +640,8 @@ public class SystemIO : MonoBehaviour
 								Debug.Log("AssetBundle Error" + www.error + "(" + addData3.path + ")");
 							}
 							bError = true;
+							m_bError = true;
+							m_QueueRetryList.Add(m_QueueList[i]);
 							break;
 						}
 						www.bytes.CopyTo(aBuf, uiSize);
@@ -690,6 +692,8 @@ public class SystemIO : MonoBehaviour
 						{
 							Debug.Log("AssetBundle Error" + www.error + "(" + m_QueueList[i].path + ")");
 						}
+						m_bError = true;
+						m_QueueRetryList.Add(m_QueueList[i]);
 					}
 					else
 					{
