@@ -642,10 +642,12 @@ public class SystemIO : MonoBehaviour
 							bError = true;
 							m_bError = true;
 							m_QueueRetryList.Add(m_QueueList[i]);
+							www.Dispose();
 							break;
 						}
 						www.bytes.CopyTo(aBuf, uiSize);
 						uiSize += (uint)www.bytes.Length;
+						www.Dispose();
 					}
 					if(!bError	)
 					{
@@ -726,6 +728,7 @@ public class SystemIO : MonoBehaviour
 							break;
 						}
 					}
+					www.Dispose();
 					break;
 				}
 
