@@ -154,6 +154,37 @@ public class PlazaTests
 		Assert.NotNull( cgm.GetItemBoxItemFromItemID( EItemCategory.Acce, 7 ) );
 	}
 
+	// Effect camera IDs are what the effects hand back to release them: they stay with their camera when another is released.
+	[Fact]
+	public void EffectCameraIdsStayWithTheirCameraWhenAnotherIsReleased()
+	{
+		EffectManager em = new EffectManager();
+		int plaza = em.CreateEffectCamera( EObjectLayer.Effect_12 ), window = em.CreateEffectCamera( EObjectLayer.UpperEffect_21 );
+		Assert.True( em.ReleaseEffectCamera( plaza ) );
+		Assert.Equal( window, em.CreateEffectCamera( EObjectLayer.UpperEffect_21 ) );	// the same camera, one more user
+		Assert.False( em.ReleaseEffectCamera( window ) );
+		Assert.True( em.ReleaseEffectCamera( window ) );
+	}
+
+	// An effect paused and resumed plays on and hides when its particles end (its frames run by hand).
+	[Fact]
+	public void EffectResumedAfterAPauseHidesWhenItEnds()
+	{
+		GameObject go = new GameObject( "effect" );
+		ParticleSystem particle = go.AddComponent<ParticleSystem>();
+		EffectObj effect = go.AddComponent<EffectObj>();
+		Reflect.Call( effect, "Start" );
+		effect.Play();
+		Reflect.Call( effect, "Update" );
+		effect.Pause( true );
+		Reflect.Call( effect, "Update" );
+		effect.Pause( false );
+		Reflect.Call( effect, "Update" );
+		particle.Stop();
+		Reflect.Call( effect, "Update" );
+		Assert.False( go.active );
+	}
+
 	// ---- helpers
 
 	// A run from the title with a save whose tutorial is finished (2 rabbits), changed by `edit`.

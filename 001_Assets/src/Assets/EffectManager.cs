@@ -43,7 +43,7 @@ public class EffectManager
 		int i = 0;
 		foreach (EffCamData data in m_listCamera)
 		{
-			if( ( data.camera.cullingMask & (1 << (int)layer)) != 0 )
+			if( data != null && ( data.camera.cullingMask & (1 << (int)layer)) != 0 )
 			{
 				data.refCnt += 1;
 				return i;
@@ -96,7 +96,8 @@ public class EffectManager
 				Object.Destroy(camData.camera.gameObject);
 			}
 
-			return m_listCamera.Remove(camData);
+			m_listCamera[id] = null;
+			return true;
 		}
 
 		return false;
@@ -106,7 +107,7 @@ public class EffectManager
 	{
 		foreach( EffCamData data in m_listCamera )
 		{
-			if( data.camera != null )
+			if( data != null && data.camera != null )
 			{
 				Object.Destroy(data.camera.gameObject);
 			}

@@ -69,9 +69,10 @@ public class EffectObj : MonoBehaviour {
 					m_nextStep = eStep.Main;
 				}
 			}
-			if (animation != null && !animation.isPlaying)
+			if (animation != null && !IsPlaying())
 			{
 				gameObject.active = false;
+				m_nextStep = eStep.Main;
 			}
 			break;
 		case eStep.PlayEndStop:
@@ -147,6 +148,10 @@ public class EffectObj : MonoBehaviour {
 				foreach( AnimationState state in animation ){
 					state.speed = speed;
 				}
+			}
+			if (!m_pause)
+			{
+				next = eStep.Play;
 			}
 			break;
 		case eStep.Destroy:
