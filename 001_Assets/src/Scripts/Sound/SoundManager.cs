@@ -168,9 +168,16 @@ public class SoundManager
         
         dat = new SLoopSE();
         GameObject gobj = getSEResource(seId);
+        if (gobj == null) {
+            return 0;
+        }
         GameObject se = UnityEngine.Object.Instantiate( gobj ) as GameObject;
 
         dat.audio = se.gameObject.GetComponent<AudioSource>();
+        if (dat.audio == null) {
+            UnityEngine.Object.Destroy(se);
+            return 0;
+        }
         dat.audio.loop  = true;
         dat.audio.volume = dat.audio.volume * m_SEVol;
         dat.audio.Play();

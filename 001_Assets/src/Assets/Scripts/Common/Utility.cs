@@ -6,8 +6,8 @@ namespace Common
 {
     internal static class Utility
     {
-		private const string wideKana = "アイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヲンー゛゜ァィゥェォャュョ・。、「」";
-		private const string halfKana = "ｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜｦﾝｰﾞﾟｧｨｩｪｫｬｭｮ･｡､｢｣";
+		private const string wideKana = "アイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヲンー゛゜ァィゥェォャュョッ・。、「」";
+		private const string halfKana = "ｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜｦﾝｰﾞﾟｧｨｩｪｫｬｭｮｯ･｡､｢｣";
 		private const string dakutenWideKana = "ヴガギグゲゴザジズゼゾダヂヅデドバビブベボ";
 		private const string dakutenHalfKana = "ｳｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾊﾋﾌﾍﾎ";
 		private const string handakutenWideKana = "パピプペポ";
@@ -62,7 +62,7 @@ namespace Common
 		{
 			Quaternion inv = Quaternion.Inverse(q);
 			Quaternion v = new Quaternion(pos.x,pos.y,pos.z,0.0f);
-			Quaternion p = inv * v * q;
+			Quaternion p = q * v * inv;
 			
 			return new Vector3(p.x,p.y,p.z);
 		}

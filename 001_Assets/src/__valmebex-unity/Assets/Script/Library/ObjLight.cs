@@ -34,7 +34,7 @@ public class ObjLight : MonoBehaviour
     /// <param name="vPosition">向き</param>
     public void SetDirection( Vector3 vPosition )
     {
-        transform.rotation = Quaternion.FromToRotation( transform.forward, vPosition );
+        transform.rotation = Quaternion.FromToRotation( transform.forward, vPosition ) * transform.rotation;
     }
     
     /// <summary>
