@@ -112,6 +112,7 @@ public class GameLayerUsakore : GameUsakore
 				{
 					continue;
 				}
+				m_hukuResList.Add(objHuku);
 
 				HukuGameAtugi cHuku = new HukuGameAtugi();
 

@@ -164,13 +164,16 @@ public class UICommonManager {
             if ( m_aryGameObj[i] != null )
             {
                 m_aryInitLocalPos[i] = m_aryGameObj[i].transform.localPosition;
+                m_aryGameObj[i].SetActiveRecursively( false );
             }
-            m_aryGameObj[i].SetActiveRecursively( false );
         }
 
             
 
-        m_aryGameObj[(int)eRootType.CharaScrollObj].active = true;
+        if ( m_aryGameObj[(int)eRootType.CharaScrollObj] != null )
+        {
+            m_aryGameObj[(int)eRootType.CharaScrollObj].active = true;
+        }
 
 
         var strPanelPath = new string[(int)ePanel.Max]
@@ -422,8 +425,8 @@ public class UICommonManager {
                     new LocalizeTextData("17_camera/Anchor/Panel/confirm_win/button/ok/txt", systemYes ),
                     new LocalizeTextData("17_camera/Anchor/Panel/confirm_win/button/no/txt", systemNo ),
                     new LocalizeTextData("17_camera/Anchor/Panel/han_win_1/button/ok/txt", systemOk ),
-                    new LocalizeTextData("17_camera/Anchor/Panel/han_win_1/button/ok/txt", systemOk ),
-                    new LocalizeTextData("17_camera/Anchor/Panel/han_win_1/button/ok/txt", systemOk ),
+                    new LocalizeTextData("17_camera/Anchor/Panel/han_win_2/button/ok/txt", systemOk ),
+                    new LocalizeTextData("17_camera/Anchor/Panel/han_win_3/button/ok/txt", systemOk ),
                     new LocalizeTextData("17_camera/Anchor/Panel/Present_win_1/button/ok/txt", systemCancel ),
 
                     new LocalizeTextData("17_camera/Anchor/Panel/SNS_win/button/ok/txt", SystemManager.GetSystemMessageNo( 10 ) ),

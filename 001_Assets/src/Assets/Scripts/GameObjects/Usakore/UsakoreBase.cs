@@ -413,6 +413,8 @@ public class UsakoreBase
 	public void Destroy()
 	{
 		myDestroy();
+		Object.Destroy( m_texHuku.material );
+		Object.Destroy( m_texAcce.material );
 		Object.Destroy( m_root );
 	}
 

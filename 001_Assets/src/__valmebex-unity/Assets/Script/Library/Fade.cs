@@ -320,10 +320,10 @@ public class Fade
         {
         case EFadeType.MASTER:
         default:
-            FadeOut( type, time, new Color ( 0, 1, 0, alphaMax ) );
+            FadeOut( type, time, new Color ( 0, 0, 0, alphaMax ) );
             break;
         case EFadeType.HARF:
-            FadeOut( type, time, new Color ( 0, 1, 0, alphaMax ) );
+            FadeOut( type, time, new Color ( 0, 0, 0, alphaMax ) );
             break;
         }
     }
