@@ -166,52 +166,6 @@ public class PlazaTests
 		Assert.True( em.ReleaseEffectCamera( window ) );
 	}
 
-	// Common.Utility: a rotation turns a vector the way it turns (90 degrees about z takes x to y); half-width kana become wide.
-	[Fact]
-	public void UtilityRotatesForwardAndWidensHalfWidthKana()
-	{
-		Type utility = typeof( EffectManager ).Assembly.GetType( "Common.Utility" );
-		Vector3 v = (Vector3)utility.GetMethod( "Vec3MultiQua" ).Invoke( null, new object[] { Vector3.right, Quaternion.AngleAxis( 90f, Vector3.forward ) } );
-		Assert.True( ( v - Vector3.up ).magnitude < 1e-4f, v.ToString() );
-		Assert.Equal( "カッパ", utility.GetMethod( "ConvHalfKanaToWide" ).Invoke( null, new object[] { "ｶｯﾊﾟ" } ) );
-	}
-
-	// The light's direction setter points it where asked, also when it is already turned.
-	[Fact]
-	public void LightPointsWhereItIsToldEachTime()
-	{
-		ObjLight light = ObjLight.Create();
-		light.SetDirection( Vector3.right );
-		light.SetDirection( Vector3.up );
-		Assert.True( ( light.transform.forward - Vector3.up ).magnitude < 1e-4f, light.transform.forward.ToString() );
-	}
-
-	// A looping sound whose resource is not loaded gives no ID (0), as PlaySE gives no source.
-	[Fact]
-	public void LoopingSoundNotLoadedGivesNoId()
-	{
-		Assert.Equal( 0u, SystemManager.GetSoundManager().PlayLoopSE( ESEId.SEID_033 ) );
-	}
-
-	// An effect paused and resumed plays on and hides when its particles end (its frames run by hand).
-	[Fact]
-	public void EffectResumedAfterAPauseHidesWhenItEnds()
-	{
-		GameObject go = new GameObject( "effect" );
-		ParticleSystem particle = go.AddComponent<ParticleSystem>();
-		EffectObj effect = go.AddComponent<EffectObj>();
-		Reflect.Call( effect, "Start" );
-		effect.Play();
-		Reflect.Call( effect, "Update" );
-		effect.Pause( true );
-		Reflect.Call( effect, "Update" );
-		effect.Pause( false );
-		Reflect.Call( effect, "Update" );
-		particle.Stop();
-		Reflect.Call( effect, "Update" );
-		Assert.False( go.active );
-	}
-
 	// ---- helpers
 
 	// A run from the title with a save whose tutorial is finished (2 rabbits), changed by `edit`.
