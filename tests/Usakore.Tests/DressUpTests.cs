@@ -124,6 +124,19 @@ public class DressUpTests
 		Assert.Equal( 1, save.GetProperty( "aryGetItemData" )[0].GetProperty( "state" ).GetInt32() );
 	}
 
+	// A tap while the hearts fly skips to the end: the new level, and the gauge at the exp past it.
+	[Fact]
+	public void ATapSkipsTheExpWindowToTheNewLevelsGauge()
+	{
+		string data = Prepare( new[] { Huku( 0, true ), Color( 0 ) }, d => { d["level"] = 4; d["exp"] = 45; } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 2.3\ntouch 320 480\nrelease\nshow UI common/16_camera/Anchor/Panel/change_win_2/usa_gauge_change\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		string gauge = GameRun.Blocks( run.Output, "usa_gauge_change" )[0];
+		Assert.Contains( "level_num (0, 0, 0) label:\"5\"", gauge );
+		Assert.Contains( "bar (0, 0, 0) sprite: fill:0.25", gauge );	// (55 - 50) / (70 - 50)
+	}
+
 	[Fact]
 	public void TappingTheRabbitTakesAnItemOff()
 	{

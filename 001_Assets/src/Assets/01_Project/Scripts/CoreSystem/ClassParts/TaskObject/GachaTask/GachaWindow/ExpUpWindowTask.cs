@@ -444,12 +444,12 @@ public class ExpUpWindowTask : SubWindowBaseTask
 	{
 		heartAllClear();
 		
-		m_gauge.fillAmount = Mathf.Lerp(m_nowGaugeRate, m_afterGaugeRate, 1.0f);
-
-		if (m_addLevel > 0)
+		while (m_addLevel > 0)
 		{
 			initStepLevelUp();
 		}
+
+		m_gauge.fillAmount = Mathf.Lerp(m_nowGaugeRate, m_afterGaugeRate, 1.0f);
 
 		m_nextStep = eStep.Wait;
 	}
