@@ -132,7 +132,10 @@ public class ItemGetListWindowTask : SubWindowBaseTask
 		m_scrollEnable = (m_aryDisplayItemDt.Length >= kScrollEnableNum);
 
 		m_uiDrgPanel.enabled = m_scrollEnable;
-		m_scrollBar.enabled = m_scrollEnable;
+		if (m_scrollBar != null)
+		{
+			m_scrollBar.enabled = m_scrollEnable;
+		}
 
 		// スクロールバーが使えない場合は
 		// 位置調整できないのでX値調整
@@ -289,7 +292,7 @@ public class ItemGetListWindowTask : SubWindowBaseTask
 		case eStep.Show:
 			m_root.SetActiveRecursively(true);
 
-			if (m_scrollEnable == true)
+			if (m_scrollEnable == true && m_scrollBar != null)
 			{
 				// 最大スクロール幅の算出
 				float height = 0.0f;
