@@ -334,6 +334,10 @@ namespace Customize
 				//------------------------------------------------------------
 				UInt32 itemThumbnailID = 0;
 				
+				// オブジェクト設定
+				m_texture.gameObject.active = true;
+				setColorAddVisible(false);
+				
 				// パラメータ管理取得(テクスチャ番号)
 				switch( itemData.category )
 				{
@@ -481,6 +485,7 @@ namespace Customize
 
 			if( m_root.active == true )
 			{
+				setStarVisible(false);
 				setStarVisible(true);
 			}
 			
