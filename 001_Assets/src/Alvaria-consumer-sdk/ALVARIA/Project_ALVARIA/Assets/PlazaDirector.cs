@@ -348,7 +348,7 @@ public class PlazaDirector : DirectorBase
         this.AddTask(m_moneyPanel);
         m_lvGauge = new UICommonObjLvGauge();
         m_lvGauge.SelfInit();
-        this.AddTask(m_moneyPanel);
+        this.AddTask(m_lvGauge);
 
         //プラザシーン生成
         m_BG = new PlazaObjBG();
