@@ -46,7 +46,7 @@ public class DressUpTests
 		Assert.Contains( "mask (0, 0, 0)", grids[0].Substring( grids[0].IndexOf( "star_1" ) ) );
 		Assert.Equal( 7, Frames( grids[0] ).Count( f => f == "waku_no_1" ) );
 		Assert.Contains( "label:\"Pyon\"", names[1] );
-		Assert.Contains( "txt_pagenum (0, 0, 0) label:\"1/6\"", run.Output );
+		Assert.Contains( "txt_pagenum (0, 0, 0) label:\"01/06\"", run.Output );
 		// the rarity order chosen before closing is used again
 		Assert.Equal( new[] { "star_3", "star_2", "star_1" }, Stars( grids[1] ) );
 	}

@@ -137,7 +137,7 @@ public class UICommonObjPageArrow : UICommonObjBase
 		}
 
 		GameObject obj = getParts( eParts.ArrowPageInfo );
-		m_pageNo.text = string.Format( "{0,00}/{1,00}", pageNow, pageMax );
+		m_pageNo.text = string.Format( "{0:00}/{1:00}", pageNow, pageMax );
 	}
 
 	public void SetTouchEnable( bool enable )
