@@ -298,7 +298,7 @@ namespace StgSelect
 		{
 			if(m_waitTime > 0.0f)
 			{
-				return false;
+				return true;
 			}
 
 			return m_anim.isPlaying;

@@ -829,6 +829,7 @@ public class PlazaUsakore : UsakoreBase
 		if( m_nameStep == eNameStep.None ){
 			m_nameStep = eNameStep.FadeIn;
 		}else{
+			m_myName.alpha = 1f;
 			m_nameStep = eNameStep.Main;
 		}
 	}

@@ -187,6 +187,7 @@ public class TextWindowTask : SubWindowBaseTask
 						{
 							//	終了
 							this.Close();
+							m_callbackButton.PushFlgClear();
 							break;
 						}
 					}

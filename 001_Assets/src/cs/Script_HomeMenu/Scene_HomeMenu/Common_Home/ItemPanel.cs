@@ -172,7 +172,7 @@ public class ItemPanel{
 		
 		string str = string.Empty;
 		for( int i=0; i < rarity; i++ ){
-			str = str.Insert( i, strStar );
+			str += strStar;
 		}
 		uiLabel.text = str;
 	}
