@@ -46,7 +46,7 @@ public class DressUpTests
 		Assert.Contains( "mask (0, 0, 0)", grids[0].Substring( grids[0].IndexOf( "star_1" ) ) );
 		Assert.Equal( 7, Frames( grids[0] ).Count( f => f == "waku_no_1" ) );
 		Assert.Contains( "label:\"Pyon\"", names[1] );
-		Assert.Contains( "txt_pagenum (0, 0, 0) label:\"1/6\"", run.Output );
+		Assert.Contains( "txt_pagenum (0, 0, 0) label:\"01/06\"", run.Output );
 		// the rarity order chosen before closing is used again
 		Assert.Equal( new[] { "star_3", "star_2", "star_1" }, Stars( grids[1] ) );
 	}
@@ -122,6 +122,19 @@ public class DressUpTests
 		Assert.Equal( 1, save.GetProperty( "aryStageData" )[0].GetProperty( "aryLevelData" )[0].GetProperty( "canPlay" ).GetInt32() );
 		Assert.Equal( 1, save.GetProperty( "aryMyUsakore" )[0].GetProperty( "bitFlg" ).GetInt32() );
 		Assert.Equal( 1, save.GetProperty( "aryGetItemData" )[0].GetProperty( "state" ).GetInt32() );
+	}
+
+	// A tap while the hearts fly skips to the end: the new level, and the gauge at the exp past it.
+	[Fact]
+	public void ATapSkipsTheExpWindowToTheNewLevelsGauge()
+	{
+		string data = Prepare( new[] { Huku( 0, true ), Color( 0 ) }, d => { d["level"] = 4; d["exp"] = 45; } );
+		GameRun run = GameRun.Start( Open + Tap( 1 ) + Yes + "wait 2.3\ntouch 320 480\nrelease\nshow UI common/16_camera/Anchor/Panel/change_win_2/usa_gauge_change\nquit\n", data );
+
+		Assert.DoesNotContain( "exception:", run.Output );
+		string gauge = GameRun.Blocks( run.Output, "usa_gauge_change" )[0];
+		Assert.Contains( "level_num (0, 0, 0) label:\"5\"", gauge );
+		Assert.Contains( "bar (0, 0, 0) sprite: fill:0.25", gauge );	// (55 - 50) / (70 - 50)
 	}
 
 	[Fact]
