@@ -66,6 +66,8 @@ public class AndroidDialog : MonoBehaviour {
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"); 
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"); 
 		jo.Call( "ShowDialog", tempTitle, tempMessage );
+		jo.Dispose();
+		jc.Dispose();
 	}
 
 	public void SetCallBack( CallBackAndroidDialog cb )

@@ -250,11 +250,18 @@ public class Twitter : MonoBehaviour , ITwitter {
 		tex2D.Apply();
 
 		m_KeepPicture = tex2D.EncodeToPNG();
+		Destroy( tex2D );
+		m_ListTweetAddData.Add( new MethodNode( addTweetImage ) );
 		if( m_KeepPicture != null && Debug.isDebugBuild ) {
 			Debug.Log ("Texture EncodeToPNG !");
 		}
 
-		showTweetDialog();
+		if( m_State == EState.REQUEST_SHOW_DIALOG ) {
+			showTweetDialog();
+		}
+		else {
+			m_State = EState.NORMAL;
+		}
 	}
 
 	private bool showTweetDialog() {
@@ -275,12 +282,10 @@ public class Twitter : MonoBehaviour , ITwitter {
 	}
 
 	private void CallBack( string msg ) {
-		if( m_CallBack == null ) {
-			return;
-		}
-
 		ECallBackMsg cbMsg = (ECallBackMsg)int.Parse( msg );
-		m_CallBack( cbMsg );
+		if( m_CallBack != null ) {
+			m_CallBack( cbMsg );
+		}
 
 		if( cbMsg == ECallBackMsg.LOGIN_SUCCESS && m_reqType != eRequest.NONE ) {
 			m_reqUpdate = true;
