@@ -41,7 +41,7 @@ public class Test : DirectorBase {
 			m_usakore.localPos = new Vector3(-153.0f , -211.0f , 0.0f);
 			m_usakore.SetPatrsVisible(UsakoreBase.eParts.Acce , false);
 			// 保存した服もつけておく
-			UITexture tex = m_CamTex.GetComponent<UITexture>();
+			UITexture tex = (m_CamTex != null) ? m_CamTex.GetComponent<UITexture>() : null;
 			if(tex != null && tex.mainTexture != null){
 				m_usakore.SetTextureHuku(tex.mainTexture as Texture2D);
 			}
@@ -97,6 +97,7 @@ public class Test : DirectorBase {
 			} else {
 				Debug.Log("Load Fail !");
 			}
+			Destroy(tex2d);
 		}
     }
 
@@ -206,7 +207,9 @@ public class Test : DirectorBase {
 		string filePath = getFilePath() + "SaveHuku.png";
 		System.IO.File.WriteAllBytes(filePath, aryByte);
 
-		m_usakore.SetTextureHuku(tex2D);
+		if(m_usakore != null) {
+			m_usakore.SetTextureHuku(tex2D);
+		}
 
 		tex2D = null;
 
@@ -283,6 +286,9 @@ public class Test : DirectorBase {
 		Debug.Log("Find Cam Devices");
 		WebCamDevice camDevice = devices[0];
 		// カメラから取得したテクスチャを作る
+		if(m_WebCamTex != null) {
+			m_WebCamTex.Stop();
+		}
 		m_WebCamTex = new WebCamTexture(camDevice.name, w , h, 15);
 
 		if(m_WebCamTex != null) {
