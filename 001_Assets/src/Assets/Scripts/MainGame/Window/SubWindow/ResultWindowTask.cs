@@ -108,7 +108,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 	// リザルトボタン
 	GameObject[] m_aryResultBtn;
 	
-	int m_effCamID;
+	int m_effCamID = -1;
 	EffectObj m_effect;
 	
 	GameObject m_guideHand;
@@ -385,7 +385,9 @@ public class ResultWindowTask : SubWindowBaseTask {
 	
 	protected override void destroy() {
 		CoreGameManager.GetInstance().GetEffectManager().ReleaseEffectCamera(m_effCamID);
-		m_effect.Destroy();
+		if(m_effect != null) {
+			m_effect.Destroy();
+		}
 		
 		if(m_guideHand != null) {
 			m_guideHand.SetActiveRecursively(false);
