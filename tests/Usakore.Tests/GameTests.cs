@@ -179,7 +179,7 @@ public class GameTests
 		Assert.Contains( "sound: se_014", strokes );
 		Assert.EndsWith( "-BB", icons );
 		int score = int.Parse( label( tap, "txt_num" ) );
-		Assert.InRange( score - 220, 60, 120 );			// 2 to 4 icons of bubbleBonusScore 30
+		Assert.InRange( score - 220, 60, 150 );			// 2 to 5 icons (1-1: bonusBubbleMin 2, Max 5) of bubbleBonusScore 30
 		Assert.Equal( 0, ( score - 220 ) % 30 );
 	}
 

@@ -354,7 +354,7 @@ namespace MainGame
 			if( m_prevScore < m_nowScore )
 			{
 				int diffScore = m_nowScore - m_prevScore ;
-				diffScore = (int)(diffScore * Time.deltaTime * kGaugeUpSpeed) ;
+				diffScore = Mathf.CeilToInt(diffScore * Time.deltaTime * kGaugeUpSpeed) ;
 				m_dispPrevScore += diffScore ;
 
 				if( m_dispPrevScore >= m_nowScore )

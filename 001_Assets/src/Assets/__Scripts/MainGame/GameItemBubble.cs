@@ -786,7 +786,7 @@ namespace MainGame
             m_bonusAddScore = paramCommonStg.bubbleBonusScore;
             int minNum = paramStage.bonusBubbleMin;
             int maxNum = paramStage.bonusBubbleMax;
-            m_bonusAddNum = Random.Range(minNum, maxNum);
+            m_bonusAddNum = Random.Range(minNum, maxNum + 1);
 
             GameObject targetSrcObj = getParts(eParts.Item);
             Vector3 localPos = m_root.transform.localPosition;
@@ -951,7 +951,7 @@ namespace MainGame
             m_addTime = 1;
             int minNum = paramStage.bubbleAddTimeMin;
             int maxNum = paramStage.bubbleAddTimeMax;
-            m_timeAddNum = Random.Range(minNum, maxNum);
+            m_timeAddNum = Random.Range(minNum, maxNum + 1);
 
             GameObject targetSrcObj = getParts(eParts.Item);
             Vector3 localPos = m_root.transform.localPosition;

@@ -122,10 +122,18 @@ namespace MainGame
             if (visible)
             {
                 m_effectSteam.Play();
+                if (m_effectSnow != null)
+                {
+                    m_effectSnow.Play();
+                }
             }
             else
             {
                 m_effectSteam.Stop();
+                if (m_effectSnow != null)
+                {
+                    m_effectSnow.Stop();
+                }
             }
         }
     }
