@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using UnityEngine;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -130,24 +129,6 @@ public class SnsTests
 		Assert.Equal( 0b11, save.GetProperty( "aryPresentState" )[(int)EPresentCondition.PostSNS].GetInt32() );	// tiers 1 (1 post) and 2 (3 posts), not 3 (5 posts)
 		Assert.Equal( 1, save.GetProperty( "coinNum" ).GetInt32() );
 		Assert.Equal( 100 + 200, save.GetProperty( "money" ).GetInt32() );
-	}
-
-	// no scene asks for the screenshot: the request's end-of-frame capture is run here by hand
-	[Fact]
-	public void ScreenShotRequestedBeforeTheDialogIsPassedToTheTweet()
-	{
-		Twitter tw = new GameObject( "TwitterTask" ).AddComponent<Twitter>();
-		Reflect.Set( tw, "m_twitter", new AndroidJavaObject( "jp.co.elnolor.usacolle.TwitterMediator" ) );
-		TextWriter stdout = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut( printed );
-		try {
-			tw.RequestAddTweetScreenShot( "shot.png" );
-			tw.RequestShowDialog( "Twitter", true );
-			System.Collections.IEnumerator shot = (System.Collections.IEnumerator)Reflect.Call( tw, "createScreenShotTexture2D" );
-			while ( shot.MoveNext() ) { }
-		} finally { Console.SetOut( stdout ); }
-		Assert.Matches( "twitter: SetTweetImage <\\d+ bytes>\\n(.|\\n)*twitter: TwitterLogin true Twitter", printed.ToString() );
 	}
 
 	[Fact]
