@@ -220,7 +220,6 @@ public class SaveDataManager
                 Debug.LogWarning( "Load Error=" + e );
             }
 			// 読めないデータは初期化.
-			m_SaveData = new TemplateSaveData();
 			m_SaveData.Data = new SaveData();
 			initSaveData();
 			return ELoadResult.ERROR_UNKNOWN;
