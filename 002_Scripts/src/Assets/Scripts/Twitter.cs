@@ -70,8 +70,8 @@ public class Twitter : MonoBehaviour , ITwitter {
 	private long m_reqParamID;
 	private eRequest m_reqType;
 	private bool m_reqUpdate;
-	private string m_cousumerKey = string.Empty;
-	private string m_cousumerSecret = string.Empty;
+	private string m_consumerKey = string.Empty;
+	private string m_consumerSecret = string.Empty;
 	private string m_KeepDialogTitle = string.Empty;
 	private string m_KeepTweetText = string.Empty;
 
@@ -101,7 +101,7 @@ public class Twitter : MonoBehaviour , ITwitter {
 
 		if( Application.platform == RuntimePlatform.Android ) {
 			m_twitter = new AndroidJavaObject("jp.co.elnolor.usacolle.TwitterMediator");
-			m_twitter.Call( "TwitterInit", m_cousumerKey, m_cousumerSecret );
+			m_twitter.Call( "TwitterInit", m_consumerKey, m_consumerSecret );
 		}
 
 		m_reqUpdate = false;
@@ -212,7 +212,7 @@ public class Twitter : MonoBehaviour , ITwitter {
 		m_KeepDialogTitle = null;
 	}
 
-	public static ITwitter Create( string cousumerKey, string consumerSecret ) {
+	public static ITwitter Create( string consumerKey, string consumerSecret ) {
 		if( s_m_Instance != null ) {
 			return s_m_Instance;
 		}
@@ -220,8 +220,8 @@ public class Twitter : MonoBehaviour , ITwitter {
 		// 動的にGameObjectを作成する
 		GameObject go = new GameObject( "TwitterTask" );
 		Twitter tw = go.AddComponent<Twitter>();
-		tw.m_cousumerKey = cousumerKey;
-		tw.m_cousumerSecret = consumerSecret;
+		tw.m_consumerKey = consumerKey;
+		tw.m_consumerSecret = consumerSecret;
 		return tw;
 	}
 
@@ -246,7 +246,7 @@ public class Twitter : MonoBehaviour , ITwitter {
 		int width = Screen.width;
 		int height = Screen.height;
 		Texture2D tex2D = new Texture2D( width, height, TextureFormat.RGB24, false );
-		tex2D.ReadPixels( new Rect( 0f, 0f, (float)width, (float)height ), 0, 0 );
+		tex2D.ReadPixels( new Rect( 0f, 0f, width, height ), 0, 0 );
 		tex2D.Apply();
 
 		m_KeepPicture = tex2D.EncodeToPNG();
