@@ -88,7 +88,7 @@ public class CoreGameManager
 
 		m_twitter = Twitter.Create( kTwitterConsumerKey, kTwitterConsumerSecret );
 		m_facebook = FacebookTask.Create( kFacebookAppID );
-		m_facebook.SetAuthorizePermmision( kFacebookPermissions );
+		m_facebook.SetAuthorizePermission( kFacebookPermissions );
 		m_leaderboard = LeaderboardTask.Create();
 
 		m_loadFinish = true;

@@ -11,9 +11,9 @@ public static class AndroidBinder {
 		}
 	}
 	
-	public static void SaveToPictureAndMediaRegister( string forderPath, byte[] picture ) {
+	public static void SaveToPictureAndMediaRegister( string folderPath, byte[] picture ) {
 		if( Application.platform == RuntimePlatform.Android ) {
-			m_activity.Call( "SaveToPictureAndMediaRegister", forderPath, picture );
+			m_activity.Call( "SaveToPictureAndMediaRegister", folderPath, picture );
 		}
 		return;
 	}

@@ -151,7 +151,7 @@ public class FacebookTask : MonoBehaviour {
 		m_callback = callback;
 	}
 	
-	public void SetAuthorizePermmision( string[] permissions ) {
+	public void SetAuthorizePermission( string[] permissions ) {
 		m_permissions = permissions;
 	}
 	

@@ -96,8 +96,8 @@ public class Leaderboard_Android : Leaderboard {
 
 	public override void Init()
 	{
-		AndroidJavaClass m_ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		m_activity = m_ajc.GetStatic<AndroidJavaObject> ("currentActivity");
+		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		m_activity = jc.GetStatic<AndroidJavaObject> ("currentActivity");
 		return;
 	}
 
