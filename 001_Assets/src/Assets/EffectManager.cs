@@ -13,7 +13,7 @@ public class EffectManager
 	public void LoadAll()
 	{
 		SystemIO io = SystemManager.GetIO();
-		for (EEffectType type = EEffectType.Change; (int)type < 17; type++)
+		for (EEffectType type = EEffectType.Change; type < EEffectType.MAX; type++)
 		{
 			io.RequestLoad(EResource.EFFECT, (uint)type);
 		}
@@ -139,10 +139,10 @@ public class EffectManager
 		}
 
 		// Prefabを元にインスタンスを生成
-		GameObject		prefab = Object.Instantiate(io_prefab) as GameObject;
+		GameObject		instance = Object.Instantiate(io_prefab) as GameObject;
 
 		// 生成したインスタンスにEffectScriptを追加
-		EffectObj effect = prefab.AddComponent<EffectObj>() as EffectObj;
+		EffectObj effect = instance.AddComponent<EffectObj>();
 		effect.SetLayer(layer);
 
 		// エフェクトのスクリプトを返す
@@ -176,9 +176,9 @@ public class EffectManager
 		}
 
 		// Prefabを元にインスタンスを生成
-		GameObject	prefab = Object.Instantiate(io_prefab) as GameObject;
+		GameObject	instance = Object.Instantiate(io_prefab) as GameObject;
 
-		Transform[] children = prefab.GetComponentsInChildren<Transform>();
+		Transform[] children = instance.GetComponentsInChildren<Transform>();
 
 		foreach (Transform child in children)
 		{
@@ -186,7 +186,7 @@ public class EffectManager
 		}
 
 		// エフェクトのゲームオブジェクトを返す
-		return prefab;
+		return instance;
 	}
 
 	public GameObject CreateEffectGameObject(EEffectType type)
