@@ -111,11 +111,11 @@ public class PlazaObjMenuButton : PlazaObjBase
 			//keep
 			if(visible == true)
 			{
-				m_bitVisible |= (1 << ((int)type & 0x1f));
+				m_bitVisible |= (1 << (int)type);
 			}
 			else
 			{
-				m_bitVisible &= ~(1 << ((int)type & 0x1f));
+				m_bitVisible &= ~(1 << (int)type);
 			}
 			//set
 			if(m_root.active == true)
