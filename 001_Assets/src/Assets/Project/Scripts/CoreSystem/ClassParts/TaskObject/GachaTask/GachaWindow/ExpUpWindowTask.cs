@@ -174,7 +174,7 @@ public class ExpUpWindowTask : SubWindowBaseTask
 		m_gauge.fillAmount = m_nowGaugeRate;
 		if (m_data.maxLevel == m_nowLevel)
 		{
-			getLabel(eLabel.Level).text = SystemManager.GetSystemMessageNo(5);
+			getLabel(eLabel.Level).text = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.LEVEL_MAX);
 		}
 		else
 		{
@@ -197,9 +197,9 @@ public class ExpUpWindowTask : SubWindowBaseTask
 
 		// ハート作成
 		{
-			int num = m_itemRarity * kUnitRarityHeart;
+			int heartNum = m_itemRarity * kUnitRarityHeart;
 
-			m_aryHeart = new UICommonObjExpHeart[num];
+			m_aryHeart = new UICommonObjExpHeart[heartNum];
 			for (int i = 0; i < m_aryHeart.Length; ++i)
 			{
 				m_aryHeart[i] = new UICommonObjExpHeart();
@@ -424,7 +424,7 @@ public class ExpUpWindowTask : SubWindowBaseTask
 			m_nowGaugeRate	 = 1.0f;
 			m_afterGaugeRate = m_nowGaugeRate;
 
-			getLabel(eLabel.Level).text = SystemManager.GetSystemMessageNo(5);
+			getLabel(eLabel.Level).text = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.LEVEL_MAX);
 		}
 		else
 		{
