@@ -371,7 +371,7 @@ public class PlazaDirector : DirectorBase
         foreach (var usa in m_myUsaList) {
             string usaName = m_CoreGameManager.GetMyUsakoreName(aryID);
             if (usaName == null || usaName == string.Empty) {
-                int no = 83 + aryID;
+                int no = (int)plazaMessage.ELabels.DEFAULT_NAME_1 + aryID;
                 m_CoreGameManager.SetMyUsakoreName(aryID, m.GetString(no));
             }
 
@@ -1083,7 +1083,7 @@ public class PlazaDirector : DirectorBase
 
             string usaName = m_CoreGameManager.GetMyUsakoreName(idx);
             if (usaName == null || usaName == string.Empty) {
-                int no = 83 + idx;
+                int no = (int)plazaMessage.ELabels.DEFAULT_NAME_1 + idx;
                 m_CoreGameManager.SetMyUsakoreName(idx, m.GetString(no));
             }
 
@@ -1109,7 +1109,7 @@ public class PlazaDirector : DirectorBase
 
         if (isMaxlevel) {
             //最大レベル時は専用表記
-            m_lvGauge.SetLevel(SystemManager.GetSystemMessageNo(5));
+            m_lvGauge.SetLevel(SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.LEVEL_MAX));
         } else {
             //うさこレベルはパラメータと同じなので表示レベルでそのまま使用可
             m_lvGauge.SetLevel(level);
@@ -1362,11 +1362,11 @@ public class PlazaDirector : DirectorBase
     public int[] CreateNewStgLevelNumTbl () {
         CoreGameManager coreMgr = SystemManager.GetCoreGameManager();
 
-        int[] newLevelNumTbl = new int[4];
+        int[] newLevelNumTbl = new int[(int)EStageType.MAX];
         for (int i = 0; i < newLevelNumTbl.Length; i++) {
             newLevelNumTbl[i] = 0;
 
-            for (int j = 0; j < 4; j++) {
+            for (int j = 0; j < (int)EStageLevel.MAX; j++) {
                 if (coreMgr.GetSaveDataLevelPlay((EStageType)i, (EStageLevel)j)) {
                     uint score = coreMgr.GetSaveDataScore((EStageType)i, (EStageLevel)j);
                     if (score <= 0) {
@@ -1515,28 +1515,28 @@ public class PlazaDirector : DirectorBase
         string result = null;
         switch (type) {
             case EPresentCondition.TotalItemNum:
-                temp = m.GetString(74);
+                temp = m.GetString((int)plazaMessage.ELabels.GIFT_TITLE_COS);
                 result = string.Format(temp, id + 1);
                 m_presentInitData.title = result;
 
-                temp = m.GetString(77);
+                temp = m.GetString((int)plazaMessage.ELabels.GIFT_COS_MSG);
                 result = string.Format(temp, prm.reqVal);
                 break;
             case EPresentCondition.GatyaComp:
-                m_presentInitData.title = m.GetString(75);
-                result = m.GetString(78);
+                m_presentInitData.title = m.GetString((int)plazaMessage.ELabels.GIFT_TITLE_COMP_GATYA);
+                result = m.GetString((int)plazaMessage.ELabels.GIFT_COMP_GATYA_MSG);
                 break;
 
             case EPresentCondition.PostSNS:
-                temp = m.GetString(76);
+                temp = m.GetString((int)plazaMessage.ELabels.GIFT_TITLE_POST);
                 result = string.Format(temp, id + 1);
                 m_presentInitData.title = result;
 
                 if (val > 1) {
-                    temp = m.GetString(80);
+                    temp = m.GetString((int)plazaMessage.ELabels.GIFT_POST_MSG);
                     result = string.Format(temp, val);
                 } else {
-                    result = m.GetString(79);
+                    result = m.GetString((int)plazaMessage.ELabels.GIFT_POST_MSG_FIRST);
                 }
                 break;
         }
@@ -2019,8 +2019,8 @@ public class PlazaDirector : DirectorBase
 
                 string[] tutoGatyaStr_2 = new string[1];  //配列だけど１の配列
                 //文章を好きなサイズに
-                string gatyaText = m_tutoMsgBank.GetString(12);
-                tutoGatyaStr_2[0] = string.Format(gatyaText, SystemManager.GetSystemMessageNo(6));
+                string gatyaText = m_tutoMsgBank.GetString((int)tutorialMessage.ELabels.TUTO_13);
+                tutoGatyaStr_2[0] = string.Format(gatyaText, SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.MONEY_UNIT));
                 showTextWindow(tutoGatyaStr_2);
 
                 break;
@@ -2074,7 +2074,7 @@ public class PlazaDirector : DirectorBase
 
                 TextWindowTask.InitData initData = new TextWindowTask.InitData();
                 string[] strTextList = new string[tutoCstmLabel.Length];
-                string strGatyaReq = SystemManager.GetSystemMessageNo(6);
+                string strGatyaReq = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.MONEY_UNIT);
                 for (int i = 0; i < tutoCstmLabel.Length; i++) {
                     if (tutoCstmLabel[i] == tutorialMessage.ELabels.TUTO_10) {
                         strTextList[i] = string.Format(m_tutoMsgBank.GetString((int)tutoCstmLabel[i]), strGatyaReq);
@@ -2159,10 +2159,10 @@ public class PlazaDirector : DirectorBase
                 PresentWindowTask.InitData presentData = new PresentWindowTask.InitData();
 
                 Message m = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
-                presentData.title = m.GetString(82);
+                presentData.title = m.GetString((int)plazaMessage.ELabels.TUTO_FINISH_TITLE);
 
-                string temp = m.GetString(81);
-                string reqText = SystemManager.GetSystemMessageNo(6);
+                string temp = m.GetString((int)plazaMessage.ELabels.ADD_MONEY);
+                string reqText = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.MONEY_UNIT);
                 presentData.mainText = string.Format(temp, kTutorialFinishAddMoney, reqText);
 
                 //演出
