@@ -252,7 +252,7 @@ public class GameLayerUsakore : GameUsakore
 	/// </summary>
 	protected override void hukuAlwaysUpdate()
 	{
-		int fCount = 0;
+		int count = 0;
 		foreach (HukuGameAtugi huku in m_hukuList)
 		{
 			huku.Update();
@@ -264,10 +264,10 @@ public class GameLayerUsakore : GameUsakore
 					break;
 
 				case HukuGameAtugi.eState.LeaveFinish:
-					if ((m_bitHukuLeaveFinish & (1 << fCount)) == 0x00)
+					if ((m_bitHukuLeaveFinish & (1 << count)) == 0x00)
 					{
 						// 脱いだ服フラグ立てる.
-						m_bitHukuLeaveFinish |= (1 << (fCount & 0x1f));
+						m_bitHukuLeaveFinish |= (1 << (count & 0x1f));
 						huku.visible = false;
 
 						m_nowHukuNum--;
@@ -280,11 +280,11 @@ public class GameLayerUsakore : GameUsakore
 						int point = 0;
 						if (m_nowHukuNum <= 0)
 						{
-							point = (int)gameParam.lastPoint;
+							point = gameParam.lastPoint;
 						}
 						else
 						{
-							point = (int)gameParam.point;
+							point = gameParam.point;
 						}
 
 						m_callback(UsakoreManager.eMSG.HukuTakeOff, paramData.id, point);
@@ -292,7 +292,7 @@ public class GameLayerUsakore : GameUsakore
 					break;
 			}
 
-			fCount++;
+			count++;
 		}
 	}
 
@@ -476,18 +476,18 @@ public class GameLayerUsakore : GameUsakore
 			return false;
 		}
 
-		bool result1 = base.IsTouch(touchPos);
-		bool result2 = false;
+		bool touchBody = base.IsTouch(touchPos);
+		bool touchHuku = false;
 
 		if (m_frontHuku != null)
 		{
 			Vector3 localPos = m_frontHuku.GetLocalPos();
 			Vector2 pos = new Vector2(localPos.x, localPos.y);
 
-			result2 = (pos - touchPos).magnitude <= kHukuRadius;
+			touchHuku = (pos - touchPos).magnitude <= kHukuRadius;
 		}
 
-		return result1 || result2;
+		return touchBody || touchHuku;
 	}
 	
 	/// <summary>
