@@ -508,7 +508,7 @@ public class UsakoreBase
 		if( m_equipAcceID == acceID ) {
 			return;
 		}
-		m_equipAcceID = (int)acceID;
+		m_equipAcceID = acceID;
 
 		// ポジション変更
 		Vector3 pos = getParts( eParts.Acce ).transform.localPosition;
