@@ -83,8 +83,8 @@ public class UICommonObjMoneyPanel : UICommonObjBase
 
 	public void SetMoney( int money )
 	{
-		if( money > 9999999 ) {
-			money = 9999999;
+		if( money > AppDefine.kMaxMoney ) {
+			money = AppDefine.kMaxMoney;
 		}
 		m_text.text = money.ToString();
 	}
