@@ -136,7 +136,6 @@ public class UICommonObjPageArrow : UICommonObjBase
 			return;
 		}
 
-		GameObject obj = getParts( eParts.ArrowPageInfo );
 		m_pageNo.text = string.Format( "{0:00}/{1:00}", pageNow, pageMax );
 	}
 
