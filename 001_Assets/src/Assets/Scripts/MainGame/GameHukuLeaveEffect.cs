@@ -132,7 +132,7 @@ namespace MainGame
 
             foreach (EffObjData eff in m_effList)
             {
-                eff.aryObj = new TweenAnim[2];
+                eff.aryObj = new TweenAnim[(int)eType.Max];
                 for (int i = 0; i < eff.aryObj.Length; i++)
                 {
                     GameObject go = Common.Utility.FindChild(eff.rootObj, aryPath[i]);
