@@ -89,13 +89,13 @@ namespace MainGame
                 m_aryAnim[i] = Common.Utility.FindChild(m_root, pathTbl[i]).animation;
             }
 
-            string[] pathTbl2 = {
+            string[] sprPathTbl = {
                 "start/ready", "start/go", "end/finsh"
             };
             m_arySprite = new UISprite[(int)eSprite.Max];
             for (int i = 0; i < m_arySprite.Length; i++)
             {
-                GameObject obj = Common.Utility.FindChild(m_root, pathTbl2[i]);
+                GameObject obj = Common.Utility.FindChild(m_root, sprPathTbl[i]);
                 m_arySprite[i] = obj.GetComponent<UISprite>();
             }
 
