@@ -62,7 +62,7 @@ namespace MainGame
             m_usaParamDic = new Dictionary<int, ParamUsa[]>();
 
             // コレはランダム切り替えのため、固定値でよい
-            m_activeUsaPtnTbl = new UsaPtnRateData[6];
+            m_activeUsaPtnTbl = new UsaPtnRateData[ParamUsaPattern.kMaxPatternTbl];
             for( int i = 0 ; i < m_activeUsaPtnTbl.Length ; i++ ){
                 m_activeUsaPtnTbl[i] =  new UsaPtnRateData();
             }            
@@ -71,7 +71,7 @@ namespace MainGame
             m_touchUsaIdTbl = new int[kUsakoreBufNum + kBigUsakoreBufNum];
 
             // コスチュームデータ格納用領域の確保
-            m_aryUsaCosList = new List<UsaCostumeData>[7];
+            m_aryUsaCosList = new List<UsaCostumeData>[(int)GameUsakore.eMoveType.Max];
             for (int i = 0; i < m_aryUsaCosList.Length; i++)
             {
                 m_aryUsaCosList[i] = new List<UsaCostumeData>();
@@ -126,7 +126,7 @@ namespace MainGame
             foreach (ParamUsaPattern prmUsaPattern in m_aryPrmUsaPtn)
             {
                 // パターン出現率
-                int ptnNum = 6;
+                int ptnNum = ParamUsaPattern.kMaxPatternTbl;
                 for (int i = 0 ; i < ptnNum ; i++ )
                 {
                     // 使用されているパターンをロード
@@ -149,7 +149,7 @@ namespace MainGame
 
 
             // カラーパレット情報のロード
-            io.ResourceLoad(EResource.PARAM, 4);
+            io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.ColorParam);
 
 
             id = ParamUtility.getResouceID_StgUsaCos(m_selStgType);
@@ -220,7 +220,7 @@ namespace MainGame
             foreach (ParamUsaPattern prmUsaPattern in m_aryPrmUsaPtn)
             {
                 // パターン出現率
-                int ptnNum = 6;
+                int ptnNum = ParamUsaPattern.kMaxPatternTbl;
                 for (int i = 0; i < ptnNum; i++)
                 {
                     // 使用されているパターンを展開
@@ -237,7 +237,7 @@ namespace MainGame
             }
 
             // カラーパレット情報
-            textAsset = io.GetObj(EResource.PARAM, 4) as TextAsset;
+            textAsset = io.GetObj(EResource.PARAM, (uint)EParamDataType.ColorParam) as TextAsset;
             ParamColor[] prmColor = JsonMapper.ToObject<ParamColor[]>(textAsset.text);        
             
 
@@ -272,7 +272,7 @@ namespace MainGame
 
                 bufHukuResourceCount++;
             }
-            io.Release(EResource.PARAM, 4);            
+            io.Release(EResource.PARAM, (uint)EParamDataType.ColorParam);            
 
 
             // 初期化パラメータ設定 & 初期化
@@ -348,7 +348,7 @@ namespace MainGame
 
 
 
-        public int Getm_entryBigUsaNum() {
+        public int GetEntryBigUsaNum() {
             return m_entryBigUsaCount;
         }
 
@@ -440,8 +440,7 @@ namespace MainGame
             ParamEntryPattern paramEntryPattern = null;
             if (m_entryTblIndex + 1 < m_aryPrmEntryPtnTbl.Length)
             {
-                float value = m_aryPrmEntryPtnTbl[m_entryTblIndex + 1].startTime;
-                if (m_entryTblTimer >= value)
+                if (m_entryTblTimer >= m_aryPrmEntryPtnTbl[m_entryTblIndex + 1].startTime)
                 {
                     m_entryTblIndex++;
                     m_changeUsaPtn = true;
@@ -477,7 +476,7 @@ namespace MainGame
                 if (m_rateTotal <= 0)
                 {
                     m_rateTotal = 0;
-                    int ptnNum = 6;
+                    int ptnNum = ParamUsaPattern.kMaxPatternTbl;
                     for (int i = 0; i < ptnNum; i++)
                     {
                         m_activeUsaPtnTbl[i].usaPtnID = paramUsaPattern.getUsePatternID(i);
@@ -560,7 +559,7 @@ namespace MainGame
                 {
                     m_aryEntryUsa[i].active= true;
 
-                    if (m_activeAryPrmUsa[i].usaMoveType ==  1) {
+                    if (m_activeAryPrmUsa[i].usaMoveType == (int)GameUsakore.eMoveType.Atugi) {
                         startUsakore( m_aryBigUsakore , m_activeAryPrmUsa[i] );                        
                     }
                     else {
