@@ -108,7 +108,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 	// リザルトボタン
 	GameObject[] m_aryResultBtn;
 	
-	int m_effCamID = -1;
+	int m_effCamID = MainGameDefine.kEffectID_Delete;
 	EffectObj m_effect;
 	
 	GameObject m_guideHand;
@@ -437,24 +437,24 @@ public class ResultWindowTask : SubWindowBaseTask {
 			var msg = SystemManager.GetMessageManager().GetData(EResourceMessage.GAME);
 
 			getLabel(eLabel.ValScore).text = m_data.score.ToString();	// スコア
-			getLabel(eLabel.TextScore).text = msg.GetString(2);			// スコア (定型文)
+			getLabel(eLabel.TextScore).text = msg.GetString((int)gameMessage.ELabels.SCORE_TITLE);			// スコア (定型文)
 			getLabel(eLabel.ValRankBonus).text = m_data.rankBonus.ToString();	// ランクボーナス
-			getLabel(eLabel.TextRankBonus).text = msg.GetString(0);				// ランクボーナス (定型文)
+			getLabel(eLabel.TextRankBonus).text = msg.GetString((int)gameMessage.ELabels.BONUS_1);				// ランクボーナス (定型文)
 			getLabel(eLabel.ValNoMissBonus).text = m_data.noMissBonus.ToString();	// ノーミスボーナス
-			getLabel(eLabel.TextNoMissBonus).text = msg.GetString(1); // ノーミスボーナス (定型文)
+			getLabel(eLabel.TextNoMissBonus).text = msg.GetString((int)gameMessage.ELabels.BONUS_2); // ノーミスボーナス (定型文)
 			getLabel(eLabel.ValTotalScore).text = m_finalScore.ToString();	// スコア合計
-			getLabel(eLabel.TextTotalScore).text = msg.GetString(3);		// スコア合計 (定型文)
-			getLabel(eLabel.Title).text = msg.GetString(4);					// 仕掛け警告.機雷.ステージ〜見事達成！
-			getLabel(eLabel.GetMoneyTitle).text = string.Format(msg.GetString(5), SystemManager.GetSystemMessageNo(6));	// ウサコインを獲得した！.ウサコイン
+			getLabel(eLabel.TextTotalScore).text = msg.GetString((int)gameMessage.ELabels.TOTAL_TITILE);		// スコア合計 (定型文)
+			getLabel(eLabel.Title).text = msg.GetString((int)gameMessage.ELabels.RESULT_TITLE);					// 仕掛け警告.機雷.ステージ〜見事達成！
+			getLabel(eLabel.GetMoneyTitle).text = string.Format(msg.GetString((int)gameMessage.ELabels.GET_MONEY), SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.MONEY_UNIT));	// ウサコインを獲得した！.ウサコイン
 			
 			// ステージ.ウサの獲得数.ステージ.ウサの獲得数
-			string format = msg.GetString(6);
-			string usa = SystemManager.GetSystemMessageNo(16);
-			string stage = SystemManager.GetSystemMessageNo(17);
+			string format = msg.GetString((int)gameMessage.ELabels.SNS_TEXT);
+			string iosURL = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_AppStore);
+			string androidURL = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_GooglePlay);
 			int stgType, stgLev;
 			stgType = (int)(m_data.stgType) + 1;
 			stgLev = (int)(m_data.stgLev) + 1;
-			m_tweetText = string.Format(format, stgType, stgLev, m_finalScore, usa, stage);
+			m_tweetText = string.Format(format, stgType, stgLev, m_finalScore, iosURL, androidURL);
 			
 			// 表示数値初期化
 			m_dispRank = m_data.rank;
@@ -554,7 +554,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 			m_uiCommon.SetVisible(UICommonManager.eRootType.NetworkWait, false);
 			
 			TextWindowTask.InitData resultWindowData = new TextWindowTask.InitData();
-			resultWindowData.textList = new string[] { SystemManager.GetSystemMessageNo(11) };
+			resultWindowData.textList = new string[] { SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.SEND_SUCCESS) };
 			m_textWindow = new TextWindowTask(resultWindowData);
 			m_textWindow.Show();
 			
@@ -587,12 +587,12 @@ public class ResultWindowTask : SubWindowBaseTask {
 
 			TextWindowTask.InitData tutoWindowData = new TextWindowTask.InitData();
 			tutoWindowData.textList = new string[tutoTbl.Length];
-			string stageLevelText = SystemManager.GetSystemMessageNo(6);
+			string moneyUnitText = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.MONEY_UNIT);
 			
 			for(int i = 0;i < tutoTbl.Length;i++) {
 				switch(tutoTbl[i]) {
 				case tutorialMessage.ELabels.TUTO_11:
-					tutoWindowData.textList[i] = string.Format(tutoMsg.GetString((int)tutoTbl[i]), stageLevelText);
+					tutoWindowData.textList[i] = string.Format(tutoMsg.GetString((int)tutoTbl[i]), moneyUnitText);
 					break;
 					
 				default:
@@ -630,7 +630,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 			label.text = m_dispScore.ToString();
 			break;
 		case eLabel.PocketMoney:	// ポケットマネー
-			if(m_dispPocketMoney > 9999999) m_dispPocketMoney = 9999999;
+			if(m_dispPocketMoney > AppDefine.kMaxMoney) m_dispPocketMoney = AppDefine.kMaxMoney;
 			label.text = m_dispPocketMoney.ToString();
 			break;
 		}
