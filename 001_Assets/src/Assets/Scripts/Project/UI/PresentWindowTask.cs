@@ -323,8 +323,8 @@ public class PresentWindowTask : SubWindowBaseTask
 	
 	private void setItemPanel()
 	{
-		PlazaParamManager uSetup = PlazaDirector.GetParamManager();
-		if( uSetup == null )
+		PlazaParamManager paramManager = PlazaDirector.GetParamManager();
+		if( paramManager == null )
 		{
 			//	初期化段階でここにくることはありえない
 			return;
@@ -350,7 +350,7 @@ public class PresentWindowTask : SubWindowBaseTask
 		{
 		case EItemCategory.Huku:
 			{
-				ParamHuku prm = uSetup.getParamHuku( itemID );
+				ParamHuku prm = paramManager.getParamHuku( itemID );
 				rare = prm.rarity;
 				picID = ( uint )prm.picID;
 			}
@@ -358,7 +358,7 @@ public class PresentWindowTask : SubWindowBaseTask
 			
 		case EItemCategory.Acce:
 			{
-				ParamAcce prm = uSetup.getParamAcce( itemID );
+				ParamAcce prm = paramManager.getParamAcce( itemID );
 				rare = prm.rarity;
 				picID = ( uint )prm.picID;
 			}
@@ -374,7 +374,7 @@ public class PresentWindowTask : SubWindowBaseTask
 		m_itemPanel.SetNewMark(m_data.itemData.visibleNew);
 		
 		//	画像取得
-		ParamIcon prmIcon = uSetup.getParamIcon( itemID, category );	
+		ParamIcon prmIcon = paramManager.getParamIcon( itemID, category );	
 		m_itemPanel.SetItemPicture( category, picID, prmIcon );
 	}
 	
