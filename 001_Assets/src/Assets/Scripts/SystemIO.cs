@@ -328,9 +328,8 @@ public class SystemIO : MonoBehaviour
 	public void RequestDownLoad(string filePath, long lTimeStamp)
 	{
 		SDownLoadObj addData = new SDownLoadObj();
-		string cachePath = filePath;
-		addData.downLoadPath = GetAssetBundleURL() + "/" + cachePath;
-		addData.savePath = getCachePath(cachePath);
+		addData.downLoadPath = GetAssetBundleURL() + "/" + filePath;
+		addData.savePath = getCachePath(filePath);
 		addData.bAssetBundle = false;
 		addData.bSplit = false;
 		addData.aSplitName = null;
@@ -606,15 +605,13 @@ public class SystemIO : MonoBehaviour
 				switch(m_QueueList[i].dataType)
 				{
 				case EResourceDataType.LOCAL:
-					SLoadObj addData0 = m_QueueList[i];
-					data.obj = ResourceLoad(addData0.path);
+					data.obj = ResourceLoad(m_QueueList[i].path);
 					yield return null;
 					break;
 				case EResourceDataType.SPLIT_BUNDLE:
 					bool bError = false;
-					SLoadObj addData1 = m_QueueList[i];
 					
-					int iLength = addData1.aSplitName.Length;
+					int iLength = m_QueueList[i].aSplitName.Length;
 					
 					if(iLength == 0)
 					{
@@ -626,8 +623,7 @@ public class SystemIO : MonoBehaviour
 			
 					for(int j = 0; j < iLength; j++)
 					{
-						SLoadObj addData2 = m_QueueList[i];
-						www = DownloadObj(addData2.aSplitName[j]);
+						www = DownloadObj(m_QueueList[i].aSplitName[j]);
 						while(!www.isDone)
 						{
 							yield return www;
@@ -636,8 +632,7 @@ public class SystemIO : MonoBehaviour
 						{
 							if(Debug.isDebugBuild)
 							{
-								SLoadObj addData3 = m_QueueList[i];
-								Debug.Log("AssetBundle Error" + www.error + "(" + addData3.path + ")");
+								Debug.Log("AssetBundle Error" + www.error + "(" + m_QueueList[i].path + ")");
 							}
 							bError = true;
 							m_bError = true;
