@@ -96,12 +96,12 @@ public class SystemTask : MonoBehaviour
 		DontDestroyOnLoad(this);
 
 		m_SaveDataManager = new SaveDataManager("RacAppSD");
-		SaveDataManager.ELoadResult rt = m_SaveDataManager.Load();	//ロード
+		SaveDataManager.ELoadResult loadResult = m_SaveDataManager.Load();	//ロード
 
 		//デバッグの時は結果を出力
 		if(Debug.isDebugBuild)
 		{
-			Debug.Log("Load Result = " + rt);
+			Debug.Log("Load Result = " + loadResult);
 		}
 
 		//マネージャを作成
@@ -534,8 +534,7 @@ public class SystemTask : MonoBehaviour
 
 		if(!SystemManager.IsLoadServerData())
 		{
-		  Object obj = SystemIO.ResourceLoad(ResourcePath.GetAssetListPath());
-		  TextAsset asset = obj as TextAsset;
+		  TextAsset asset = SystemIO.ResourceLoad(ResourcePath.GetAssetListPath()) as TextAsset;
 		  assetList = asset.text;
 		}
 		else
