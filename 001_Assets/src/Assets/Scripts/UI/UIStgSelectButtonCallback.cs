@@ -64,7 +64,7 @@ public class UIStgSelectButtonCallback : MonoBehaviour
 		}
 
 		// UIButtonmessageが無かったら追加.
-		UIButtonMessage msg = obj.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		UIButtonMessage msg = obj.GetComponent<UIButtonMessage>();
 		if(msg == null)
 		{
 			msg = obj.AddComponent<UIButtonMessage>();
