@@ -185,21 +185,21 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
                 m_aryBtn[i] = data;
 
-                eBtn tmpBtn = (eBtn)i;
-                if (tmpBtn == eBtn.PostTweet)
+                eBtn btnType = (eBtn)i;
+                if (btnType == eBtn.PostTweet)
                 {
                     continue;
                 }
-                if (tmpBtn == eBtn.PostWall)
+                if (btnType == eBtn.PostWall)
                 {
                     continue;
                 }
 
-                SNSDefine.eSNS sns = this.getButtonSNS_Type(tmpBtn);
-                SNSDefine.eTarget target = this.getButtonSNS_Target(tmpBtn);
-                bool flag = m_coreMgr.IsSNS_Finish(sns, target);
+                SNSDefine.eSNS sns = this.getButtonSNS_Type(btnType);
+                SNSDefine.eTarget target = this.getButtonSNS_Target(btnType);
+                bool isFinish = m_coreMgr.IsSNS_Finish(sns, target);
 
-                this.setFinishTextVisible(tmpBtn, flag);
+                this.setFinishTextVisible(btnType, isFinish);
             }
         }
 
@@ -757,8 +757,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
     private void setCoinNum(int num)
     {
-        string str = string.Format("X{0}", num.ToString());
-        GetLabel(eLabel.CoinNum).text = str;
+        GetLabel(eLabel.CoinNum).text = string.Format("X{0}", num.ToString());
     }
 
     private void setTouchEnable(bool enable)
@@ -794,9 +793,9 @@ public class ListSNSWindowTask : SubWindowBaseTask
             {
                 SNSDefine.eSNS sns = this.getButtonSNS_Type(i);
                 SNSDefine.eTarget target = this.getButtonSNS_Target(i);
-                bool flag = m_coreMgr.IsSNS_Finish(sns, target);
+                bool isFinish = m_coreMgr.IsSNS_Finish(sns, target);
 
-                if (flag == true)
+                if (isFinish == true)
                 {
                     this.setTouchEnable(i, false);
                 }
@@ -915,8 +914,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
     private string getNowMarketURL()
     {
-        string url = SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_GooglePlay);
-        return url;
+        return SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.APP_URL_GooglePlay);
     }
 
     public override void Show()
