@@ -195,11 +195,11 @@ public class MainGameDirector : DirectorBase
 		SystemIO systemIO = SystemManager.GetIO();
 		
 		// 共通設定パラメータ
-		systemIO.ResourceLoad(EResource.PARAM, 15u);
+		systemIO.ResourceLoad(EResource.PARAM, (uint)EParamDataType.CommonStgParam);
 		
 		// ステージ固有パラメータ
 		uint stgID = ParamUtility.getResouceID_Stage(m_selStgType, m_selStgLevel);
-		systemIO.ResourceLoad(EResource.PARAM, (uint)stgID);
+		systemIO.ResourceLoad(EResource.PARAM, stgID);
 		
 		// UI読み込み
 		m_uiMainGame.Load();
@@ -275,7 +275,7 @@ public class MainGameDirector : DirectorBase
 		TextAsset		textAsset;
 		
 		// 共通設定パラメータ読み込み
-		textAsset	= SystemManager.GetIO().GetObj( EResource.PARAM, 15u ) as TextAsset;
+		textAsset	= SystemManager.GetIO().GetObj( EResource.PARAM, (uint)EParamDataType.CommonStgParam ) as TextAsset;
 		ParamCommonStg[] commonParams		= JsonMapper.ToObject<ParamCommonStg[]>( textAsset.text );
 		m_commonStgParam					= commonParams[0];
 		
@@ -306,7 +306,7 @@ public class MainGameDirector : DirectorBase
 			0
 		};
 		m_score = new GameScore(rankNorma);
-		m_gameTask.Add((m_score));
+		m_gameTask.Add(m_score);
 				
 		// 時間管理クラスの作成
 		m_time = new GameTime();
@@ -378,8 +378,8 @@ public class MainGameDirector : DirectorBase
 		
 		// チュートリアル時は〇ボタンを？に入れ替える
 		if(m_nowTutorial){
-			GameObject obj2 = m_uiMainGame.GetRootObj( UIMainGame.eRootType.Pose_button );
-			UISprite tuto_icon = Common.Utility.FindChild( obj2, "pose_button/button_icon" ).GetComponent<UISprite>();
+			GameObject poseButtonRoot = m_uiMainGame.GetRootObj( UIMainGame.eRootType.Pose_button );
+			UISprite tuto_icon = Common.Utility.FindChild( poseButtonRoot, "pose_button/button_icon" ).GetComponent<UISprite>();
 			tuto_icon.spriteName = "button_help";
 			
 			// チュートリアル説明パネル
@@ -391,7 +391,7 @@ public class MainGameDirector : DirectorBase
 			if(col != null){
 				GameObject col_obj = col.gameObject;
 				m_comBtnCallback = m_CoreGameManager.GetUICommonButtonCallback();
-				m_comBtnCallback.CallbackSet(col_obj, (int)kTutoOKBtnID);
+				m_comBtnCallback.CallbackSet(col_obj, kTutoOKBtnID);
 			}
 			
 			// メッセージ
@@ -690,9 +690,9 @@ public class MainGameDirector : DirectorBase
 	/// </param>
 	private void catchUsaProc( Vector2 touchPos )
 	{
-		int[] usa = m_entryManager.IsEntryUsakoreTouch( touchPos );
+		int[] touchUsaIDs = m_entryManager.IsEntryUsakoreTouch( touchPos );
 		
-		foreach(int usaID in usa){
+		foreach(int usaID in touchUsaIDs){
 			// ウサギがタッチされてない
 			if(usaID == -1){continue;}
 			
@@ -701,8 +701,7 @@ public class MainGameDirector : DirectorBase
 				if(catchUsa.usaRelease){ continue;}
 				// 空き容量
 				if(catchUsa.usa == null){
-					GameUsakore u = (GameUsakore)m_usaMgr.GetUsakore(usaID);
-					catchUsa.usa = u;
+					catchUsa.usa = (GameUsakore)m_usaMgr.GetUsakore(usaID);
 					catchUsa.usa.SetRigidbodyEnable( false );
 					
 					// 最初に触った場所を保存する
