@@ -52,12 +52,12 @@ public class HukuGame : HukuBase {
 				//回転
 				Quaternion qt = Quaternion.FromToRotation( m_initDir, toTargetPos );
 				Vector3 direction = m_hukuRoot.rotation * m_initDir;			//方向
-				float dot = Vector3.Angle( direction,  toTargetPos );
+				float angle = Vector3.Angle( direction,  toTargetPos );
 				float maxAngle = kRotSpeed * Time.deltaTime;
-				if( dot <= maxAngle ) {
+				if( angle <= maxAngle ) {
 					m_hukuRoot.transform.rotation = qt;
 				}else {
-					float per = maxAngle / dot;
+					float per = maxAngle / angle;
 					m_hukuRoot.transform.rotation = Quaternion.Slerp( m_hukuRoot.rotation, qt, per );
 				}
 				//移動
