@@ -44,7 +44,7 @@ public class HukuGameAtugi : HukuBase {
 	private float m_timer;
 	private Vector3 m_initDir;
 	private eState m_state;
-	private UISprite[] m_aryParts = new UISprite[3];
+	private UISprite[] m_aryParts = new UISprite[(int)eParts.Max];
 	private eType m_type;
 
 
@@ -87,7 +87,7 @@ public class HukuGameAtugi : HukuBase {
 		//パーツ
 		string[] aryName = { "anim/base", "anim/pattern", "anim/num_0" };
 		GameObject go;
-		for( int i = 0; i < 3; ++i ) {
+		for( int i = 0; i < (int)eParts.Max; ++i ) {
 			go = Common.Utility.FindChild( m_hukuRoot.gameObject, aryName[i] );
 			if( go != null ) {
 				m_aryParts[i] = go.GetComponent<UISprite>();
@@ -128,12 +128,12 @@ public class HukuGameAtugi : HukuBase {
 				//回転
 				Quaternion qt = Quaternion.FromToRotation( m_initDir, toTargetPos );
 				Vector3 direction = m_hukuRoot.rotation * m_initDir;			//方向
-				float dot = Vector3.Angle( direction,  toTargetPos );
+				float angle = Vector3.Angle( direction,  toTargetPos );
 				float maxAngle = kRotSpeed * Time.deltaTime;
-				if( dot <= maxAngle ) {
+				if( angle <= maxAngle ) {
 					m_hukuRoot.transform.rotation = qt;
 				}else {
-					float per = maxAngle / dot;
+					float per = maxAngle / angle;
 					m_hukuRoot.transform.rotation = Quaternion.Slerp( m_hukuRoot.rotation, qt, per );
 				}
 				//移動
@@ -246,9 +246,9 @@ public class HukuGameAtugi : HukuBase {
 		}
 		getParts( parts ).gameObject.active = visible;
 		if( visible ) {
-			m_bitPartsVisible |= 1 << ( (int)parts & 31 );
+			m_bitPartsVisible |= 1 << (int)parts;
 		}else {
-			m_bitPartsVisible &= ~ (1 << ( (int)parts & 31 ) );
+			m_bitPartsVisible &= ~ (1 << (int)parts );
 		}
 	}
 	/**
@@ -279,7 +279,7 @@ public class HukuGameAtugi : HukuBase {
 	 */
 	protected override void setVisible( bool visible ) {
 		if( visible ) {
-			for( int i = 0; i < 3; ++i ) {
+			for( int i = 0; i < (int)eParts.Max; ++i ) {
 				//消したもの以外は見えるようにする
 				if( ( m_bitPartsVisible & ( 1 << i ) ) != 0 ) {
 					SetPartsVisible( (eParts)i, true );
