@@ -524,7 +524,7 @@ namespace MainGame
         // アニメの再生
         private void playAnim(eAnim type, float animSpeed)
         {
-            m_root.animation.clip = m_root.animation.animation.GetClip(kAnimNameTbl[(int)type]);
+            m_root.animation.clip = m_root.animation.GetClip(kAnimNameTbl[(int)type]);
             string clipName = m_root.animation.clip.name;
 
             m_root.animation[clipName].speed = animSpeed;    // 再生速度
@@ -862,8 +862,8 @@ namespace MainGame
                     m_callback(ItemBubbleManager.eMSG.BonunsAddScore, m_Data.id, m_bonusAddScore);
 
                     // 消去後次の福へ
-                    bool flag = nextHuku();
-                    if (flag)
+                    bool hasNextHuku = nextHuku();
+                    if (hasNextHuku)
                     {
                         // 次の福あるよ
                         SystemManager.GetSoundManager().PlaySE(ESEId.SEID_019);
@@ -1028,8 +1028,8 @@ namespace MainGame
                     // 加算する
                     m_callback(ItemBubbleManager.eMSG.AddTime, m_Data.id, m_addTime);
                     // 消去後次の福へ
-                    bool flag = nextTimeIcon();
-                    if (flag)
+                    bool hasNextTimeIcon = nextTimeIcon();
+                    if (hasNextTimeIcon)
                     {
                         // 次の福あるよ
                         SystemManager.GetSoundManager().PlaySE(ESEId.SEID_019);
