@@ -114,8 +114,8 @@ namespace ScreenShotSNS {
 				// プレゼントチェックしてまだなら(一度しかしない)
 				if( m_checkPresent ){
 					m_checkPresent = false;
-					int num = SystemManager.GetCoreGameManager().GetPostPhotoNum();
-					if( m_director.IsPresent( EPresentCondition.PostSNS , num , out m_presentID ) ){
+					int postPhotoNum = SystemManager.GetCoreGameManager().GetPostPhotoNum();
+					if( m_director.IsPresent( EPresentCondition.PostSNS , postPhotoNum , out m_presentID ) ){
 						m_nextStep = eStep.PresentWindow;
 					}
 					break;
@@ -181,8 +181,8 @@ namespace ScreenShotSNS {
 					switch( m_snsType ){
 					case SNSDefine.eSNS.Twitter:
 						if( m_twitter != null ){
-							bool flg = m_twitter.Tweet( m_confirmPostWondow.GetInputText() );
-							if( flg ){
+							bool tweetStarted = m_twitter.Tweet( m_confirmPostWondow.GetInputText() );
+							if( tweetStarted ){
 								m_nextStep = eStep.NetworkWait;
 							}
 						}
@@ -287,8 +287,8 @@ namespace ScreenShotSNS {
 				break;
 			case eStep.PresentWindow:
 				setTouchEnable( false );
-				int num = SystemManager.GetCoreGameManager().GetPostPhotoNum();
-				m_director.PresentProcAndShow( EPresentCondition.PostSNS , m_presentID , num );
+				int postPhotoNum = SystemManager.GetCoreGameManager().GetPostPhotoNum();
+				m_director.PresentProcAndShow( EPresentCondition.PostSNS , m_presentID , postPhotoNum );
 				break;
 			case eStep.PostResultWindow:
 				m_uiCommon.SetVisible( UICommonManager.eRootType.NetworkWait , false );
@@ -305,14 +305,14 @@ namespace ScreenShotSNS {
 		}
 		// 外部ストレージに保存↓
 		private void saveStorageScreenShot() {
-			string saveTitle = string.Empty;
+			string saveFolderName = string.Empty;
 			if( SystemManager.GetLanguage() == ELanguage.JAPANESE ){
-				saveTitle = "MW_Usakore";
+				saveFolderName = "MW_Usakore";
 			}else{
-				saveTitle = "MW_MoshiKawa";
+				saveFolderName = "MW_MoshiKawa";
 			}
 			
-			AndroidBinder.SaveToPictureAndMediaRegister(saveTitle, m_data.screenShotPng);
+			AndroidBinder.SaveToPictureAndMediaRegister(saveFolderName, m_data.screenShotPng);
 		}
 
 		private void setTouchEnable( bool enable ){
@@ -342,9 +342,9 @@ namespace ScreenShotSNS {
 			return (m_nowStep == eStep.Main);
 		}
 		public override bool IsShowCloseFinish() {
-			bool key_show = (m_nowStep!=eStep.Show) && (m_nowStep!=eStep.Close);
+			bool now_show = (m_nowStep!=eStep.Show) && (m_nowStep!=eStep.Close);
 			bool next_show = (m_nextStep!=eStep.Show) && (m_nextStep!=eStep.Close);
-			return key_show&&next_show;
+			return now_show&&next_show;
 		}
 
 		//////////////////////////////////////////////////////////////
