@@ -36,7 +36,7 @@ namespace Shop
 		public void Load()
 		{
 			Application.LoadLevelAdditiveAsync(UISceneName.kGatya);
-			SystemManager.GetMessageManager().Load((EResourceMessage)EResourceMessage.PLAZA);
+			SystemManager.GetMessageManager().Load(EResourceMessage.PLAZA);
 
 		}
 
@@ -145,7 +145,7 @@ namespace Shop
 					uiLabel = obj.GetComponent<UILabel>();
 					if(uiLabel != null)
 					{
-						uiLabel.text = localMsg.GetString((int)data.msgNo);
+						uiLabel.text = localMsg.GetString(data.msgNo);
 					}
 				}
 			}
