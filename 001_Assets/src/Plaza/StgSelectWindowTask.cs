@@ -221,7 +221,7 @@ namespace StgSelect
 				this.setPartsVisible((StgPanel.eParts)i, false);
 			}
 
-			if((int)rank >= 0 && (int)rank < 4)
+			if((int)rank >= 0 && (int)rank < (int)ERank.MAX)
 			{
 				UILabel rankText = this.getParts(StgPanel.eParts.TextRank).GetComponent<UILabel>();
 				rankText.text = kRankDataTbl[(int)rank].rankText;
@@ -229,7 +229,7 @@ namespace StgSelect
 			}
 
 			string partsText = "Lv.{0}";
-			this.getParts(StgPanel.eParts.TextLevel).GetComponent<UILabel>().text = String.Format(partsText, (int)level + 1);
+			this.getParts(StgPanel.eParts.TextLevel).GetComponent<UILabel>().text = String.Format(partsText, level + 1);
 			this.getParts(StgPanel.eParts.TextScore).GetComponent<UILabel>().text = score.ToString();
 
 			this.setPartsVisible(StgPanel.eParts.BG, true);
@@ -320,7 +320,7 @@ namespace StgSelect
 			{
 				for(int i = 0; i < m_aryParts.Length; i++)
 				{
-					if((m_bitPartsVisible & (1 << (i & 31))) != 0)
+					if((m_bitPartsVisible & (1 << i)) != 0)
 					{
 						m_aryParts[i].SetActiveRecursively(true);
 					}
@@ -345,11 +345,11 @@ namespace StgSelect
 			this.getParts(parts).SetActiveRecursively(visible);
 			if(visible)
 			{
-				m_bitPartsVisible |= 1 << ((int)parts & 31);
+				m_bitPartsVisible |= 1 << (int)parts;
 			}
 			else
 			{
-				m_bitPartsVisible &= ~(1 << ((int)parts & 31));
+				m_bitPartsVisible &= ~(1 << (int)parts);
 			}
 		}
 
@@ -530,10 +530,10 @@ namespace StgSelect
 			m_stgNameData = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
 
 			CoreGameManager gameMgr = SystemManager.GetCoreGameManager();
-			m_canPlayLevelNumTbl = new bool[4, 4];
-			for(EStageType sType = EStageType.STG_01; (int)sType < 4; sType++)
+			m_canPlayLevelNumTbl = new bool[(int)EStageType.MAX, (int)EStageLevel.MAX];
+			for(EStageType sType = EStageType.STG_01; (int)sType < (int)EStageType.MAX; sType++)
 			{
-				for(EStageLevel slv = EStageLevel.Lv01; (int)slv < 4; slv++)
+				for(EStageLevel slv = EStageLevel.Lv01; (int)slv < (int)EStageLevel.MAX; slv++)
 				{
 					if(gameMgr.GetSaveDataLevelPlay(sType, slv) == true)
 					{
@@ -559,15 +559,15 @@ namespace StgSelect
 				case ePhase.Main:
 					{
 						// Androidのバックキー
-						bool isMacBack = false;
+						bool isAndroidBack = false;
 						if(SystemManager.GetInputManager().IsTrigger(EInputCode.ANDROID_BACK) 
 							&& m_director.IsTutorial() == false)
 						{
-							isMacBack = true;
+							isAndroidBack = true;
 						}
 
 						if(m_comBtnCallback.GetPushFlg() == UICommonButtonCallback.ePush.Back 
-						   || isMacBack == true)
+						   || isAndroidBack == true)
 						{
 							SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
 
@@ -874,13 +874,13 @@ namespace StgSelect
 					m_nowScroll = false;
 					m_touchTrigger = false;
 
-					int no = 0;
+					int panelInIndex = 0;
 					foreach(StgPanel panel in m_panelList)
 					{
 						panel.visible = false;
-						float waitTime = kWaitStgPanelInOut * no;
+						float waitTime = kWaitStgPanelInOut * panelInIndex;
 						panel.PlayAnim(StgPanel.eAnim.In, waitTime);
-						no++;
+						panelInIndex++;
 					}
 					break;
 
@@ -898,12 +898,12 @@ namespace StgSelect
 
 				// Panelが引っ込みます
 				case StgSelectWindowTask.ePhase.PanelOut:
-					int no2 = 0;
+					int panelOutIndex = 0;
 					foreach(StgPanel panel in m_panelList)
 					{
-						float waitTime = kWaitStgPanelInOut * no2;
+						float waitTime = kWaitStgPanelInOut * panelOutIndex;
 						panel.PlayAnim(StgPanel.eAnim.Out, waitTime);
-						no2++;
+						panelOutIndex++;
 					}
 
 					break;
