@@ -34,7 +34,7 @@ namespace StgSelect
 		public void Load()
 		{
 			Application.LoadLevelAdditiveAsync(UISceneName.kStgSelect);
-			SystemManager.GetMessageManager().Load((EResourceMessage)EResourceMessage.PLAZA);
+			SystemManager.GetMessageManager().Load(EResourceMessage.PLAZA);
 
 		}
 
@@ -143,7 +143,7 @@ namespace StgSelect
 					uiLabel = obj.GetComponent<UILabel>();
 					if(uiLabel != null)
 					{
-						uiLabel.text = localMsg.GetString((int)data.msgNo);
+						uiLabel.text = localMsg.GetString(data.msgNo);
 					}
 				}
 			}
