@@ -341,11 +341,11 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 		        {
 			        m_textWinAfterStep = eStep.Show;
 
-					int num = getLimitCharacterOverLen();
+					int overLen = getLimitCharacterOverLen();
 					string textTemp = SystemManager.GetSystemMessageNo(
 						(int)systemMessage.ELabels.CHARA_OVER );
 
-					createAndShowTextWindow( string.Format( textTemp, num ) );
+					createAndShowTextWindow( string.Format( textTemp, overLen ) );
 			        break;
 		        }
 			case eStep.TextWindow:
@@ -395,13 +395,13 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 			return 0;
 		}
 	
-		int num = 0;
-		num = m_uiInput.text.Length - kMaxTweetCharacter;
-		if( num < 0 )
+		int overLen = 0;
+		overLen = m_uiInput.text.Length - kMaxTweetCharacter;
+		if( overLen < 0 )
 		{
-			num = 0;
+			overLen = 0;
 		}
-		return num;
+		return overLen;
 	}
 
 	public override void Show()
