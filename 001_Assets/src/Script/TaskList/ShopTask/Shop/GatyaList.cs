@@ -89,7 +89,7 @@ namespace Shop{
 			};
 
 			//オブジェクト取得.
-			for( int ii = 0; ii < 3; ++ii ){
+			for( int ii = 0; ii < (int)eRootObj.Max; ++ii ){
 				m_aryObj[ii] = plazaUI.GetRootObj( typeList[ii] );
 				m_aryOffset[ii] = plazaUI.GetInitLocalPos( typeList[ii] );
 			}
@@ -386,16 +386,16 @@ namespace Shop{
 
 		private void stopAllAnim(){
 			//ガチャ名.
-			Animation a = getAnimObj( eAnim.GatyaName_In );
-			a.Stop();
+			Animation nameAnim = getAnimObj( eAnim.GatyaName_In );
+			nameAnim.Stop();
 			//ガチャ.
-            Animation b = getAnimObj(eAnim.Gatya_Next);
-            b.Stop();
+            Animation gatyaAnim = getAnimObj(eAnim.Gatya_Next);
+            gatyaAnim.Stop();
 		}
 
 		private bool isPlayingAnim( eAnim anim ){
-			Animation obj = getAnimObj( anim );
-			return obj.IsPlaying( kAnimNameTbl[(int)anim] );
+			Animation animObj = getAnimObj( anim );
+			return animObj.IsPlaying( kAnimNameTbl[(int)anim] );
 		}
 
 		private bool isPlayingAnim( eRootObj type ){
@@ -415,27 +415,27 @@ namespace Shop{
 		}
 
 		private void setGatyaName( EGatyaType type ){
-			GameObject o = Common.Utility.FindChild( getObj( eRootObj.GatyaName ) , "txt_name" );
-			if( o == null ){
+			GameObject nameObj = Common.Utility.FindChild( getObj( eRootObj.GatyaName ) , "txt_name" );
+			if( nameObj == null ){
 				return ;
 			}
-			UILabel l = o.GetComponent<UILabel>();
-			if( l == null ){
+			UILabel nameLabel = nameObj.GetComponent<UILabel>();
+			if( nameLabel == null ){
 				return ;
 			}
 			Message message = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA );
 			switch( type ){
 				case EGatyaType.A:
-					l.text = message.GetString(0);
+					nameLabel.text = message.GetString((int)plazaMessage.ELabels.GATYA_NAME_1);
 					break;
 				case EGatyaType.B:
-					l.text = message.GetString(1);
+					nameLabel.text = message.GetString((int)plazaMessage.ELabels.GATYA_NAME_2);
 					break;
 				case EGatyaType.C:
-					l.text = message.GetString(2);
+					nameLabel.text = message.GetString((int)plazaMessage.ELabels.GATYA_NAME_3);
 					break;
 				case EGatyaType.D:
-					l.text = message.GetString(3);
+					nameLabel.text = message.GetString((int)plazaMessage.ELabels.GATYA_NAME_4);
 					break;
 			}
 		}
