@@ -79,15 +79,15 @@ public class MessageManager {
 	
 	public string GetValidString( string str )
 	{
-		string obj = string.Empty;
+		string validStr = string.Empty;
         for( int i = 0, nLength = str.Length; i < nLength; i++ ) {
             if( MessageManager.s_m_CharList.IndexOf( str[ i ] ) >= 0 ) {
-                obj += str[ i ];
+                validStr += str[ i ];
             } else {
-                obj += System.Text.Encoding.UTF8.GetString( MessageManager.s_m_aInvalidCode );
+                validStr += System.Text.Encoding.UTF8.GetString( MessageManager.s_m_aInvalidCode );
             }
         }
-		return obj;
+		return validStr;
 	}
 	
 	public void SetTimeStampList( string timeStampList )
@@ -98,6 +98,6 @@ public class MessageManager {
     private uint getResourceId( EResourceMessage msgId ) {
         return 
 			( uint ) EResource.MSG | 
-			( uint ) ( int )msgId;
+			( uint )msgId;
     }
 }
