@@ -86,11 +86,11 @@ namespace Customize
 			ELanguage lang = SystemManager.GetLanguage();
 			if( lang == ELanguage.JAPANESE )
 			{
-				m_kMaxNameLen = 5;
+				m_kMaxNameLen = AppDefine.kMaxNameLen_JP;
 			}
 			else
 			{
-				m_kMaxNameLen = 10;
+				m_kMaxNameLen = AppDefine.kMaxNameLen_US;
 			}
 		}
 	
@@ -437,7 +437,7 @@ namespace Customize
 	
 				case ePhase.ConfirmEquipWindow:
 					
-					string mainText = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString(18);
+					string mainText = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString((int)plazaMessage.ELabels.CONFRIM_EQUIP);
 					
 					GetItemData getItemData = m_coreMgr.GetItemBoxItemFromItemID( m_tryItemData.category , m_tryItemData.id );
 					
@@ -457,7 +457,7 @@ namespace Customize
 				case ePhase.ConfirmTakeCostume:
 					
 					ConfirmWindowTask.InitData confirmInitData = new ConfirmWindowTask.InitData();
-					confirmInitData.mainText = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString(30);
+					confirmInitData.mainText = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString((int)plazaMessage.ELabels.CONFRIM_EQUIP_2);
 					confirmInitData.noTitleBar = true;
 					
 					m_subWindow = new ConfirmWindowTask( confirmInitData );
@@ -471,11 +471,11 @@ namespace Customize
 					break;
 					
 				case ePhase.ConfirmRemoveWindow:
-					string str;
-					str = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString(19);
+					string removeText;
+					removeText = SystemManager.GetMessageManager().GetData( EResourceMessage.PLAZA ).GetString((int)plazaMessage.ELabels.CONFRIM_REMOVE);
 					
 					ConfrimRemoveWindowTask.InitData	initDataCRW = new ConfrimRemoveWindowTask.InitData();
-					initDataCRW.mainText = str;
+					initDataCRW.mainText = removeText;
 					
 					m_subWindow = new ConfrimRemoveWindowTask( initDataCRW );
 					m_subWindow.Show();
@@ -527,7 +527,7 @@ namespace Customize
 					PlazaParamManager	paramMgr= PlazaDirector.GetParamManager();
 					ParamLevelTbl		lvupParam = paramMgr.getParamLevelUp( lvNum );
 					LvUpPresentWindowTask.LvUpInitData setInitData = new LvUpPresentWindowTask.LvUpInitData();
-					setInitData.title		= SystemManager.GetSystemMessageNo(7);
+					setInitData.title		= SystemManager.GetSystemMessageNo((int)systemMessage.ELabels.LVUP_TITLE);
 					setInitData.prmLvTbl	= lvupParam;
 					
 					m_lvupData				= lvupParam;
@@ -824,8 +824,8 @@ namespace Customize
 	
 		private void updateTouchIconList()
 		{
-			int num = m_tab.GetIconNum();
-			for( int i = 0 ; i < num ; i++ )
+			int iconNum = m_tab.GetIconNum();
+			for( int i = 0 ; i < iconNum ; i++ )
 			{
 				if( m_customizeBtn.IsPushFlg( i ) )
 				{
