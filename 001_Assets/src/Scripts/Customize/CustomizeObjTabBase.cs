@@ -26,7 +26,7 @@ namespace Customize
 		
 		private const int kMaxPageIconNum = 10;
 		
-		static readonly int[] kMaxItemNum = new int[]{100, 57, 10};
+		static readonly int[] kMaxItemNum = new int[]{AppDefine.kMaxHuku, AppDefine.kMaxAcce, AppDefine.kMaxColor};
 		
 		private GameObject[]			m_aryRoot;
 		private Vector3[]				m_aryRootOffset;
@@ -145,7 +145,7 @@ namespace Customize
 			}
 			
 			m_aryParts = new GameObject[(int)eParts.Max];
-			string[] aryStr = new string[]
+			string[] aryPartsName = new string[]
 			{
 				"gb",
 				"tab_huku",
@@ -153,7 +153,7 @@ namespace Customize
 				"tab_color",
 			};
 			for(int i = 0; i < m_aryParts.Length; i++){
-				GameObject child = Utility.FindChild(getRoot(CustomizeObjTabBase.eRootObj.Tab), aryStr[i]);
+				GameObject child = Utility.FindChild(getRoot(CustomizeObjTabBase.eRootObj.Tab), aryPartsName[i]);
 				m_aryParts[i] = child;
 			}
 			
@@ -167,8 +167,8 @@ namespace Customize
 			
 			if(m_popupList.items.Count <= 0){
 				Message msg = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
-				for(int i = 0; i < 4; i++){
-					int idx = 34 + i;
+				for(int i = 0; i < (int)eSortOrder.Max; i++){
+					int idx = (int)plazaMessage.ELabels.SORT_ORDER_1 + i;
 					string str = msg.GetString(idx);
 					m_popupList.items.Add(str);
 				}
@@ -194,7 +194,7 @@ namespace Customize
 				m_aryItemDataList[(int)data.category].Add(data);
 				
 				copyNum++;
-			}while(copyNum < 400);
+			}while(copyNum < AppDefine.kMaxSaveGetItem);
 			
 			//ページ数初期化
 			for(int i = 0; i < (int)eTab.Max; i++){
@@ -207,8 +207,7 @@ namespace Customize
 			
 			
 			GameObject grid = Utility.FindChild(getRoot(CustomizeObjTabBase.eRootObj.ItemList), "grid");
-			int cnt = kMaxPageIconNum;
-			for(int i = 0; i < cnt; i++){
+			for(int i = 0; i < kMaxPageIconNum; i++){
 				ItemIcon icon = new ItemIcon();
 				GameObject childIcon = Utility.FindChild(grid, (i+1).ToString());
 				icon.Init(childIcon);
@@ -412,9 +411,9 @@ namespace Customize
 				Transform child = transform.GetChild(i);
 				UIWidget uiWidget = child.GetComponent<UIWidget>();
 				
-				string newObj = m_aryTabNewMark[i].name;
+				string newMarkName = m_aryTabNewMark[i].name;
 				if(uiWidget != null
-				   && uiWidget.name != newObj)
+				   && uiWidget.name != newMarkName)
 				{
 					uiWidget.depth = depth;
 				}
@@ -498,12 +497,12 @@ namespace Customize
 		
 		private void updateIconList()
 		{
-			foreach(ItemIcon c in m_itemIconList){
-				c.SetTouchEnable(false);
-				c.SetVisible(false);
-				c.SetEmpty();
-				c.active = false;
-				c.itemListID = -1;
+			foreach(ItemIcon icon in m_itemIconList){
+				icon.SetTouchEnable(false);
+				icon.SetVisible(false);
+				icon.SetEmpty();
+				icon.active = false;
+				icon.itemListID = -1;
 			}
 			
 			//リストデータが無ければリストを空にしておく
@@ -995,13 +994,13 @@ namespace Customize
 			ItemData data = addItem(category, itemID);
 			data.visibleNew = true;
 			
-			int category_shift = (int)data.category;
+			int categoryIndex = (int)data.category;
 			//new件数加算
-			m_aryNewItemNum[category_shift]++;
+			m_aryNewItemNum[categoryIndex]++;
 			//総件数加算
-			m_aryItemTotalNum[category_shift]++;
+			m_aryItemTotalNum[categoryIndex]++;
 			
-			m_aryItemDataList[category_shift].Add(data);
+			m_aryItemDataList[categoryIndex].Add(data);
 		}
 	}
 }
