@@ -138,18 +138,18 @@ namespace Customize
 			GameObject obj;
 
 			LocalizeLabelData[] data =  {
-				new LocalizeLabelData( "07_camera/Anchor/Panel/buttom_name/1/name_txt", 31 ),
+				new LocalizeLabelData( "07_camera/Anchor/Panel/buttom_name/1/name_txt", (int)plazaMessage.ELabels.NAME_CHNAGE ),
 			};
 
-			foreach( LocalizeLabelData tmp in data )
+			foreach( LocalizeLabelData labelData in data )
 			{
-				obj = Common.Utility.FindChild( m_root, tmp.objPath );
+				obj = Common.Utility.FindChild( m_root, labelData.objPath );
 				if( obj != null )
 				{
 					label = obj.GetComponent< UILabel >();
 					if( label != null )
 					{
-						label.text = msg.GetString( tmp.msgNo );
+						label.text = msg.GetString( labelData.msgNo );
 					}
 				}
 			}
