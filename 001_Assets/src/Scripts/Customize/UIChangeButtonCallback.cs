@@ -31,7 +31,7 @@ public class UIChangeButtonCallback : MonoBehaviour
 	public void PushFlgClear()
 	{
 		m_pushButton = ePush.None;
-		m_bitPush	= (int)0;
+		m_bitPush	= 0;
 	}
 
 	/// <summary>
