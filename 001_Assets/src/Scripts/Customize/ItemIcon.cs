@@ -126,11 +126,11 @@ namespace Customize
 
 				if( m_aryObj[i].active )
 				{
-					m_objVisibleBit |= (1 << (i & 31));
+					m_objVisibleBit |= (1 << i);
 				}
 				else
 				{
-					m_objVisibleBit &= ~(1 << (i & 31));
+					m_objVisibleBit &= ~(1 << i);
 				}
 			}
 
@@ -255,14 +255,14 @@ namespace Customize
 			{
 				getObj(eObj.BtnRoot).collider.enabled = enable;
 
-				bool tibiko = !enable;
+				bool toneDown = !enable;
 
 				if( m_empty == false )
 				{
-					getSprite(eSprite.Mask).gameObject.active = tibiko;
+					getSprite(eSprite.Mask).gameObject.active = toneDown;
 				}
 
-				setStarTonedown( tibiko );
+				setStarTonedown( toneDown );
 
 				// テクスチャを白く・もしくは灰色にする
 				m_texture.color = (enable==true)? Color.white : Color.gray;
@@ -510,7 +510,7 @@ namespace Customize
 
 		private void setBtnVisible( bool visible )
 		{
-			eObj[] boolen = new eObj[]
+			eObj[] aryBtnObj = new eObj[]
 			{
 				eObj.BtnFrame,
 				eObj.BtnItem,
@@ -518,16 +518,16 @@ namespace Customize
 				eObj.BtnBG
 			};
 
-			for( int i = 0; i < boolen.Length; ++i )
+			for( int i = 0; i < aryBtnObj.Length; ++i )
 			{
-				getObj(boolen[i]).SetActiveRecursively( visible );
+				getObj(aryBtnObj[i]).SetActiveRecursively( visible );
 				if( visible )
 				{
-					m_objVisibleBit |= (1 << ((int)boolen[i]));
+					m_objVisibleBit |= (1 << ((int)aryBtnObj[i]));
 				}
 				else
 				{
-					m_objVisibleBit &= ~(1 << ((int)boolen[i]));
+					m_objVisibleBit &= ~(1 << ((int)aryBtnObj[i]));
 				}
 			}
 		}
@@ -553,11 +553,11 @@ namespace Customize
 		{
 			if( visible == true )
 			{
-				for( eObj tmp = eObj.DrawStar_1; tmp < eObj.Max; ++tmp )
+				for( eObj obj = eObj.DrawStar_1; obj < eObj.Max; ++obj )
 				{
-					if( (m_objVisibleBit & (1 << ((int)tmp))) != 0 )
+					if( (m_objVisibleBit & (1 << ((int)obj))) != 0 )
 					{
-						getObj(tmp).SetActiveRecursively(true);
+						getObj(obj).SetActiveRecursively(true);
 					
 						break;
 					}
@@ -565,20 +565,20 @@ namespace Customize
 			}
 			else
 			{
-				for( eObj tmp = eObj.DrawStar_1; tmp < eObj.Max; ++tmp )
+				for( eObj obj = eObj.DrawStar_1; obj < eObj.Max; ++obj )
 				{
-					getObj(tmp).SetActiveRecursively(false);
+					getObj(obj).SetActiveRecursively(false);
 				}
 			}
 		}
 
 		private void setStarTonedown( bool enable )
 		{
-			for( eObj tmp = eObj.DrawStar_1; tmp < eObj.Max; ++tmp )
+			for( eObj obj = eObj.DrawStar_1; obj < eObj.Max; ++obj )
 			{
-				if( (m_objVisibleBit & (1 << ((int)tmp))) != 0 )
+				if( (m_objVisibleBit & (1 << ((int)obj))) != 0 )
 				{
-					UISprite[] aryStarSprite = getObj(tmp).GetComponentsInChildren<UISprite>();
+					UISprite[] aryStarSprite = getObj(obj).GetComponentsInChildren<UISprite>();
 					
 					foreach( UISprite star in aryStarSprite )
 					{
