@@ -176,8 +176,8 @@ public class DirectorBase : MonoBehaviour
                     }
 
                     // 削除は後処理
-                    foreach(var range in endList) {
-                        m_taskList.Remove(range);                        
+                    foreach(var endTask in endList) {
+                        m_taskList.Remove(endTask);                        
                     }
                 }
 
@@ -365,8 +365,8 @@ public class DirectorBase : MonoBehaviour
     private System.Collections.Generic.IEnumerator<WaitForSeconds> coroutine()
     {
         // 一区切り待機時間
-        float fFps       = 1.0f/Application.targetFrameRate;
-        float fWaitTime = fFps*0.4f;
+        float fFrameTime = 1.0f/Application.targetFrameRate;
+        float fWaitTime = fFrameTime*0.4f;
 
         while(true) {
             float fTime = Time.realtimeSinceStartup;
@@ -378,7 +378,7 @@ public class DirectorBase : MonoBehaviour
                 }
             }
             m_delegateList.Clear();
-            yield return new WaitForSeconds( fFps*2 );                  // 次のDelegateを動かすためのターン送り
+            yield return new WaitForSeconds( fFrameTime*2 );                  // 次のDelegateを動かすためのターン送り
         }
     }
     private void objectInstantiate()
