@@ -205,8 +205,8 @@ namespace MainGame
 				return ;
 			}
 			
-			int len2 = m_rankTable.Length  ;
-			int loopNum = (len2 < len) ? len2 : len  ;
+			int rankTableLen = m_rankTable.Length  ;
+			int loopNum = (rankTableLen < len) ? rankTableLen : len  ;
 			for(int i = 0; i < loopNum; ++i) {
 				m_rankTable[i] = rankNormaTbl[i]  ;
 			}
@@ -247,7 +247,7 @@ namespace MainGame
 				,"anim_A"
 				,"anim_B"
 			};
-			m_aryNigiUsa = new Animation[3] ;
+			m_aryNigiUsa = new Animation[(int)eNigiUsa.Max] ;
 			for(int i = 0; i < m_aryNigiUsa.Length; ++i)
 			{
 				GameObject obj = Utility.FindChild( m_nigiUsaRoot, nigiUsaRootName[i]  ) ;
