@@ -87,7 +87,7 @@ namespace MainGame
 			string[] spriteTbl = {
 				 "clock"
 			};
-			m_arySprite = new UISprite[ 1 ] ;
+			m_arySprite = new UISprite[ (int)eSprite.Max ] ;
 			for( int i = 0; i < m_arySprite.Length; ++i )
 			{
 				m_arySprite[i] = Utility.FindChild( m_root, spriteTbl[i] ).GetComponent<UISprite>() ;
@@ -100,7 +100,7 @@ namespace MainGame
 				 "num_0"		// 最小の桁
 				,"num_1"		// 十の桁
 			};
-			m_aryNumber = new TimeNumber[2] ;
+			m_aryNumber = new TimeNumber[(int)eNumber.Max] ;
 			for( int i = 0; i < m_aryNumber.Length; ++i )
 			{
 				TimeNumber num = new TimeNumber()  ;
