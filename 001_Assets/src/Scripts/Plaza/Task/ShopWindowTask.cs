@@ -173,12 +173,12 @@ namespace Shop
 				m_uiGatya.GetRootObj(UIGatya.eRootType.BG).animation
 			};
 			m_aryCapsuleObj = new CapsuleAnim[10];
-			GameObject gameObject = m_uiGatya.GetRootObj(UIGatya.eRootType.Capsule);
+			GameObject capsuleRoot = m_uiGatya.GetRootObj(UIGatya.eRootType.Capsule);
 			for (int i = 0; i < m_aryCapsuleObj.Length; i++)
 			{
 				CapsuleAnim capsuleAnim = new CapsuleAnim();
-				capsuleAnim.obj = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-				capsuleAnim.obj.transform.parent = gameObject.transform.parent;
+				capsuleAnim.obj = UnityEngine.Object.Instantiate(capsuleRoot) as GameObject;
+				capsuleAnim.obj.transform.parent = capsuleRoot.transform.parent;
 				capsuleAnim.obj.transform.localPosition = Vector3.zero;
 				capsuleAnim.obj.transform.localRotation = Quaternion.identity;
 				capsuleAnim.obj.transform.localScale = Vector3.one;
@@ -201,11 +201,11 @@ namespace Shop
 			m_effCamID = effectManager.CreateEffectCamera(EObjectLayer.UpperEffect_21);
 			m_capsuleEffect = effectManager.CreateEffectObj(EEffectType.Change, EObjectLayer.UpperEffect_21);
 			Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
-			string @string = data.GetString(6);
-			string format = data.GetString(7);
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(@string, 1));
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(format, 5));
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(format, 10));
+			string singleFormat = data.GetString(6);
+			string multiFormat = data.GetString(7);
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(singleFormat, 1));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(multiFormat, 5));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(multiFormat, 10));
 			m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
 			m_newItemEntry = false;
 			m_aryGatyaCompUpdate = new bool[4];
@@ -228,10 +228,10 @@ namespace Shop
 				if (m_checkPresent)
 				{
 					m_checkPresent = false;
-					int num = (int)m_gatya.GetGatye();
-					m_presentVal = num;
+					int gatyaIndex = (int)m_gatya.GetGatye();
+					m_presentVal = gatyaIndex;
 					m_successPresent = EPresentCondition.GatyaComp;
-					if (m_director.IsPresent(m_successPresent, m_presentVal, m_aryGatyaComp[num], out m_presentID))
+					if (m_director.IsPresent(m_successPresent, m_presentVal, m_aryGatyaComp[gatyaIndex], out m_presentID))
 					{
 						m_nextPhase = ePhase.PresentWindow;
 						break;
@@ -257,13 +257,12 @@ namespace Shop
 				break;
 			case ePhase.GetCapsule:
 			{
-				int num2 = 0;
+				int finishedCount = 0;
 				float deltaTime = Time.deltaTime;
-				int num3 = 0;
-				CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
-				foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+				int capsuleIndex = 0;
+				foreach (CapsuleAnim capsuleAnim in m_aryCapsuleObj)
 				{
-					if (num3 == m_getItemNum)
+					if (capsuleIndex == m_getItemNum)
 					{
 						break;
 					}
@@ -274,7 +273,7 @@ namespace Shop
 						{
 							break;
 						}
-						if (num3 == m_getItemNum - 1)
+						if (capsuleIndex == m_getItemNum - 1)
 						{
 							capsuleAnim.playAnim(eAnim.CapsuleIn);
 						}
@@ -287,7 +286,7 @@ namespace Shop
 					}
 					else if (!capsuleAnim.isPlaying)
 					{
-						if (num3 == m_getItemNum - 1)
+						if (capsuleIndex == m_getItemNum - 1)
 						{
 							m_lastCapAnim = capsuleAnim;
 						}
@@ -295,11 +294,11 @@ namespace Shop
 						{
 							capsuleAnim.obj.gameObject.SetActiveRecursively(false);
 						}
-						num2++;
+						finishedCount++;
 					}
-					num3++;
+					capsuleIndex++;
 				}
-				if (num2 == m_getItemNum)
+				if (finishedCount == m_getItemNum)
 				{
 					m_nextPhase = ePhase.CapsuleOpen;
 				}
@@ -380,8 +379,7 @@ namespace Shop
 
 		protected override void myDestroy()
 		{
-			CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
-			foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+			foreach (CapsuleAnim capsuleAnim in m_aryCapsuleObj)
 			{
 				if (capsuleAnim.obj != null)
 				{
@@ -410,9 +408,9 @@ namespace Shop
 			{
 				return;
 			}
-			EGatyaType gatye = m_gatya.GetGatye();
-			int price = PlazaDirector.GetParamManager().getGatyaParam(gatye).price;
-			if (gatye == EGatyaType.D)
+			EGatyaType gatyaType = m_gatya.GetGatye();
+			int price = PlazaDirector.GetParamManager().getGatyaParam(gatyaType).price;
+			if (gatyaType == EGatyaType.D)
 			{
 				if (price > m_coreMgr.GetSNSCoin())
 				{
@@ -421,15 +419,15 @@ namespace Shop
 				return;
 			}
 			int money = m_coreMgr.GetMoney();
-			int[] array = new int[3]
+			int[] aryPrice = new int[3]
 			{
 				price * 1,
 				price * 5,
 				price * 10
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < aryPrice.Length; i++)
 			{
-				if (array[i] > money)
+				if (aryPrice[i] > money)
 				{
 					m_commonGatyaBtn.SetTouchEnable((UICommonObjGatyaBuyBtn.eParts)i, false);
 				}
@@ -446,10 +444,10 @@ namespace Shop
 				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
 				m_director.SetVisibleLvGauge(true);
 				m_director.SetVisibleMoneyPanel(true);
-				for (EGatyaType eGatyaType = EGatyaType.A; (int)eGatyaType < 4; eGatyaType++)
+				for (EGatyaType gatyaType = EGatyaType.A; (int)gatyaType < 4; gatyaType++)
 				{
-					bool visible = !m_coreMgr.IsGatyaState(eGatyaType, GatyaData.eState.NewEnd);
-					m_gatya.SetGatyaNewMarkVisible(eGatyaType, visible);
+					bool visible = !m_coreMgr.IsGatyaState(gatyaType, GatyaData.eState.NewEnd);
+					m_gatya.SetGatyaNewMarkVisible(gatyaType, visible);
 				}
 				EGatyaType selectGatyaType = m_coreMgr.GetSelectGatyaType();
 				if (m_coreMgr.IsGatyaOpen(selectGatyaType))
@@ -458,8 +456,7 @@ namespace Shop
 				}
 				updateGatyaBuyButton();
 				updateActiveArrow();
-				int num = m_aryGatyaComp[(int)m_gatya.GetGatye()];
-				m_gatya.SetGatyaCompNum(num);
+				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatye()]);
 				updateGatyaBuyBtnText();
 				setButtonTouchFlg(false);
 				break;
@@ -498,8 +495,7 @@ namespace Shop
 			{
 				m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
 				updateGatyaCompPer();
-				int num = m_aryGatyaComp[(int)m_gatya.GetGatye()];
-				m_gatya.SetGatyaCompNum(num);
+				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatye()]);
 				updateGatyaBuyBtnText();
 				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
 				if (!SystemManager.GetCoreGameManager().IsTutorial())
@@ -515,10 +511,10 @@ namespace Shop
 				break;
 			case ePhase.GetCapsule:
 			{
-				EGatyaType gatye = m_gatya.GetGatye();
-				m_coreMgr.SetGatyaState(gatye, GatyaData.eState.NewEnd);
-				m_gatya.SetGatyaNewMarkVisible(gatye, false);
-				m_gatya.SetGatya(gatye);
+				EGatyaType gatyaType = m_gatya.GetGatye();
+				m_coreMgr.SetGatyaState(gatyaType, GatyaData.eState.NewEnd);
+				m_gatya.SetGatyaNewMarkVisible(gatyaType, false);
+				m_gatya.SetGatya(gatyaType);
 				if (!m_coreMgr.NewGatyaExist())
 				{
 					m_director.SetMenuBtnNewMark(PlazaObjMenuButton.eParts.Gatya, false);
@@ -528,7 +524,7 @@ namespace Shop
 				SystemManager.FadeOut(EFadeType.HARF, 0f);
 				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, true);
 				m_uiGatya.SetVisible(UIGatya.eRootType.Capsule, false);
-				capsuleInit(gatye, m_aryGetCapType);
+				capsuleInit(gatyaType, m_aryGetCapType);
 				m_aryCapsuleObj[0].waitTimer = 999f;
 				m_getItemCnt = m_getItemNum;
 				if (m_getItemCnt > 1)
@@ -672,60 +668,58 @@ namespace Shop
 					continue;
 				}
 				m_aryGatyaCompUpdate[i] = false;
-				float num = 0f;
-				float num2 = 0f;
+				float itemCount = 0f;
+				float gotCount = 0f;
 				ParamGatyaItem[] gatyaItemTbl = PlazaDirector.GetParamManager().getGatyaItemTbl((EGatyaType)i);
-				ParamGatyaItem[] array = gatyaItemTbl;
-				foreach (ParamGatyaItem paramGatyaItem in array)
+				foreach (ParamGatyaItem paramGatyaItem in gatyaItemTbl)
 				{
-					GetItemData itemBoxItemFromItemID = m_coreMgr.GetItemBoxItemFromItemID((EItemCategory)paramGatyaItem.category, paramGatyaItem.itemID);
-					if (itemBoxItemFromItemID != null && itemBoxItemFromItemID.num > 0)
+					GetItemData boxItem = m_coreMgr.GetItemBoxItemFromItemID((EItemCategory)paramGatyaItem.category, paramGatyaItem.itemID);
+					if (boxItem != null && boxItem.num > 0)
 					{
-						num2 += 1f;
+						gotCount += 1f;
 					}
-					num += 1f;
+					itemCount += 1f;
 				}
-				float num3 = num2 / num * 100f;
-				m_aryGatyaComp[i] = (int)num3;
+				float compPer = gotCount / itemCount * 100f;
+				m_aryGatyaComp[i] = (int)compPer;
 			}
 		}
 
 		private void capsuleInit(EGatyaType gatyaType, eCapType[] aryCapType)
 		{
 			Color color = kCapColorTbl[(int)gatyaType];
-			int num = 0;
+			int capTypeIndex = 0;
 			if (aryCapType != null)
 			{
-				num = aryCapType.Length - 1;
+				capTypeIndex = aryCapType.Length - 1;
 			}
-			CapsuleAnim[] aryCapsuleObj = m_aryCapsuleObj;
-			foreach (CapsuleAnim capsuleAnim in aryCapsuleObj)
+			foreach (CapsuleAnim capsuleAnim in m_aryCapsuleObj)
 			{
 				capsuleAnim.waitTimer = 0f;
 				capsuleAnim.activeFlg = false;
 				capsuleAnim.obj.SetActiveRecursively(false);
 				capsuleAnim.capsuleBottom.color = color;
-				if (num < 0)
+				if (capTypeIndex < 0)
 				{
 					continue;
 				}
-				eCapType eCapType = eCapType.Normal;
+				eCapType capType = eCapType.Normal;
 				if (aryCapType != null)
 				{
-					eCapType = aryCapType[num];
+					capType = aryCapType[capTypeIndex];
 				}
-				if (eCapType != 0)
+				if (capType != 0)
 				{
 					capsuleAnim.capsuleBottom.color = Color.white;
 				}
-				capsuleAnim.capsuleBottom.spriteName = kCapSprNameTbl[(int)eCapType];
-				num--;
+				capsuleAnim.capsuleBottom.spriteName = kCapSprNameTbl[(int)capType];
+				capTypeIndex--;
 			}
 		}
 
 		private Animation getAnimation(eAnim anim)
 		{
-			eAnimObj eAnimObj2 = eAnimObj.BG;
+			eAnimObj animObj = eAnimObj.BG;
 			switch (anim)
 			{
 			default:
@@ -736,7 +730,7 @@ namespace Shop
 			case eAnim.CapsuleOpen:
 				break;
 			}
-			return getAnim(eAnimObj2);
+			return getAnim(animObj);
 		}
 
 		private void playAnim(eAnim type)
@@ -766,24 +760,24 @@ namespace Shop
 
 		private void updateGatyaBuyBtnText()
 		{
-			EGatyaType gatye = m_gatya.GetGatye();
-			if (gatye != EGatyaType.D)
+			EGatyaType gatyaType = m_gatya.GetGatye();
+			if (gatyaType != EGatyaType.D)
 			{
-				int price = PlazaDirector.GetParamManager().getGatyaParam(gatye).price;
+				int price = PlazaDirector.GetParamManager().getGatyaParam(gatyaType).price;
 				Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
-				string @string = data.GetString(8);
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(@string, price * 1));
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(@string, price * 5));
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(@string, price * 10));
+				string priceFormat = data.GetString(8);
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(priceFormat, price * 1));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(priceFormat, price * 5));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(priceFormat, price * 10));
 			}
 		}
 
 		private void pushGatyaButton(int wantItemNum)
 		{
 			int price = PlazaDirector.GetParamManager().getGatyaParam(m_gatya.GetGatye()).price;
-			int money = price * wantItemNum;
+			int totalPrice = price * wantItemNum;
 			m_getItemNum = wantItemNum;
-			m_aryGetItemDt = useMoneyGatya(money, m_getItemNum);
+			m_aryGetItemDt = useMoneyGatya(totalPrice, m_getItemNum);
 			if (m_aryGetItemDt == null)
 			{
 				m_nextPhase = ePhase.Main;
@@ -798,67 +792,67 @@ namespace Shop
 		{
 			PlazaParamManager paramManager = PlazaDirector.GetParamManager();
 			ParamGatyaItem[] gatyaItemTbl = paramManager.getGatyaItemTbl(m_gatya.GetGatye());
-			ItemData[] array = new ItemData[useGatyaNum];
+			ItemData[] aryItemData = new ItemData[useGatyaNum];
 			if (gatyaItemTbl == null)
 			{
 				Debug.LogWarning("ParamGatyaItem = NULL !!");
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < aryItemData.Length; i++)
 				{
-					array[i] = new ItemData();
+					aryItemData[i] = new ItemData();
 				}
-				return array;
+				return aryItemData;
 			}
-			List<ParamGatyaItem>[] array2 = new List<ParamGatyaItem>[5];
-			for (int j = 0; j < array2.Length; j++)
+			List<ParamGatyaItem>[] aryRarityItemList = new List<ParamGatyaItem>[5];
+			for (int j = 0; j < aryRarityItemList.Length; j++)
 			{
-				array2[j] = new List<ParamGatyaItem>();
+				aryRarityItemList[j] = new List<ParamGatyaItem>();
 			}
 			for (int k = 0; k < gatyaItemTbl.Length; k++)
 			{
-				int num = 0;
+				int rarityIndex = 0;
 				ParamGatyaItem paramGatyaItem = gatyaItemTbl[k];
 				switch ((EItemCategory)paramGatyaItem.category)
 				{
 				case EItemCategory.Huku:
-					num = paramManager.getParamHuku(paramGatyaItem.itemID).rarity - 1;
+					rarityIndex = paramManager.getParamHuku(paramGatyaItem.itemID).rarity - 1;
 					break;
 				case EItemCategory.Acce:
-					num = paramManager.getParamAcce(paramGatyaItem.itemID).rarity - 1;
+					rarityIndex = paramManager.getParamAcce(paramGatyaItem.itemID).rarity - 1;
 					break;
 				}
-				if (num >= 0)
+				if (rarityIndex >= 0)
 				{
-					array2[num].Add(paramGatyaItem);
+					aryRarityItemList[rarityIndex].Add(paramGatyaItem);
 				}
 			}
-			int num2 = 0;
-			int[] array3 = new int[5] { 0, 0, 0, 0, 0 };
+			int totalRate = 0;
+			int[] aryRarityRate = new int[5] { 0, 0, 0, 0, 0 };
 			ParamGatya paramGatya = paramManager.getGatyaParam(m_gatya.GetGatye());
 			for (int l = 0; l < 5; l++)
 			{
-				array3[l] = (int)(paramGatya.getGatyaRarityRate(l) * 10000f);
-				num2 += array3[l];
+				aryRarityRate[l] = (int)(paramGatya.getGatyaRarityRate(l) * 10000f);
+				totalRate += aryRarityRate[l];
 			}
 			for (int m = 0; m < useGatyaNum; m++)
 			{
-				int num3 = Random.Range(0, num2);
-				int num4 = 0;
-				int num5 = 0;
+				int randomRate = Random.Range(0, totalRate);
+				int rateSum = 0;
+				int hitRarityIndex = 0;
 				for (int n = 0; n < 5; n++)
 				{
-					if (array3[n] + num4 > num3 && num3 >= num4)
+					if (aryRarityRate[n] + rateSum > randomRate && randomRate >= rateSum)
 					{
-						num5 = n;
+						hitRarityIndex = n;
 						break;
 					}
-					num4 += array3[n];
+					rateSum += aryRarityRate[n];
 				}
 				ItemData itemData = new ItemData();
-				List<ParamGatyaItem> list = array2[num5];
-				int index = Random.Range(0, list.Count);
-				itemData.category = (EItemCategory)list[index].category;
-				itemData.id = list[index].itemID;
-				itemData.rarity = num5 + 1;
+				List<ParamGatyaItem> rarityItemList = aryRarityItemList[hitRarityIndex];
+				int index = Random.Range(0, rarityItemList.Count);
+				itemData.category = (EItemCategory)rarityItemList[index].category;
+				itemData.id = rarityItemList[index].itemID;
+				itemData.rarity = hitRarityIndex + 1;
 				m_coreMgr.AddItemBoxItem(itemData.category, itemData.id);
 				if (m_coreMgr.IsItemBoxItemStateFromID(GetItemData.eState.NewEnd, itemData.category, itemData.id))
 				{
@@ -869,60 +863,60 @@ namespace Shop
 					itemData.visibleNew = true;
 					m_newItemEntry = true;
 				}
-				array[m] = itemData;
+				aryItemData[m] = itemData;
 			}
-			return array;
+			return aryItemData;
 		}
 
 		private void sortRarity(ItemData[] aryGetItemData)
 		{
 			m_aryGetCapType = new eCapType[aryGetItemData.Length];
-			int num = -1;
-			int num2 = 1;
+			int topIndex = -1;
+			int topRarity = 1;
 			for (int i = 0; i < aryGetItemData.Length; i++)
 			{
 				ItemData itemData = aryGetItemData[i];
-				eCapType eCapType = eCapType.Normal;
+				eCapType capType = eCapType.Normal;
 				switch (itemData.rarity)
 				{
 				case 5:
-					eCapType = eCapType.Gold;
+					capType = eCapType.Gold;
 					break;
 				case 4:
-					eCapType = eCapType.Silver;
+					capType = eCapType.Silver;
 					break;
 				case 3:
 				{
-					int num3 = Random.Range(0, 100);
-					if (num3 > 75)
+					int rand = Random.Range(0, 100);
+					if (rand > 75)
 					{
-						eCapType = eCapType.Silver;
+						capType = eCapType.Silver;
 					}
 					else
 					{
-						eCapType = eCapType.Normal;
+						capType = eCapType.Normal;
 					}
 					break;
 				}
 				default:
-					eCapType = eCapType.Normal;
+					capType = eCapType.Normal;
 					break;
 				}
-				m_aryGetCapType[i] = eCapType;
-				if (num2 < itemData.rarity && m_aryGetCapType[i] >= eCapType.Silver)
+				m_aryGetCapType[i] = capType;
+				if (topRarity < itemData.rarity && m_aryGetCapType[i] >= eCapType.Silver)
 				{
-					num2 = itemData.rarity;
-					num = i;
+					topRarity = itemData.rarity;
+					topIndex = i;
 				}
 			}
-			if (num >= 0)
+			if (topIndex >= 0)
 			{
-				ItemData itemData2 = aryGetItemData[num];
-				aryGetItemData[num] = aryGetItemData[0];
-				aryGetItemData[0] = itemData2;
-				eCapType eCapType2 = m_aryGetCapType[num];
-				m_aryGetCapType[num] = m_aryGetCapType[0];
-				m_aryGetCapType[0] = eCapType2;
+				ItemData swapItemData = aryGetItemData[topIndex];
+				aryGetItemData[topIndex] = aryGetItemData[0];
+				aryGetItemData[0] = swapItemData;
+				eCapType swapCapType = m_aryGetCapType[topIndex];
+				m_aryGetCapType[topIndex] = m_aryGetCapType[0];
+				m_aryGetCapType[0] = swapCapType;
 			}
 		}
 
@@ -938,33 +932,33 @@ namespace Shop
 			m_director.SetMoney(money);
 			if (m_director.IsTutorial())
 			{
-				ItemData[] array = new ItemData[1];
+				ItemData[] aryTutorialItemData = new ItemData[1];
 				ItemData itemData = new ItemData();
 				itemData.category = EItemCategory.Huku;
 				itemData.id = 0;
 				m_coreMgr.AddItemBoxItem(itemData.category, itemData.id);
 				itemData.visibleNew = true;
 				m_newItemEntry = true;
-				array[0] = itemData;
-				return array;
+				aryTutorialItemData[0] = itemData;
+				return aryTutorialItemData;
 			}
-			ItemData[] array2 = createGatyaGetItemData(useGatyaNum);
-			sortRarity(array2);
-			return array2;
+			ItemData[] aryGetItemData = createGatyaGetItemData(useGatyaNum);
+			sortRarity(aryGetItemData);
+			return aryGetItemData;
 		}
 
 		private ItemData[] useCoinGatya(int coin, int useGatyaNum)
 		{
-			int sNSCoin = m_coreMgr.GetSNSCoin();
-			if (sNSCoin < coin)
+			int snsCoin = m_coreMgr.GetSNSCoin();
+			if (snsCoin < coin)
 			{
 				return null;
 			}
-			m_coreMgr.SetSNSCoin(sNSCoin - coin);
+			m_coreMgr.SetSNSCoin(snsCoin - coin);
 			m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
-			ItemData[] array = createGatyaGetItemData(useGatyaNum);
-			sortRarity(array);
-			return array;
+			ItemData[] aryGetItemData = createGatyaGetItemData(useGatyaNum);
+			sortRarity(aryGetItemData);
+			return aryGetItemData;
 		}
 	}
 }
