@@ -88,11 +88,11 @@ namespace Shop
 
 		private const int kRollPremiumGatya = 1;
 
-		private static readonly string[] kAnimNameTbl = new string[3] { "cap_anim_1", "cap_anim_2", "cap_anim_3" };
+		private static readonly string[] kAnimNameTbl = new string[(int)eAnim.Max] { "cap_anim_1", "cap_anim_2", "cap_anim_3" };
 
-		private static readonly string[] kCapSprNameTbl = new string[3] { "capsule_2", "capsule_3", "capsule_4" };
+		private static readonly string[] kCapSprNameTbl = new string[(int)eCapType.Max] { "capsule_2", "capsule_3", "capsule_4" };
 
-		private static readonly Color[] kCapColorTbl = new Color[4]
+		private static readonly Color[] kCapColorTbl = new Color[(int)EGatyaType.Max]
 		{
 			Utility.ConverColor(221, 17, 119),
 			Utility.ConverColor(119, 221, 34),
@@ -168,11 +168,11 @@ namespace Shop
 		{
 			m_coreMgr = SystemManager.GetCoreGameManager();
 			m_uiGatya = m_director.GetUIGatya();
-			m_aryAnimObj = new Animation[1]
+			m_aryAnimObj = new Animation[(int)eAnimObj.Max]
 			{
 				m_uiGatya.GetRootObj(UIGatya.eRootType.BG).animation
 			};
-			m_aryCapsuleObj = new CapsuleAnim[10];
+			m_aryCapsuleObj = new CapsuleAnim[kMaxCapsuleAnim];
 			GameObject capsuleRoot = m_uiGatya.GetRootObj(UIGatya.eRootType.Capsule);
 			for (int i = 0; i < m_aryCapsuleObj.Length; i++)
 			{
@@ -203,14 +203,14 @@ namespace Shop
 			Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
 			string singleFormat = data.GetString(6);
 			string multiFormat = data.GetString(7);
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(singleFormat, 1));
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(multiFormat, 5));
-			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(multiFormat, 10));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(singleFormat, kRollGatya_S));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(multiFormat, kRollGatya_M));
+			m_commonGatyaBtn.SetButtonTextA(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(multiFormat, kRollGatya_L));
 			m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
 			m_newItemEntry = false;
-			m_aryGatyaCompUpdate = new bool[4];
-			m_aryGatyaComp = new int[4];
-			m_aryGatyaCompUpdate = new bool[4];
+			m_aryGatyaCompUpdate = new bool[(int)EGatyaType.Max];
+			m_aryGatyaComp = new int[(int)EGatyaType.Max];
+			m_aryGatyaCompUpdate = new bool[(int)EGatyaType.Max];
 			for (int j = 0; j < m_aryGatyaCompUpdate.Length; j++)
 			{
 				m_aryGatyaCompUpdate[j] = true;
@@ -269,7 +269,7 @@ namespace Shop
 					if (!capsuleAnim.activeFlg)
 					{
 						capsuleAnim.waitTimer += deltaTime;
-						if (!(capsuleAnim.waitTimer >= 0.2f))
+						if (!(capsuleAnim.waitTimer >= kWaitTimeCapsuleAnim))
 						{
 							break;
 						}
@@ -362,7 +362,7 @@ namespace Shop
 				switch (m_comBtnCallback.GetPushFlg())
 				{
 				case UICommonButtonCallback.ePush.Gatya_1:
-					pushGatyaButton(1);
+					pushGatyaButton(kRollGatya_S);
 					m_director.SetTutoStep(ETutoStep.Gatya_GetItemWait);
 					break;
 				}
@@ -370,7 +370,7 @@ namespace Shop
 				break;
 			}
 			}
-			if (m_nextPhase != 0)
+			if (m_nextPhase != ePhase.None)
 			{
 				changePhase(m_nextPhase);
 				m_nextPhase = ePhase.None;
@@ -419,11 +419,11 @@ namespace Shop
 				return;
 			}
 			int money = m_coreMgr.GetMoney();
-			int[] aryPrice = new int[3]
+			int[] aryPrice = new int[(int)UICommonObjGatyaBuyBtn.eParts.Max]
 			{
-				price * 1,
-				price * 5,
-				price * 10
+				price * kRollGatya_S,
+				price * kRollGatya_M,
+				price * kRollGatya_L
 			};
 			for (int i = 0; i < aryPrice.Length; i++)
 			{
@@ -444,7 +444,7 @@ namespace Shop
 				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
 				m_director.SetVisibleLvGauge(true);
 				m_director.SetVisibleMoneyPanel(true);
-				for (EGatyaType gatyaType = EGatyaType.A; (int)gatyaType < 4; gatyaType++)
+				for (EGatyaType gatyaType = EGatyaType.A; gatyaType < EGatyaType.Max; gatyaType++)
 				{
 					bool visible = !m_coreMgr.IsGatyaState(gatyaType, GatyaData.eState.NewEnd);
 					m_gatya.SetGatyaNewMarkVisible(gatyaType, visible);
@@ -602,18 +602,18 @@ namespace Shop
 				m_nextPhase = ePhase.ChangeGatya;
 				break;
 			case UICommonButtonCallback.ePush.Gatya_1:
-				pushGatyaButton(1);
+				pushGatyaButton(kRollGatya_S);
 				break;
 			case UICommonButtonCallback.ePush.Gatya_5:
-				pushGatyaButton(5);
+				pushGatyaButton(kRollGatya_M);
 				break;
 			case UICommonButtonCallback.ePush.Gatya_10:
-				pushGatyaButton(10);
+				pushGatyaButton(kRollGatya_L);
 				break;
 			case UICommonButtonCallback.ePush.UseCoin:
 			{
 				int price = PlazaDirector.GetParamManager().getGatyaParam(EGatyaType.D).price;
-				m_getItemNum = 1;
+				m_getItemNum = kRollPremiumGatya;
 				m_aryGetItemDt = useCoinGatya(price, m_getItemNum);
 				if (m_aryGetItemDt == null)
 				{
@@ -661,7 +661,7 @@ namespace Shop
 
 		private void updateGatyaCompPer()
 		{
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < (int)EGatyaType.Max; i++)
 			{
 				if (!m_aryGatyaCompUpdate[i])
 				{
@@ -708,7 +708,7 @@ namespace Shop
 				{
 					capType = aryCapType[capTypeIndex];
 				}
-				if (capType != 0)
+				if (capType != eCapType.Normal)
 				{
 					capsuleAnim.capsuleBottom.color = Color.white;
 				}
@@ -766,9 +766,9 @@ namespace Shop
 				int price = PlazaDirector.GetParamManager().getGatyaParam(gatyaType).price;
 				Message data = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
 				string priceFormat = data.GetString(8);
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(priceFormat, price * 1));
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(priceFormat, price * 5));
-				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(priceFormat, price * 10));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate1, string.Format(priceFormat, price * kRollGatya_S));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate5, string.Format(priceFormat, price * kRollGatya_M));
+				m_commonGatyaBtn.SetButtonTextB(UICommonObjGatyaBuyBtn.eParts.BuyBtn_Rate10, string.Format(priceFormat, price * kRollGatya_L));
 			}
 		}
 
@@ -802,7 +802,7 @@ namespace Shop
 				}
 				return aryItemData;
 			}
-			List<ParamGatyaItem>[] aryRarityItemList = new List<ParamGatyaItem>[5];
+			List<ParamGatyaItem>[] aryRarityItemList = new List<ParamGatyaItem>[AppDefine.kMaxRarity];
 			for (int j = 0; j < aryRarityItemList.Length; j++)
 			{
 				aryRarityItemList[j] = new List<ParamGatyaItem>();
@@ -826,11 +826,11 @@ namespace Shop
 				}
 			}
 			int totalRate = 0;
-			int[] aryRarityRate = new int[5] { 0, 0, 0, 0, 0 };
+			int[] aryRarityRate = new int[AppDefine.kMaxRarity] { 0, 0, 0, 0, 0 };
 			ParamGatya paramGatya = paramManager.getGatyaParam(m_gatya.GetGatye());
-			for (int l = 0; l < 5; l++)
+			for (int l = 0; l < AppDefine.kMaxRarity; l++)
 			{
-				aryRarityRate[l] = (int)(paramGatya.getGatyaRarityRate(l) * 10000f);
+				aryRarityRate[l] = (int)(paramGatya.getGatyaRarityRate(l) * AppDefine.kFloatIntRate);
 				totalRate += aryRarityRate[l];
 			}
 			for (int m = 0; m < useGatyaNum; m++)
@@ -838,7 +838,7 @@ namespace Shop
 				int randomRate = Random.Range(0, totalRate);
 				int rateSum = 0;
 				int hitRarityIndex = 0;
-				for (int n = 0; n < 5; n++)
+				for (int n = 0; n < AppDefine.kMaxRarity; n++)
 				{
 					if (aryRarityRate[n] + rateSum > randomRate && randomRate >= rateSum)
 					{
