@@ -228,7 +228,7 @@ public class PlazaUsakore : UsakoreBase
 			EEffectType.Heart	//ハートエフェクト
 		};
 		EffectManager effMng = SystemManager.GetCoreGameManager().GetEffectManager();
-		m_aryEffect = new EffectObj[ 2 ];
+		m_aryEffect = new EffectObj[ (int)eEffect.Max ];
 		for( int i = 0; i < m_aryEffect.Length; ++i ){
 			m_aryEffect[ i ] = effMng.CreateEffectObj( effType[ i ] );
 		}
@@ -1063,8 +1063,8 @@ public class PlazaUsakore : UsakoreBase
 			SetFace( eFace.Happiness );
 			playAnim( eAnim.Tutuku_2 );
 			//いい感じな座標だったので色々組み込みました
-			Vector3 tulystep = Vector3.Scale(kEffOffset , m_root.transform.localScale);
-			getEffect( eEffect.Pick ).transform.position = getParts( eParts.Anim ).transform.position + tulystep;
+			Vector3 pickPos = Vector3.Scale(kEffOffset , m_root.transform.localScale);
+			getEffect( eEffect.Pick ).transform.position = getParts( eParts.Anim ).transform.position + pickPos;
 			getEffect( eEffect.Pick ).Play();
 		}
 	}
