@@ -40,7 +40,7 @@ public class UICommonObjGatyaBuyBtn : UICommonObjBase {
             "button/grid/2",
             "button/grid/3"
         };
-        m_aryParts = new GameObject[3];
+        m_aryParts = new GameObject[(int)eParts.Max];
         for ( int i = 0; i < (int)eParts.Max; ++i )
         {
             m_aryParts[i] = Common.Utility.FindChild( m_root, path[i] );
@@ -206,7 +206,7 @@ public class UICommonObjGatyaCoinBtn : UICommonObjBase {
             "button/grid/2",
             "win_1",
         };
-        m_aryParts = new GameObject[3];
+        m_aryParts = new GameObject[(int)eParts.Max];
         for ( int i = 0; i < (int)eParts.Max; ++i )
         {
             m_aryParts[i] = Common.Utility.FindChild( m_root, path[i] );
@@ -214,18 +214,17 @@ public class UICommonObjGatyaCoinBtn : UICommonObjBase {
 
 
 
-        var path2 = new string[]
+        var labelPath = new string[]
         {
             "coin/txt_midashi",
             "coin/txt_num",
             "win_1/txt_mess"
         };
 
-        GameObject root = m_root;
         m_aryLabel = new UILabel[(int)eLabel.Max];
         for ( int i = 0; i < m_aryLabel.Length; ++i )
         {
-            GameObject obj = Common.Utility.Find( root, path2[i] );
+            GameObject obj = Common.Utility.Find( m_root, labelPath[i] );
             m_aryLabel[i] = obj.GetComponent<UILabel>();
         }
 
