@@ -310,14 +310,14 @@ public class GameTests
 				// a row's first bonus (PlazaDirector.OpenLevelBonus): coins, a gacha, a rabbit, then a stage
 				Assert.Contains( rows, r => r.addCoin <= 0 && r.addGatyaID < 0 && r.addMyUsa <= 0 && r.openStg == (int)t + 1 && r.openStgLv == (int)l + 1 );
 				string n = ( (int)t + 1 ) + "_" + ( (int)l + 1 );
-				Assert.Equal( "Param/stage/stage_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_Stage( t, l ) ) );
-				Assert.Equal( "Param/stage/usa_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaPattern( t, l ) ) );
-				Assert.Equal( "Param/stage/entry_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_EntryPattern( t, l ) ) );
+				Assert.Equal( "Param/stage/stage_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResourceID_Stage( t, l ) ) );
+				Assert.Equal( "Param/stage/usa_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResourceID_UsaPattern( t, l ) ) );
+				Assert.Equal( "Param/stage/entry_pattern_" + n, ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResourceID_EntryPattern( t, l ) ) );
 			}
-			Assert.Equal( "Param/stage/usa_cos_" + ( (int)t + 1 ), ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_StgUsaCos( t ) ) );
+			Assert.Equal( "Param/stage/usa_cos_" + ( (int)t + 1 ), ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResourceID_StgUsaCos( t ) ) );
 		}
 		Assert.Equal( "Param/stage_common", ResourcePath.GetPathString( EResource.PARAM, 15u ) );
-		Assert.Equal( "Param/usa/usa_30", ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResouceID_UsaParam( 30 ) ) );
+		Assert.Equal( "Param/usa/usa_30", ResourcePath.GetPathString( EResource.PARAM, ParamUtility.getResourceID_UsaParam( 30 ) ) );
 
 		// every row is reached by play in any order: exp comes once from each distinct huku/acce that a gacha draws
 		// (CustomizeWindowTask, its rarity's getExp) and one equip raises at most one level (PlazaDirector.AddExp)

@@ -192,7 +192,7 @@ public class PlazaTests
 		lock( s_lock ) {
 			if( s_director == null ) {
 				Environment.SetEnvironmentVariable( "USAKORE_DATA", Directory.CreateTempSubdirectory( "usakore" ).FullName );
-				SystemManager.GetCoreGameManager().GetUICommonManger().Init();
+				SystemManager.GetCoreGameManager().GetUICommonManager().Init();
 				s_director = new GameObject( "plaza" ).AddComponent<PlazaDirector>();
 				PlazaDirector.GetParamManager().Load();
 				PlazaDirector.GetParamManager().Init();

@@ -101,7 +101,7 @@ public class TutorialTests
 	public void EachGuideStepUnlocksOnlyItsMenuButton()
 	{
 		CoreGameManager core = SystemManager.GetCoreGameManager();
-		core.GetUICommonManger().Init();
+		core.GetUICommonManager().Init();
 		PlazaObjMenuButton menu = new PlazaObjMenuButton();
 		menu.Init();
 		PlazaDirector pd = (PlazaDirector)RuntimeHelpers.GetUninitializedObject( typeof( PlazaDirector ) );

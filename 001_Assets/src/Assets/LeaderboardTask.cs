@@ -3,7 +3,7 @@ using UnityEngine;
 public class LeaderboardTask : MonoBehaviour {
 
 	public delegate void CallbackLeaderboard(Leaderboard.eMsg msg);
-	static readonly string[] kLeaderbooadIds = { "2", "3", "4", "5" };
+	static readonly string[] kLeaderboardIds = { "2", "3", "4", "5" };
 	const string kLeaderboardID_Total = "6";
 	const string kMyGameObjName = "LeaderboardTask";
 	const int kStageLevelNum = 4;
@@ -53,16 +53,16 @@ public class LeaderboardTask : MonoBehaviour {
 		m_lb.Show();
 	}
 	public void ShowLeaderboard(EStageType stgType) {
-		if ((int)stgType < 0 || (int)stgType >= kLeaderbooadIds.Length) {
+		if ((int)stgType < 0 || (int)stgType >= kLeaderboardIds.Length) {
 			return;
 		}
-		m_lb.Show(kLeaderbooadIds[(int)stgType]);
+		m_lb.Show(kLeaderboardIds[(int)stgType]);
 	}
 	public void SendScore(EStageType stgType, long score) {
-		if ((int)stgType < 0 || (int)stgType >= kLeaderbooadIds.Length) {
+		if ((int)stgType < 0 || (int)stgType >= kLeaderboardIds.Length) {
 			return;
 		}
-		m_lb.SendScore(kLeaderbooadIds[(int)stgType], score);
+		m_lb.SendScore(kLeaderboardIds[(int)stgType], score);
 	}
 	public void SendTotalScore(long score) {
 		m_lb.SendScore(kLeaderboardID_Total, score);
@@ -71,7 +71,7 @@ public class LeaderboardTask : MonoBehaviour {
 	public void SendAllScore(){
 		CoreGameManager cgm = SystemManager.GetCoreGameManager();
 		long allScore = 0;
-		for (EStageType stgType = EStageType.STG_01; (int)stgType < kLeaderbooadIds.Length; ++stgType) {
+		for (EStageType stgType = EStageType.STG_01; (int)stgType < kLeaderboardIds.Length; ++stgType) {
 			long stgTypeScore = 0;
 			for (EStageLevel stgLv = EStageLevel.Lv01; (int)stgLv < kStageLevelNum; ++stgLv) {
 				stgTypeScore += (long)cgm.GetSaveDataScore(stgType, stgLv);

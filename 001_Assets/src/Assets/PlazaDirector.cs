@@ -158,7 +158,7 @@ public class PlazaDirector : DirectorBase
     private int m_catchUsaAryID = -1;
 
     //小ウインドウ
-    private Shop.UIGatya m_uiGaya;
+    private Shop.UIGatya m_uiGatya;
     private Customize.UICustomize m_uiCustomize;
     private StgSelect.UISelect m_uiSelect;
 
@@ -183,7 +183,7 @@ public class PlazaDirector : DirectorBase
         m_CoreGameManager.DateTimeUnlockCheck();
 
         //小ウインドウ生成.
-        m_uiGaya = new Shop.UIGatya();
+        m_uiGatya = new Shop.UIGatya();
         m_uiCustomize = new Customize.UICustomize();
         m_uiSelect = new StgSelect.UISelect();
 
@@ -217,7 +217,7 @@ public class PlazaDirector : DirectorBase
 
                 //アイテム所持個数
                 //0:獲得済み 1:未獲得
-                m_CoreGameManager.ItemBoxIteItemReset(1);
+                m_CoreGameManager.ItemBoxItemReset(1);
             }
         }
 
@@ -226,7 +226,7 @@ public class PlazaDirector : DirectorBase
 
         m_myUsaList = new List<PlazaUsakore>();
 
-        m_uiCommon = m_CoreGameManager.GetUICommonManger();
+        m_uiCommon = m_CoreGameManager.GetUICommonManager();
     }
 
     protected override void load() {
@@ -276,7 +276,7 @@ public class PlazaDirector : DirectorBase
         m_paramMgr.Init();
 
         //小ウインドウロード.
-        m_uiGaya.Load();
+        m_uiGatya.Load();
         m_CoreGameManager.GetEffectManager().Load(EEffectType.Change);
         m_uiCustomize.Load();
         m_uiSelect.Load();
@@ -294,14 +294,14 @@ public class PlazaDirector : DirectorBase
                     int itemID = m_CoreGameManager.GetMyUsakoreEquipID(EItemCategory.Huku, i);
                     ParamHuku pRec = m_paramMgr.getParamHuku(itemID);
                     usaPla.LoadTextureHuku(itemID, pRec);
-                    usaPla.SetPatrsVisible(UsakoreBase.eParts.Huku, true);
+                    usaPla.SetPartsVisible(UsakoreBase.eParts.Huku, true);
 
                     //服タイプ
                     usaPla.SetHukuType((PlazaUsakore.eHukuType)pRec.typeID);
 
                     //しっぽを使うかどうか
                     bool tailVisible = (pRec.useTail == 1) ? true : false;
-                    usaPla.SetPatrsVisible(UsakoreBase.eParts.Tail, tailVisible);
+                    usaPla.SetPartsVisible(UsakoreBase.eParts.Tail, tailVisible);
                 } else {
                     //服なし
                     usaPla.SetHukuType(PlazaUsakore.eHukuType.Normal);
@@ -312,7 +312,7 @@ public class PlazaDirector : DirectorBase
                     int itemID = m_CoreGameManager.GetMyUsakoreEquipID(EItemCategory.Acce, i);
                     ParamAcce pRec = m_paramMgr.getParamAcce(itemID);
                     usaPla.LoadTextureAcce(itemID, pRec);
-                    usaPla.SetPatrsVisible(UsakoreBase.eParts.Acce, true);
+                    usaPla.SetPartsVisible(UsakoreBase.eParts.Acce, true);
                 }
 
 
@@ -336,7 +336,7 @@ public class PlazaDirector : DirectorBase
 
     protected override void start () {
         //小ウインドウ初期化
-        m_uiGaya.Init();
+        m_uiGatya.Init();
         m_uiCustomize.Init();
         m_uiSelect.Init();
 
@@ -385,7 +385,7 @@ public class PlazaDirector : DirectorBase
         //サウンド
         m_SoundManager.PlayBGM(EBGMId.BGMID_000);
 
-        m_CoreGameManager.GetUICommonManger().SetVisible(UICommonManager.eRootType.AdSpace, true);
+        m_CoreGameManager.GetUICommonManager().SetVisible(UICommonManager.eRootType.AdSpace, true);
 
         //表示更新
         m_moneyPanel.SetMoney(m_CoreGameManager.GetMoney());
@@ -1115,11 +1115,11 @@ public class PlazaDirector : DirectorBase
             m_lvGauge.SetLevel(level);
         }
 
-        float lvGaugeParcent;
+        float lvGaugePercent;
 
         //満タンで最大レベルかどうか
         if (isMaxlevel) {
-            lvGaugeParcent = 1.0f;
+            lvGaugePercent = 1.0f;
         } else {
             int holdExp = m_CoreGameManager.GetExp();   //現在の所持経験値
 
@@ -1131,11 +1131,11 @@ public class PlazaDirector : DirectorBase
 
             float gaugeVal = holdExp - beforeUseExp;    //現在持ってる経験値から上げるのに使った経験値を引く
             float maxGaugeVal = nextPrmLv.useExp - beforeUseExp;    //ゲージ最大値：次のレベルまでに必要な経験値
-            lvGaugeParcent = gaugeVal / maxGaugeVal;
+            lvGaugePercent = gaugeVal / maxGaugeVal;
         }
         
 
-        m_lvGauge.SetGaugeRate(lvGaugeParcent);
+        m_lvGauge.SetGaugeRate(lvGaugePercent);
     }
 
     private void hideUI(bool yesHide) {
@@ -1154,15 +1154,15 @@ public class PlazaDirector : DirectorBase
         float scaleH = appH / UserDefine.kScreenHeight;
 
         //横の倍率が小さい場合は縦を合わせる
-        float ajustRatio = 1.0f;
+        float adjustRatio = 1.0f;
         if (scaleW < scaleH) {
-            ajustRatio = scaleW / scaleH;
+            adjustRatio = scaleW / scaleH;
         }
 
         //切り出す大きさを計算
         float shotH = kScreenShotH;
-        float texH = shotH * scaleH * ajustRatio;
-        float appSuitH = UserDefine.kScreenHeight * scaleH * ajustRatio;
+        float texH = shotH * scaleH * adjustRatio;
+        float appSuitH = UserDefine.kScreenHeight * scaleH * adjustRatio;
         float padding = appH - appSuitH;
         float biasY = padding * 0.5f + appSuitH - texH;
 
@@ -1202,7 +1202,7 @@ public class PlazaDirector : DirectorBase
 
     /// <summary>ガチャUI取得(うさガチャ側から呼ぶ)</summary>
     public Shop.UIGatya GetUIGatya() {
-        return m_uiGaya;
+        return m_uiGatya;
     }
     /// <summary>着せ替え取得(うさ着せ側から呼ぶ)</summary>
     public Customize.UICustomize GetUICustomize() {
@@ -1615,7 +1615,7 @@ public class PlazaDirector : DirectorBase
 
                 //しっぽを使うかどうか
                 bool tailVisible = (pRec.useTail == 1) ? true : false;
-                usa.SetPatrsVisible(UsakoreBase.eParts.Tail, tailVisible);
+                usa.SetPartsVisible(UsakoreBase.eParts.Tail, tailVisible);
             }
             break;
             case EItemCategory.Acce:
@@ -1648,7 +1648,7 @@ public class PlazaDirector : DirectorBase
             m_CoreGameManager.StateAdd(aryUsaID, state);
 
             //服表示
-            usa.SetPatrsVisible(parts, true);
+            usa.SetPartsVisible(parts, true);
         } 
 
         //所持履歴追加
@@ -1710,7 +1710,7 @@ public class PlazaDirector : DirectorBase
             m_myUsaList[aryUsaID].RemoveItem(category);
 
             //服非表示
-            m_myUsaList[aryUsaID].SetPatrsVisible(parts, false);
+            m_myUsaList[aryUsaID].SetPartsVisible(parts, false);
 
             //服タイプ初期化
             m_myUsaList[aryUsaID].SetHukuType(PlazaUsakore.eHukuType.Normal);

@@ -34,10 +34,10 @@ public static class UISceneName
 	public static readonly string kPlaza_3	= "UI_hiroba 2";
 	public static readonly string kPlaza_4	= "UI_hiroba 3";
 
-	public static readonly string kNowLoding	= "UI_loading";
+	public static readonly string kNowLoading	= "UI_loading";
 
 	// 常にいるUI
-	public static readonly string kCommmon		= "UI_common";
+	public static readonly string kCommon		= "UI_common";
 
 	// フェード用
 	public static readonly string kFade		= "UI_fade";

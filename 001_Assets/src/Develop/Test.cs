@@ -39,7 +39,7 @@ public class Test : DirectorBase {
 			int nUsakoreIndex = usakoreManager.Create(UsakoreBase.eMode.Plaza);
 			m_usakore = usakoreManager.GetUsakore(nUsakoreIndex);
 			m_usakore.localPos = new Vector3(-153.0f , -211.0f , 0.0f);
-			m_usakore.SetPatrsVisible(UsakoreBase.eParts.Acce , false);
+			m_usakore.SetPartsVisible(UsakoreBase.eParts.Acce , false);
 			// 保存した服もつけておく
 			UITexture tex = (m_CamTex != null) ? m_CamTex.GetComponent<UITexture>() : null;
 			if(tex != null && tex.mainTexture != null){

@@ -67,10 +67,10 @@ namespace StgSelect
 
 		static RankData[] kRankDataTbl =
 		{
-			new RankData("S", Utility.ConverColor(238, 185, 0)),
-			new RankData("A", Utility.ConverColor(220, 41, 66)),
-			new RankData("B", Utility.ConverColor(100, 207, 53)),
-			new RankData("C", Utility.ConverColor(80, 116, 207))
+			new RankData("S", Utility.ConvertColor(238, 185, 0)),
+			new RankData("A", Utility.ConvertColor(220, 41, 66)),
+			new RankData("B", Utility.ConvertColor(100, 207, 53)),
+			new RankData("C", Utility.ConvertColor(80, 116, 207))
 		};
 
 		#endregion

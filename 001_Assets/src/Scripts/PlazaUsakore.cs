@@ -50,7 +50,7 @@ public class PlazaUsakore : UsakoreBase
 	/// <summary>
 	/// 横振り返り時間(sec)
 	/// </summary>
-	const float kTrunTime = 0.3f;
+	const float kTurnTime = 0.3f;
 
 	/// <summary>
 	/// タップ当たり判定サイズ
@@ -206,7 +206,7 @@ public class PlazaUsakore : UsakoreBase
 		// 名前生成と初期化
 		//-------------------------------------
 		// 名前プレハブ.
-		GameObject nameObj = SystemManager.GetCoreGameManager().GetUICommonManger().GetRootObj(UICommonManager.eRootType.UsaName);
+		GameObject nameObj = SystemManager.GetCoreGameManager().GetUICommonManager().GetRootObj(UICommonManager.eRootType.UsaName);
 		// インスタンス.
 		m_myNameObj = GameObject.Instantiate( nameObj ) as GameObject;
 		m_myNameObj.transform.parent = nameObj.transform.parent;
@@ -355,7 +355,7 @@ public class PlazaUsakore : UsakoreBase
 		m_useSleepCnt = 10;
 		//ランダムの歩き回り確率
 		m_perWalk = 70;
-		m_perTrun = 30;
+		m_perTurn = 30;
 		//歩く時間
 		m_maxWalkTime = 3f;
 	}
@@ -416,9 +416,9 @@ public class PlazaUsakore : UsakoreBase
 
 	int			m_useSleepCnt = 0;
 	int			m_cntWalk = 0;
-	int			m_cntTrun = 0;
+	int			m_cntTurn = 0;
 	int			m_perWalk = 0;
-	int			m_perTrun = 0;
+	int			m_perTurn = 0;
 
 	float		m_maxWalkTime = 0f;		//最大歩く時間
 	float		m_walkTime = 0f;		//歩く時間
@@ -507,8 +507,8 @@ public class PlazaUsakore : UsakoreBase
 			m_dlgtStUpdate = updateTurn;
 			break;
 		case eState.FlyOff:
-			m_dlgtStInit = initFlayOff;
-			m_dlgtStUpdate = updateFlayOff;
+			m_dlgtStInit = initFlyOff;
+			m_dlgtStUpdate = updateFlyOff;
 			rigidbody.mass = 1000f;
 			break;
 		case eState.Landing:
@@ -928,12 +928,12 @@ public class PlazaUsakore : UsakoreBase
 		m_stateTimer += Time.deltaTime;
 		if( m_stateTimer > m_waitTime )
 		{
-			if( m_cntTrun + m_cntWalk >= m_useSleepCnt ){
+			if( m_cntTurn + m_cntWalk >= m_useSleepCnt ){
 				m_nextState = eState.Sleep;
 			}else{
-				int sum = m_perTrun + m_perWalk;
+				int sum = m_perTurn + m_perWalk;
 				int rand = Random.Range( 0, sum );
-				if( rand < m_perTrun ){
+				if( rand < m_perTurn ){
 					m_nextState = eState.Turn;
 				}else{
 					m_nextState = eState.Walk;
@@ -995,7 +995,7 @@ public class PlazaUsakore : UsakoreBase
 	//--------------------------------------
 	private void initSleep()
 	{
-		m_cntTrun = 0;
+		m_cntTurn = 0;
 		m_cntWalk = 0;
 		SetFace( eFace.Sleep );
 		playAnim( eAnim.Sleep );
@@ -1028,7 +1028,7 @@ public class PlazaUsakore : UsakoreBase
 //--------------------------------------
 	private void initTurn()
 	{
-		m_cntTrun ++;
+		m_cntTurn ++;
 		SetFace( eFace.Normal );
 		m_start = m_root.transform.localScale;
 		m_end = m_root.transform.localScale * -1;
@@ -1038,7 +1038,7 @@ public class PlazaUsakore : UsakoreBase
 	private void updateTurn()
 	{
 		m_stateTimer += Time.deltaTime;
-		float radio = m_stateTimer / kTrunTime;
+		float radio = m_stateTimer / kTurnTime;
 		if( radio > 1f ){
 			radio = 1f;
 		}
@@ -1192,12 +1192,12 @@ public class PlazaUsakore : UsakoreBase
 		m_stateTimer += Time.deltaTime;
 		if( m_stateTimer > m_waitTime )
 		{
-			if( m_cntWalk + m_cntTrun >= m_useSleepCnt ){
+			if( m_cntWalk + m_cntTurn >= m_useSleepCnt ){
 				m_nextState = eState.Landing;	// 着地の前に待機二回して遷移させる方法もあり.
 			}else{
-				int sum = m_perTrun + m_perWalk;
+				int sum = m_perTurn + m_perWalk;
 				int rand = Random.Range( 0, sum );
-				if( rand < m_perTrun ){
+				if( rand < m_perTurn ){
 					m_nextState = eState.Turn;
 				}else{
 					m_nextState = eState.Walk;
@@ -1297,7 +1297,7 @@ public class PlazaUsakore : UsakoreBase
 		m_nextState = eState.FlyOff;
 	}
 	// 飛ぶ前の動作.
-	protected void initFlayOff()
+	protected void initFlyOff()
 	{
 		SetFace( eFace.Normal );
 		playAnim( eAnim.FlyUp );
@@ -1306,7 +1306,7 @@ public class PlazaUsakore : UsakoreBase
 		tmpPos.y = 0f;
 		getParts(eParts.RootMain).transform.localPosition = tmpPos;
 	}
-	protected void updateFlayOff()
+	protected void updateFlyOff()
 	{
 		if( isPlayingAnim(eAnim.FlyUp) == true ){
 			return;

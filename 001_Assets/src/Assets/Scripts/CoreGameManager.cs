@@ -111,7 +111,7 @@ public class CoreGameManager
 		return m_effectManager;
 	}
 
-	public UICommonManager GetUICommonManger()
+	public UICommonManager GetUICommonManager()
 	{
 		return m_uiCommonManager;
 	}
@@ -480,7 +480,7 @@ public class CoreGameManager
 	}
 
 	// 先頭からkeepNum個を残してアイテムボックスを空にする
-	public void ItemBoxIteItemReset( int keepNum )
+	public void ItemBoxItemReset( int keepNum )
 	{
 		for( int i = keepNum; i < data.aryGetItemData.Length; i++ ) {
 			data.aryGetItemData[i] = new GetItemData();

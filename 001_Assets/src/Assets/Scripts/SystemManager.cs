@@ -177,23 +177,23 @@ public static class SystemManager
 		RefoldingScene();
 	}
 
-	public static void NowLodingDrawReq()
+	public static void NowLoadingDrawReq()
 	{
-		NowLodingDrawReq(true);
+		NowLoadingDrawReq(true);
 	}
-	public static void NowLodingDrawReq( bool bFade )
+	public static void NowLoadingDrawReq( bool bFade )
 	{
-		s_m_SystemTask.NowLodingDrawReq( bFade );
+		s_m_SystemTask.NowLoadingDrawReq( bFade );
 	}
 
-	public static void NowLodingDrawReqEnd()
+	public static void NowLoadingDrawReqEnd()
 	{
-		s_m_SystemTask.NowLodingDrawReqEnd();
+		s_m_SystemTask.NowLoadingDrawReqEnd();
 	}
 		
-	public static bool IsNowLodingDraw()
+	public static bool IsNowLoadingDraw()
 	{
-		return s_m_SystemTask.IsNowLodingDraw();
+		return s_m_SystemTask.IsNowLoadingDraw();
 	}
 	
 	public static void SetActiveDirector( DirectorBase director )
@@ -284,7 +284,7 @@ public static class SystemManager
 		return new Vector2( UserDefine.kScreenWidth * 0.5f, UserDefine.kScreenHeight * 0.5f );
 	}
 
-	public static UnityEngine.Matrix4x4 GetScreenReteMatrix()
+	public static UnityEngine.Matrix4x4 GetScreenRateMatrix()
 	{
 		return s_m_ScreenMatrix;
 	}

@@ -481,14 +481,14 @@ public class SystemTask : MonoBehaviour
 	/// <summary>
 	/// ロード表示開始
 	/// </summary>
-	public void NowLodingDrawReq( bool bFade ) {
+	public void NowLoadingDrawReq( bool bFade ) {
 		m_Loading.DrawReq();
 	}
 
 	/// <summary>
 	/// ロード表示終了
 	/// </summary>
-	public void NowLodingDrawReqEnd() {
+	public void NowLoadingDrawReqEnd() {
 		m_Loading.DrawReqEnd();
 	}
 
@@ -496,7 +496,7 @@ public class SystemTask : MonoBehaviour
 	/// ロード表示中か問い合わせ
 	/// </summary>
 	/// <returns>The lodingdraw now.</returns>
-	public bool IsNowLodingDraw() {
+	public bool IsNowLoadingDraw() {
 		return m_Loading.IsDrawNow();
 	}
 

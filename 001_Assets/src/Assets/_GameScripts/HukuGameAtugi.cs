@@ -192,7 +192,7 @@ public class HukuGameAtugi : HukuBase {
 	/**
 	 * ローカル回転設定
 	 */
-	public void SetLocalRoration( Quaternion q ) {
+	public void SetLocalRotation( Quaternion q ) {
 		m_hukuRoot.localRotation = q;
 	}
 	/**

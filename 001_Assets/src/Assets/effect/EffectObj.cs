@@ -14,7 +14,7 @@ public class EffectObj : MonoBehaviour {
 	private eStep m_nowStep;
 	private eStep m_nextStep;
 
-	private ParticleSystem[] m_aPartcleSystem;
+	private ParticleSystem[] m_aParticleSystem;
 
 	private EObjectLayer	m_layer;
 
@@ -34,7 +34,7 @@ public class EffectObj : MonoBehaviour {
 	// 開始時に呼ばれる
 	void Start () {
 		// パーティクルが子に居たら一応取得
-		m_aPartcleSystem = GetComponentsInChildren<ParticleSystem>();
+		m_aParticleSystem = GetComponentsInChildren<ParticleSystem>();
 		SetLayer(m_layer);
 		// 非表示にしておく
 		if( m_nextStep == eStep.None ){
@@ -55,10 +55,10 @@ public class EffectObj : MonoBehaviour {
 		case eStep.Main:
 			break;
 		case eStep.Play:
-			if( m_aPartcleSystem.Length > 0 ){
+			if( m_aParticleSystem.Length > 0 ){
 				// 再生が終わったかチェック
 				bool bEnd = true;
-				foreach( ParticleSystem particle in m_aPartcleSystem ){
+				foreach( ParticleSystem particle in m_aParticleSystem ){
 					if( particle.isPlaying ){
 						bEnd = false;
 					}
@@ -108,8 +108,8 @@ public class EffectObj : MonoBehaviour {
 		case eStep.Play:
 			setLoop(m_loop);
 			gameObject.SetActiveRecursively(true);
-			if( m_aPartcleSystem.Length > 0 ){
-				foreach( ParticleSystem particle in m_aPartcleSystem ){
+			if( m_aParticleSystem.Length > 0 ){
+				foreach( ParticleSystem particle in m_aParticleSystem ){
 					particle.Play();
 				}
 			}
@@ -121,8 +121,8 @@ public class EffectObj : MonoBehaviour {
 		case eStep.PlayEndStop:
 			break;
 		case eStep.Pause:
-			if( m_aPartcleSystem.Length > 0 ){
-				foreach( ParticleSystem particle in m_aPartcleSystem ){
+			if( m_aParticleSystem.Length > 0 ){
+				foreach( ParticleSystem particle in m_aParticleSystem ){
 					if ( m_pause )
 					{
 						particle.Pause();
@@ -184,8 +184,8 @@ public class EffectObj : MonoBehaviour {
 		m_nextStep = eStep.Main;
 		gameObject.SetActiveRecursively(false);
 
-		if( m_aPartcleSystem != null && m_aPartcleSystem.Length > 0 ){
-			foreach( ParticleSystem particle in m_aPartcleSystem ){
+		if( m_aParticleSystem != null && m_aParticleSystem.Length > 0 ){
+			foreach( ParticleSystem particle in m_aParticleSystem ){
 				particle.Stop();
 			}
 		}
@@ -230,9 +230,9 @@ public class EffectObj : MonoBehaviour {
 	 */
 	public bool IsPlaying(){
 
-		if( m_aPartcleSystem != null && m_aPartcleSystem.Length > 0 ){
+		if( m_aParticleSystem != null && m_aParticleSystem.Length > 0 ){
 			// 再生が終わったかチェック
-			foreach( ParticleSystem particle in m_aPartcleSystem ){
+			foreach( ParticleSystem particle in m_aParticleSystem ){
 				if( particle.isPlaying ){
 					return true;
 				}
@@ -253,11 +253,11 @@ public class EffectObj : MonoBehaviour {
 	public void SetLayer(EObjectLayer layer)
 	{
 		m_layer = layer;
-		if( m_aPartcleSystem == null ){
+		if( m_aParticleSystem == null ){
 			return;
 		}
 
-		foreach( ParticleSystem particle in m_aPartcleSystem ){
+		foreach( ParticleSystem particle in m_aParticleSystem ){
 			particle.gameObject.layer = (int)m_layer;
 		}
 
@@ -269,8 +269,8 @@ public class EffectObj : MonoBehaviour {
 
 	public void SetVisible(bool visible)
 	{
-		if( m_aPartcleSystem != null && m_aPartcleSystem.Length > 0 ){
-			foreach( ParticleSystem particle in m_aPartcleSystem ){
+		if( m_aParticleSystem != null && m_aParticleSystem.Length > 0 ){
+			foreach( ParticleSystem particle in m_aParticleSystem ){
 				particle.gameObject.active = visible;
 			}
 		}
@@ -283,8 +283,8 @@ public class EffectObj : MonoBehaviour {
 
 	public bool GetVisible()
 	{
-		if( m_aPartcleSystem != null && m_aPartcleSystem.Length > 0 ){
-			foreach( ParticleSystem particle in m_aPartcleSystem ){
+		if( m_aParticleSystem != null && m_aParticleSystem.Length > 0 ){
+			foreach( ParticleSystem particle in m_aParticleSystem ){
 				if (particle.gameObject.active)
 				{
 					return true;
@@ -317,9 +317,9 @@ public class EffectObj : MonoBehaviour {
 			}
 		}
 		
-		if (m_aPartcleSystem.Length > 0)
+		if (m_aParticleSystem.Length > 0)
 		{
-			foreach (ParticleSystem particle in m_aPartcleSystem)
+			foreach (ParticleSystem particle in m_aParticleSystem)
 			{
 				particle.loop = loopFlg;
 			}

@@ -14,7 +14,7 @@ public class DbgSaveManager : MonoBehaviour {
 	
 	void OnGUI()
 	{
-		GUI.matrix = SystemManager.GetScreenReteMatrix();
+		GUI.matrix = SystemManager.GetScreenRateMatrix();
 
 		// ボタン表示
 		Vector2 _startPos = new Vector2(buttonRootPos.x, (Screen.height*0.5f)+buttonRootPos.y);

@@ -956,7 +956,7 @@ namespace Customize
 				setTabDepth( eParts.TabAcce, 0 );
 				setTabDepth( eParts.TabColor, 0 );
 				
-				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConverColor(255, 238, 238);
+				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConvertColor(255, 238, 238);
 				break;
 			case eTab.Acce:
 				getRoot(eRootObj.SortMenu).SetActiveRecursively(true);
@@ -964,7 +964,7 @@ namespace Customize
 				setTabDepth( eParts.TabAcce, 5 );
 				setTabDepth( eParts.TabColor, 0 );
 				
-				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConverColor(238, 255, 221);
+				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConvertColor(238, 255, 221);
 				break;
 			case eTab.BodyColor:
 				getRoot(eRootObj.SortMenu).SetActiveRecursively(false);
@@ -972,7 +972,7 @@ namespace Customize
 				setTabDepth( eParts.TabAcce, 0 );
 				setTabDepth( eParts.TabColor, 5 );
 				
-				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConverColor(187, 238, 255);
+				getParts(eParts.TabBG).GetComponent<UIWidget>().color = Utility.ConvertColor(187, 238, 255);
 				break;
 			}
 			

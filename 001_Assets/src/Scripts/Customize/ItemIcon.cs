@@ -8,7 +8,7 @@ namespace Customize
 	/// </summary>
 	public class ItemIcon
 	{
-		private static readonly Vector3 kOrignalScale = new Vector3(256.0f,256.0f,1.0f);
+		private static readonly Vector3 kOriginalScale = new Vector3(256.0f,256.0f,1.0f);
 
 		public enum eObj
 		{
@@ -358,7 +358,7 @@ namespace Customize
 				case EItemCategory.Huku:
 					// 服のリソースはすべて256×256
 					m_texture.gameObject.transform.localScale =
-						kOrignalScale * (float)m_paramIcon.iconScale;
+						kOriginalScale * (float)m_paramIcon.iconScale;
 					break;
 				case EItemCategory.Acce:
 					// アクセはテクスチャがあればピクセルパーフェクトにする

@@ -83,7 +83,7 @@ public class DirectorBase : MonoBehaviour
         {
             gameObject.AddComponent<AudioListener>();
         }
-        SystemManager.NowLodingDrawReq(); //! ありとあらゆるControllerがロードするので最後に!!
+        SystemManager.NowLoadingDrawReq(); //! ありとあらゆるControllerがロードするので最後に!!
 
     }
 
@@ -130,11 +130,11 @@ public class DirectorBase : MonoBehaviour
             break;
         case EMode.INIT:
             this.start();
-            SystemManager.NowLodingDrawReqEnd();
+            SystemManager.NowLoadingDrawReqEnd();
             this.m_Step = EMode.HUD_LOADING_WAIT;
             break;
         case EMode.HUD_LOADING_WAIT:
-            if ( SystemManager.IsNowLodingDraw() ) {
+            if ( SystemManager.IsNowLoadingDraw() ) {
                 break;
             }
             if (this.m_bInitFadeIn) {

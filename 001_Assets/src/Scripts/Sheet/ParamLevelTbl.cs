@@ -9,30 +9,30 @@ public static class ParamUtility{
 	static readonly uint kLevelOffset = 3;				// ステージレベルの数
 	static readonly uint kStgOffset = kLevelOffset * 4;	// ステージタイプの数
 
-	public static uint getResouceID_UsaParam(uint no){
+	public static uint getResourceID_UsaParam(uint no){
 		return ((uint)EParamDataType.UsaDataParam_0) + no;	// ウサのパラメータ
 	}
 
-	public static uint getResouceID_Stage(EStageType stgType, EStageLevel level){
+	public static uint getResourceID_Stage(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
 		return ((uint)EParamDataType.StageParam) + add;
 	}
 
-	public static uint getResouceID_UsaPattern(EStageType stgType, EStageLevel level){
+	public static uint getResourceID_UsaPattern(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
 		return ((uint)EParamDataType.UsaPatternParam) + add;
 	}
 
-	public static uint getResouceID_EntryPattern(EStageType stgType, EStageLevel level){
+	public static uint getResourceID_EntryPattern(EStageType stgType, EStageLevel level){
 		uint add = (uint)stgType * kStgOffset + (uint)level * kLevelOffset;
 		return ((uint)EParamDataType.EntryPatternParam) + add;
 	}
 	
-	public static uint getResouceID_StgUsaCos(EStageType stgType) {
+	public static uint getResourceID_StgUsaCos(EStageType stgType) {
 		return ((uint)EParamDataType.StgUsaCosParam_0) + (uint)stgType;
 	}
 	
-	public static uint getResouceID_Present(EPresentCondition type) {
+	public static uint getResourceID_Present(EPresentCondition type) {
 		return ((uint)EParamDataType.PresentCosParam) + (uint)type;
 	}
 }
@@ -80,15 +80,15 @@ public class ParamColor{
 	public int cSubB;
 	
 	public Color bodyColor{
-		get{return Common.Utility.ConverColor(cBodyR, cBodyG, cBodyB);}
+		get{return Common.Utility.ConvertColor(cBodyR, cBodyG, cBodyB);}
 	}
 	
 	public Color earColor{
-		get{return Common.Utility.ConverColor(cEarR, cEarG, cEarB);}
+		get{return Common.Utility.ConvertColor(cEarR, cEarG, cEarB);}
 	}
 	
 	public Color subColor{
-		get{return Common.Utility.ConverColor(cSubR, cSubG, cSubB);}
+		get{return Common.Utility.ConvertColor(cSubR, cSubG, cSubB);}
 	}
 }
 

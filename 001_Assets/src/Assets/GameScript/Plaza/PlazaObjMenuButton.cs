@@ -33,7 +33,7 @@ public class PlazaObjMenuButton : PlazaObjBase
 	protected override bool myInit()
 	{
 
-		m_root = SystemManager.GetCoreGameManager().GetUICommonManger().GetRootObj(UICommonManager.eRootType.ButtonList_Menu);
+		m_root = SystemManager.GetCoreGameManager().GetUICommonManager().GetRootObj(UICommonManager.eRootType.ButtonList_Menu);
 		if(m_root == null)
 		{
 			return false;

@@ -27,13 +27,13 @@ public class PlazaParamManager
 		for(int i = 0; i < (int)EGatyaType.Max; i++)
 		{
 			int gatyaTblID = m_aryParamGatya[i].gatyaTblID;
-			uint idResouce = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
-			io.ResourceLoad(EResource.PARAM, idResouce);
+			uint idResource = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
+			io.ResourceLoad(EResource.PARAM, idResource);
 		}
 		for(int i = 0; i < (int)EPresentCondition.Max; i++)
 		{
-			uint idResouce = ParamUtility.getResouceID_Present((EPresentCondition)i);
-			io.ResourceLoad(EResource.PARAM, idResouce);
+			uint idResource = ParamUtility.getResourceID_Present((EPresentCondition)i);
+			io.ResourceLoad(EResource.PARAM, idResource);
 		}
 	}
 	public void Init()
@@ -64,8 +64,8 @@ public class PlazaParamManager
 		for(int j = 0; j < m_aryParamGatya.Length; j++)
 		{
 			int gatyaTblID = m_aryParamGatya[j].gatyaTblID;
-			uint idResouce = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
-			ta = io.GetObj(EResource.PARAM, idResouce) as TextAsset;
+			uint idResource = (uint)EParamDataType.GatyaItemTblParam_A + (uint)gatyaTblID;
+			ta = io.GetObj(EResource.PARAM, idResource) as TextAsset;
 			ParamGatyaItem[] tbl = LitJson.JsonMapper.ToObject<ParamGatyaItem[]>( ta.text );
 			if(m_gatyaItemDic.ContainsKey(gatyaTblID) == false)
 			{
@@ -77,8 +77,8 @@ public class PlazaParamManager
 		m_presentParamTbl = new PresentParam[(int)EPresentCondition.Max][];
 		for(int i = 0; i < m_presentParamTbl.Length; i++)
 		{
-			uint idResouce = ParamUtility.getResouceID_Present((EPresentCondition)i);
-			ta = io.GetObj(EResource.PARAM, idResouce) as TextAsset;
+			uint idResource = ParamUtility.getResourceID_Present((EPresentCondition)i);
+			ta = io.GetObj(EResource.PARAM, idResource) as TextAsset;
 			m_presentParamTbl[i] = LitJson.JsonMapper.ToObject<PresentParam[]>( ta.text );
 		}
 	}

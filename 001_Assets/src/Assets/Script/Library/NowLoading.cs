@@ -56,9 +56,9 @@ public class NowLoading
 	/// </summary>
 	public void	Create(){
 		// UI_loadingオブジェクトがまだ存在していないなら生成.
-		if( GameObject.Find( UISceneName.kNowLoding ) == null ){
+		if( GameObject.Find( UISceneName.kNowLoading ) == null ){
 			// UI_loading
-			Application.LoadLevelAdditive( UISceneName.kNowLoding );
+			Application.LoadLevelAdditive( UISceneName.kNowLoading );
 		}
 	}
 	

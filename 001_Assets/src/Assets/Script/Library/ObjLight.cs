@@ -8,7 +8,7 @@ public class ObjLight : MonoBehaviour
     /// <summary>
     /// ライト.
     /// </summary>
-    private Light m_Ligth;
+    private Light m_Light;
 
     /// <summary>
     /// ライト初期化処理.
@@ -16,7 +16,7 @@ public class ObjLight : MonoBehaviour
     public void Awake()
     {
 		// component登録.
-        m_Ligth = gameObject.AddComponent<Light>();
+        m_Light = gameObject.AddComponent<Light>();
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public class ObjLight : MonoBehaviour
 	/// </summary>
 	/// <param name="fRange">光が届く距離</param>
 	public void SetRange( float fRange ){
-        m_Ligth.range = fRange;
+        m_Light.range = fRange;
 	}
 
     /// <summary>

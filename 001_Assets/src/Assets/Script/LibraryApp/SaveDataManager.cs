@@ -50,7 +50,7 @@ public class SaveDataManager
 	/// <summary>
 	/// セーブデータ名
 	/// </summary>
-    private readonly string m_kSavaDataName;
+    private readonly string m_kSaveDataName;
 	/// <summary>
 	/// ハッシュ値名
 	/// </summary>
@@ -62,8 +62,8 @@ public class SaveDataManager
 
 	public SaveDataManager( string SaveDataName )
 	{
-		m_kSavaDataName	= SaveDataName;
-		m_kHashName = m_kSavaDataName + "_Hash";
+		m_kSaveDataName	= SaveDataName;
+		m_kHashName = m_kSaveDataName + "_Hash";
 		m_SaveData = new TemplateSaveData();
 		m_SaveData.Data = new SaveData();
     }
@@ -125,7 +125,7 @@ public class SaveDataManager
         try
 		{
             string json = JsonMapper.ToJson( m_SaveData );
-            PlayerPrefs.SetString( m_kSavaDataName, json );
+            PlayerPrefs.SetString( m_kSaveDataName, json );
 
             //ハッシュを作成
             SHA256	sha256 = SHA256.Create();
@@ -171,7 +171,7 @@ public class SaveDataManager
 	{
         try
 		{
-            string json = PlayerPrefs.GetString( m_kSavaDataName );
+            string json = PlayerPrefs.GetString( m_kSaveDataName );
 
             if ( json == string.Empty )
 			{
@@ -248,7 +248,7 @@ public class SaveDataManager
 	/// セーブデータ削除
 	/// </summary>
     public void SaveDataDelete() {
-        PlayerPrefs.DeleteKey( m_kSavaDataName );
+        PlayerPrefs.DeleteKey( m_kSaveDataName );
         PlayerPrefs.DeleteKey( m_kHashName );
 		
 		initSaveData();

@@ -88,15 +88,15 @@ public class GameLayerUsakore : GameUsakore
 			// 追加する色.
 			Color[] aryAddColor =
 			{
-				Utility.ConverColor(0, 0, 0),
-				Utility.ConverColor(85, 17, 136),
-				Utility.ConverColor(0, 102, 187),
-				Utility.ConverColor(51, 187, 238),
-				Utility.ConverColor(17, 170, 51),
-				Utility.ConverColor(170, 204, 0),
-				Utility.ConverColor(255, 238, 0),
-				Utility.ConverColor(255, 170, 0),
-				Utility.ConverColor(238, 0, 17),
+				Utility.ConvertColor(0, 0, 0),
+				Utility.ConvertColor(85, 17, 136),
+				Utility.ConvertColor(0, 102, 187),
+				Utility.ConvertColor(51, 187, 238),
+				Utility.ConvertColor(17, 170, 51),
+				Utility.ConvertColor(170, 204, 0),
+				Utility.ConvertColor(255, 238, 0),
+				Utility.ConvertColor(255, 170, 0),
+				Utility.ConvertColor(238, 0, 17),
 			};
 
 			for (int i = 0; i < kMaxLayerNum; i++)
@@ -183,7 +183,7 @@ public class GameLayerUsakore : GameUsakore
 			m_effObj = SystemManager.GetCoreGameManager().GetEffectManager().CreateEffectObj(EEffectType.Nugashi_Best, EObjectLayer.BG_Effect_06);
 		}
 
-		SetPatrsVisible(eParts.Huku, false);
+		SetPartsVisible(eParts.Huku, false);
 
 		m_stateHuku = eHukuState.Equip;
 		m_bitHukuLeaveFinish = 0x00;
@@ -390,7 +390,7 @@ public class GameLayerUsakore : GameUsakore
 
 		// 回転.
 		Quaternion rot = m_root.transform.localRotation * animTrans.localRotation;
-		huku.SetLocalRoration(rot);
+		huku.SetLocalRotation(rot);
 
 		// 拡縮.
 		Vector3 scaleVec = Vector3.Scale(m_root.transform.localScale, animTrans.localScale);

@@ -289,9 +289,9 @@ namespace Common
 		/// <param name="g">G値(0～255)</param>
 		/// <param name="b">B値(0～255)</param>
 		/// <returns>RGBAの画像のColor値(R=1.0f錠,B=0.0f錠,G=1.0f錠,A=1.0f錠)</returns>
-		public static Color ConverColor(int r , int g , int b)
+		public static Color ConvertColor(int r , int g , int b)
 		{
-			return ConverColor(r,g,b,255); 
+			return ConvertColor(r,g,b,255); 
 		}
 
 		/// <summary>
@@ -302,7 +302,7 @@ namespace Common
 		/// <param name="b">B値(0～255)</param>
 		/// <param name="a">A値(0～255)</param>
 		/// <returns>RGBAの画像のColor値(R=1.0f錠,B=0.0f錠,G=1.0f錠,A=1.0f錠)</returns>
-		public static Color ConverColor(int r , int g , int b , int a)
+		public static Color ConvertColor(int r , int g , int b , int a)
 		{
 			return new Color(r/255.0f, g/255.0f, b/255.0f, a/255.0f);
 		}

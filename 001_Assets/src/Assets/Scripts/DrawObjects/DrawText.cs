@@ -400,7 +400,7 @@ public class DrawText : DrawObj
 		SetEdge(fMargin, fScale, fScale, color, offset);
 	}
 
-	public void SetSahdow(Vector2 scale, Color color, Vector2 offset)
+	public void SetShadow(Vector2 scale, Color color, Vector2 offset)
 	{
 		m_bShadow = true;
 		m_vShadowScale = scale;
@@ -408,7 +408,7 @@ public class DrawText : DrawObj
 		m_vShadowOffset = offset;
 	}
 
-	public void SetSahdow(float fScaleX, float fScaleY, Color color, Vector2 offset)
+	public void SetShadow(float fScaleX, float fScaleY, Color color, Vector2 offset)
 	{
 		m_bShadow = true;
 		m_vShadowScale.x = fScaleX;
@@ -417,9 +417,9 @@ public class DrawText : DrawObj
 		m_vShadowOffset = offset;
 	}
 
-	public void SetSahdow(float fScale, Color color, Vector2 offset)
+	public void SetShadow(float fScale, Color color, Vector2 offset)
 	{
-		SetSahdow(fScale, fScale, color, offset);
+		SetShadow(fScale, fScale, color, offset);
 	}
 
 	public void SetFontTypeA()

@@ -52,8 +52,8 @@ namespace MainGame
         private GameObject m_root = null;
         private UISprite[] m_arySprite = null;
 
-        private eAnnoType m_nowAnnouce;
-        private eAnnoType m_nextAnnouce;
+        private eAnnoType m_nowAnnounce;
+        private eAnnoType m_nextAnnounce;
 
         private UISprite getSprite(eSprite type)
         {
@@ -118,14 +118,14 @@ namespace MainGame
 
             m_playStartSE = false;
 
-            m_nowAnnouce = m_nextAnnouce = eAnnoType.None;
+            m_nowAnnounce = m_nextAnnounce = eAnnoType.None;
         }
 
         private bool m_playStartSE;
 
         protected override void myUpdate()
         {
-            switch (m_nowAnnouce)
+            switch (m_nowAnnounce)
             {
                 case eAnnoType.GameStart:
                     if (m_playStartSE == false)
@@ -144,18 +144,18 @@ namespace MainGame
                     break;
             }
 
-            if (m_nowAnnouce != eAnnoType.None)
+            if (m_nowAnnounce != eAnnoType.None)
             {
-                if (IsAnnouce() == false)
+                if (IsAnnounce() == false)
                 {
-                    getAnnounceAnim(m_nowAnnouce).gameObject.SetActiveRecursively(false);
+                    getAnnounceAnim(m_nowAnnounce).gameObject.SetActiveRecursively(false);
                 }
             }
 
-            if (m_nextAnnouce != eAnnoType.None)
+            if (m_nextAnnounce != eAnnoType.None)
             {
-                changeAnnounce(m_nextAnnouce);
-                m_nextAnnouce = eAnnoType.None;
+                changeAnnounce(m_nextAnnounce);
+                m_nextAnnounce = eAnnoType.None;
             }
         }
 
@@ -165,10 +165,10 @@ namespace MainGame
 
         private void changeAnnounce(eAnnoType next)
         {
-            m_nowAnnouce = next;
-            getAnnounceAnim(m_nowAnnouce).gameObject.SetActiveRecursively(true);
+            m_nowAnnounce = next;
+            getAnnounceAnim(m_nowAnnounce).gameObject.SetActiveRecursively(true);
 
-            switch (m_nowAnnouce)
+            switch (m_nowAnnounce)
             {
                 case eAnnoType.GameStart:
                     break;
@@ -186,8 +186,8 @@ namespace MainGame
                     break;
             }
 
-            string animName = kAnimNameTbl[(int)m_nowAnnouce];
-            getAnnounceAnim(m_nowAnnouce).Play(animName);
+            string animName = kAnimNameTbl[(int)m_nowAnnounce];
+            getAnnounceAnim(m_nowAnnounce).Play(animName);
         }
 
 
@@ -216,22 +216,22 @@ namespace MainGame
             return kSprNameTbl[langIndex][(int)type];
         }
 
-        public void PlayAnnouce(eAnnoType type)
+        public void PlayAnnounce(eAnnoType type)
         {
-            m_nextAnnouce = type;
+            m_nextAnnounce = type;
         }
 
-        public bool IsAnnouce()
+        public bool IsAnnounce()
         {
-            if (m_nowAnnouce == eAnnoType.None)
+            if (m_nowAnnounce == eAnnoType.None)
             {
                 return false;
             }
 
-            return getAnnounceAnim(m_nowAnnouce).isPlaying;
+            return getAnnounceAnim(m_nowAnnounce).isPlaying;
         }
 
-        public bool IsAnnouce(eAnnoType type)
+        public bool IsAnnounce(eAnnoType type)
         {
             return getAnnounceAnim(type).isPlaying;
         }

@@ -11,10 +11,10 @@ namespace MainGame
         private GameObject m_resRoot = null;
 
         private static readonly Color[] kColorTbl = {
-            Common.Utility.ConverColor(0x88, 0xdd, 0xdd),
-            Common.Utility.ConverColor(0xdd, 0xee, 0x77),
-            Common.Utility.ConverColor(0x77, 0xdd, 0x99),
-            Common.Utility.ConverColor(0xff, 0xaa, 0x99),
+            Common.Utility.ConvertColor(0x88, 0xdd, 0xdd),
+            Common.Utility.ConvertColor(0xdd, 0xee, 0x77),
+            Common.Utility.ConvertColor(0x77, 0xdd, 0x99),
+            Common.Utility.ConvertColor(0xff, 0xaa, 0x99),
         };
 
         protected override bool myInit()

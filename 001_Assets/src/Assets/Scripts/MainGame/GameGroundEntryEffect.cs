@@ -9,10 +9,10 @@ namespace MainGame
         private GameObject[] m_effList = new GameObject[kBufNum+1];
 
         private static readonly Color[] kColorTbl = {
-            Common.Utility.ConverColor(0xff, 0xff, 0xff),
-            Common.Utility.ConverColor(0xff, 0xff, 0xff),
-            Common.Utility.ConverColor(0xff, 0xff, 0xff),
-            Common.Utility.ConverColor(0xff, 0xee, 0xff),
+            Common.Utility.ConvertColor(0xff, 0xff, 0xff),
+            Common.Utility.ConvertColor(0xff, 0xff, 0xff),
+            Common.Utility.ConvertColor(0xff, 0xff, 0xff),
+            Common.Utility.ConvertColor(0xff, 0xee, 0xff),
         };
                         
         protected override bool myInit()

@@ -15,7 +15,7 @@ namespace MainGame
         private class TweenAnim
         {
             public GameObject rootObj;
-            public UITweener[] aryTwenner;
+            public UITweener[] aryTweener;
             public UISprite spr;
 
             public TweenAnim(GameObject rootObj)
@@ -27,31 +27,31 @@ namespace MainGame
 
                 this.rootObj = rootObj;
                 this.rootObj.SetActiveRecursively(true);
-                this.aryTwenner = this.rootObj.transform.GetComponentsInChildren<UITweener>();
+                this.aryTweener = this.rootObj.transform.GetComponentsInChildren<UITweener>();
 
                 this.spr = this.rootObj.transform.GetChild(0).GetComponent<UISprite>();
 
                 this.rootObj.SetActiveRecursively(false);
             }
 
-            public void Play(bool foward)
+            public void Play(bool forward)
             {
-                if (this.aryTwenner == null)
+                if (this.aryTweener == null)
                 {
                     return;
                 }
 
-                foreach (UITweener tw in this.aryTwenner)
+                foreach (UITweener tw in this.aryTweener)
                 {
                     this.rootObj.active = true;
                     tw.Reset();
-                    tw.Play(foward);
+                    tw.Play(forward);
                 }
             }
 
             public bool IsPlaying()
             {
-                if (this.aryTwenner == null)
+                if (this.aryTweener == null)
                 {
                     return false;
                 }
@@ -62,7 +62,7 @@ namespace MainGame
                 }
 
                 int active = 0;
-                foreach (UITweener tw in this.aryTwenner)
+                foreach (UITweener tw in this.aryTweener)
                 {
                     if (tw.enabled)
                     {

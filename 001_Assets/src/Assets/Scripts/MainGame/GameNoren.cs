@@ -29,10 +29,10 @@ namespace MainGame
         };
 
         private static readonly Color[] kColorTbl = {
-            Common.Utility.ConverColor(0xB1, 0x32, 0x16),
-            Common.Utility.ConverColor(0x16, 0xB1, 0x46),
-            Common.Utility.ConverColor(0x16, 0x4F, 0xB1),
-            Common.Utility.ConverColor(0xFF, 0x94, 0xBA),
+            Common.Utility.ConvertColor(0xB1, 0x32, 0x16),
+            Common.Utility.ConvertColor(0x16, 0xB1, 0x46),
+            Common.Utility.ConvertColor(0x16, 0x4F, 0xB1),
+            Common.Utility.ConvertColor(0xFF, 0x94, 0xBA),
         };
 
 

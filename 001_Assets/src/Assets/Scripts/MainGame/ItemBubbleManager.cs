@@ -127,7 +127,7 @@ namespace MainGame
                         birdActiveEnd = true;
                     }
 
-                    del.Destory();
+                    del.Destroy();
                     m_itemBubbleList.Remove(del);
                 }
 
@@ -181,7 +181,7 @@ namespace MainGame
         {
             foreach (GameItemBubble bubble in m_itemBubbleList)
             {
-                bubble.Destory();
+                bubble.Destroy();
             }
             m_itemBubbleList.Clear();
 

@@ -35,7 +35,7 @@ public class PauseWindowTask : SubWindowBaseTask {
     {
         m_updateChildTask = false;
 
-        m_uiCommon = SystemManager.GetCoreGameManager().GetUICommonManger();
+        m_uiCommon = SystemManager.GetCoreGameManager().GetUICommonManager();
         m_callbackButton = SystemManager.GetCoreGameManager().GetUICommonButtonCallback();
 
         m_nowStep = m_nextStep = eStep.None;

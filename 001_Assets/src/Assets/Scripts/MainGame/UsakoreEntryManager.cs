@@ -110,7 +110,7 @@ namespace MainGame
             SystemIO io = SystemManager.GetIO();
 
             // うぅ゛ぁ#パターン
-            uint id = ParamUtility.getResouceID_UsaPattern(m_selStgType, m_selStgLevel);
+            uint id = ParamUtility.getResourceID_UsaPattern(m_selStgType, m_selStgLevel);
             io.ResourceLoad(EResource.PARAM, id);
 
             // Jsonから直接パラメータへ展開
@@ -130,7 +130,7 @@ namespace MainGame
                 for (int i = 0 ; i < ptnNum ; i++ )
                 {
                     // 使用されているパターンをロード
-                    id = ParamUtility.getResouceID_UsaParam((uint)prmUsaPattern.getUsePatternID(i));
+                    id = ParamUtility.getResourceID_UsaParam((uint)prmUsaPattern.getUsePatternID(i));
                     io.ResourceLoad(EResource.PARAM, id);
                 }
             }
@@ -138,12 +138,12 @@ namespace MainGame
             
 
             // オンセンエントリパターン
-            id = ParamUtility.getResouceID_EntryPattern( m_selStgType , m_selStgLevel);
+            id = ParamUtility.getResourceID_EntryPattern( m_selStgType , m_selStgLevel);
             io.ResourceLoad(EResource.PARAM, id);
 
 
             // うぅ゛ぁ#の特殊変化選択用パラメータ
-            id = ParamUtility.getResouceID_StgUsaCos(m_selStgType);
+            id = ParamUtility.getResourceID_StgUsaCos(m_selStgType);
             io.ResourceLoad(EResource.PARAM, id);
 
 
@@ -152,7 +152,7 @@ namespace MainGame
             io.ResourceLoad(EResource.PARAM, (uint)EParamDataType.ColorParam);
 
 
-            id = ParamUtility.getResouceID_StgUsaCos(m_selStgType);
+            id = ParamUtility.getResourceID_StgUsaCos(m_selStgType);
             srcText = io.GetObj(EResource.PARAM, id) as TextAsset;
             m_aryPrmStgUsaCos = JsonMapper.ToObject<ParamStgUsaCosParam[]>(srcText.text);
 
@@ -175,7 +175,7 @@ namespace MainGame
                 m_aryUsakore[i] = (GameUsakore)m_usaMgr.GetUsakore(usaID);
                 if (m_aryUsakore[i] != null)
                 {
-                    m_aryUsakore[i].SetPatrsVisible(UsakoreBase.eParts.Huku, true);
+                    m_aryUsakore[i].SetPartsVisible(UsakoreBase.eParts.Huku, true);
                 }
                 else
                 {
@@ -188,7 +188,7 @@ namespace MainGame
             {
                 int usaID = m_usaMgr.Create(UsakoreBase.eMode.Game_Atugi);
                 m_aryBigUsakore[i] = (GameUsakore)m_usaMgr.GetUsakore(usaID);
-                m_aryBigUsakore[i].SetPatrsVisible(UsakoreBase.eParts.Huku, true);
+                m_aryBigUsakore[i].SetPartsVisible(UsakoreBase.eParts.Huku, true);
             }
             
             // 更新OFF
@@ -210,7 +210,7 @@ namespace MainGame
             TextAsset textAsset;
 
             // うぅ゛ぁ#登場パターン
-            uint id = ParamUtility.getResouceID_EntryPattern(m_selStgType , m_selStgLevel);
+            uint id = ParamUtility.getResourceID_EntryPattern(m_selStgType , m_selStgLevel);
             textAsset = io.GetObj(EResource.PARAM, id) as TextAsset;
             m_aryPrmEntryPtnTbl = JsonMapper.ToObject<ParamEntryPattern[]>(textAsset.text);
 
@@ -225,7 +225,7 @@ namespace MainGame
                 {
                     // 使用されているパターンを展開
                     int ptnID = prmUsaPattern.getUsePatternID(i);
-                    id = ParamUtility.getResouceID_UsaParam((uint)ptnID);
+                    id = ParamUtility.getResourceID_UsaParam((uint)ptnID);
                     textAsset = io.GetObj(EResource.PARAM, id) as TextAsset;
 
                     ParamUsa[] prmUsaParam = JsonMapper.ToObject<ParamUsa[]>(textAsset.text);
@@ -332,7 +332,7 @@ namespace MainGame
         //!
         //! @return なし
         //----------------------------------------------------------
-        public void Destory()
+        public void Destroy()
         {
             // ユウサギポインタの解放
             for (int i = 0; i < kUsakoreBufNum; i++)
@@ -633,9 +633,9 @@ namespace MainGame
 
 
                 // ウぅ゛ぁ#の角度
-                float imitAngZ = srcParam.initAng;
-                if (imitAngZ >= 0) {
-                    usa.rotZ = imitAngZ;
+                float initAngZ = srcParam.initAng;
+                if (initAngZ >= 0) {
+                    usa.rotZ = initAngZ;
                 }
                 else
                 {

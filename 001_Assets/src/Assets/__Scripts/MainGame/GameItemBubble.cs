@@ -335,7 +335,7 @@ namespace MainGame
         }
 
         // 破棄
-        public void Destory()
+        public void Destroy()
         {
             if (m_delegateDestroy != null)
             {
@@ -736,7 +736,7 @@ namespace MainGame
         }
 
         // 福キャッチに合わせて小鳥飛ばす
-        public bool HukuCathchBird()
+        public bool HukuCatchBird()
         {
             if (!m_birdInit) { return false; }
             if (m_birdStep != eBirdStep.Wait) { return false; }

@@ -109,7 +109,7 @@ public static class SNSDefine
 	/// <summary>
 	/// 名前文字列ラベルのメッセージIDを取得.
 	/// </summary>
-	public static int getNameMsgLableNo( eTarget target )
+	public static int getNameMsgLabelNo( eTarget target )
 	{ 
 		plazaMessage.ELabels no = plazaMessage.ELabels.GATYA_NAME_1;
 		switch( target )

@@ -63,7 +63,7 @@ namespace Customize
 		private Vector3[]						m_aryOffset;
 		private GameObject[]					m_aryCommonObj;
 		private ItemData						m_tryItemData;
-		private int								m_canEquiItemNum;
+		private int								m_canEquipItemNum;
 	
 		private int								m_selMyUsaID;
 		private int								m_myUsaNum;
@@ -189,7 +189,7 @@ namespace Customize
 							if( m_tryItemData != null )
 							{
 								bool isNewItem = m_coreMgr.IsItemBoxItemStateFromID( GetItemData.eState.NewEnd , m_tryItemData.category , m_tryItemData.id );
-								if( m_canEquiItemNum > 0 )
+								if( m_canEquipItemNum > 0 )
 								{
 									if( !isNewItem )
 									{
@@ -441,8 +441,8 @@ namespace Customize
 					
 					GetItemData getItemData = m_coreMgr.GetItemBoxItemFromItemID( m_tryItemData.category , m_tryItemData.id );
 					
-					m_canEquiItemNum = m_director.GetUseFreeItemNum( (EItemCategory)getItemData.category , getItemData.id );
-					mainText = string.Format( mainText , m_canEquiItemNum );
+					m_canEquipItemNum = m_director.GetUseFreeItemNum( (EItemCategory)getItemData.category , getItemData.id );
+					mainText = string.Format( mainText , m_canEquipItemNum );
 					
 					m_subWindow = new ConfrimEquipWindowTask( m_tryItemData , mainText );
 					m_subWindow.Show();

@@ -64,7 +64,7 @@ public abstract class PlazaSubWindowTask : SubWindowBaseTask
 		m_taskList = new List< PlazaSubWindowObjBase >();
 		
 		m_director = PlazaDirector.GetInstance();
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_comBtnCallback = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 		
 		m_updateChildTask = true;
@@ -315,7 +315,7 @@ public abstract class PlazaSubWindowTask : SubWindowBaseTask
 	protected virtual void myStart(){}
 	protected virtual void myUpdate(){}
 	protected virtual void myDestroy(){}
-	protected virtual void showCloseUpdatePos( Vector3 parentLoacalPos ){}
+	protected virtual void showCloseUpdatePos( Vector3 parentLocalPos ){}
 	protected virtual void setMsg( eMsg msg ){}
 	protected virtual void setButtonTouchFlg( bool yesTouch ){}
 	

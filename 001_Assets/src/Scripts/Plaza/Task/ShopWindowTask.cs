@@ -94,10 +94,10 @@ namespace Shop
 
 		private static readonly Color[] kCapColorTbl = new Color[(int)EGatyaType.Max]
 		{
-			Utility.ConverColor(221, 17, 119),
-			Utility.ConverColor(119, 221, 34),
-			Utility.ConverColor(17, 170, 221),
-			Utility.ConverColor(255, 242, 59)
+			Utility.ConvertColor(221, 17, 119),
+			Utility.ConvertColor(119, 221, 34),
+			Utility.ConvertColor(17, 170, 221),
+			Utility.ConvertColor(255, 242, 59)
 		};
 
 		private CoreGameManager m_coreMgr;
@@ -228,7 +228,7 @@ namespace Shop
 				if (m_checkPresent)
 				{
 					m_checkPresent = false;
-					int gatyaIndex = (int)m_gatya.GetGatye();
+					int gatyaIndex = (int)m_gatya.GetGatya();
 					m_presentVal = gatyaIndex;
 					m_successPresent = EPresentCondition.GatyaComp;
 					if (m_director.IsPresent(m_successPresent, m_presentVal, m_aryGatyaComp[gatyaIndex], out m_presentID))
@@ -335,7 +335,7 @@ namespace Shop
 					m_checkPresent = true;
 					m_nextPhase = ePhase.Main;
 				}
-				m_aryGatyaCompUpdate[(int)m_gatya.GetGatye()] = true;
+				m_aryGatyaCompUpdate[(int)m_gatya.GetGatya()] = true;
 				break;
 			case ePhase.ListSNSWindow:
 				if (m_listSNSWindowTsk.IsEnd())
@@ -408,7 +408,7 @@ namespace Shop
 			{
 				return;
 			}
-			EGatyaType gatyaType = m_gatya.GetGatye();
+			EGatyaType gatyaType = m_gatya.GetGatya();
 			int price = PlazaDirector.GetParamManager().getGatyaParam(gatyaType).price;
 			if (gatyaType == EGatyaType.D)
 			{
@@ -456,7 +456,7 @@ namespace Shop
 				}
 				updateGatyaBuyButton();
 				updateActiveArrow();
-				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatye()]);
+				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatya()]);
 				updateGatyaBuyBtnText();
 				setButtonTouchFlg(false);
 				break;
@@ -475,7 +475,7 @@ namespace Shop
 				changePhase(ePhase.None);
 				break;
 			case eMsg.Closed:
-				CoreGameManager.GetInstance().SetSelectGatyaType(m_gatya.GetGatye());
+				CoreGameManager.GetInstance().SetSelectGatyaType(m_gatya.GetGatya());
 				m_uiGatya.SetActiveRecursively(false);
 				m_commonGatyaBtn.visible = false;
 				m_commonArrow.visible = false;
@@ -495,7 +495,7 @@ namespace Shop
 			{
 				m_commonCoinBtn.SetCoinNum(m_coreMgr.GetSNSCoin());
 				updateGatyaCompPer();
-				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatye()]);
+				m_gatya.SetGatyaCompNum(m_aryGatyaComp[(int)m_gatya.GetGatya()]);
 				updateGatyaBuyBtnText();
 				m_uiGatya.SetVisible(UIGatya.eRootType.RootCapsule, false);
 				if (!SystemManager.GetCoreGameManager().IsTutorial())
@@ -511,7 +511,7 @@ namespace Shop
 				break;
 			case ePhase.GetCapsule:
 			{
-				EGatyaType gatyaType = m_gatya.GetGatye();
+				EGatyaType gatyaType = m_gatya.GetGatya();
 				m_coreMgr.SetGatyaState(gatyaType, GatyaData.eState.NewEnd);
 				m_gatya.SetGatyaNewMarkVisible(gatyaType, false);
 				m_gatya.SetGatya(gatyaType);
@@ -746,7 +746,7 @@ namespace Shop
 
 		private void updateGatyaBuyButton()
 		{
-			if (m_gatya.GetGatye() == EGatyaType.D)
+			if (m_gatya.GetGatya() == EGatyaType.D)
 			{
 				m_commonCoinBtn.visible = true;
 				m_commonGatyaBtn.visible = false;
@@ -760,7 +760,7 @@ namespace Shop
 
 		private void updateGatyaBuyBtnText()
 		{
-			EGatyaType gatyaType = m_gatya.GetGatye();
+			EGatyaType gatyaType = m_gatya.GetGatya();
 			if (gatyaType != EGatyaType.D)
 			{
 				int price = PlazaDirector.GetParamManager().getGatyaParam(gatyaType).price;
@@ -774,7 +774,7 @@ namespace Shop
 
 		private void pushGatyaButton(int wantItemNum)
 		{
-			int price = PlazaDirector.GetParamManager().getGatyaParam(m_gatya.GetGatye()).price;
+			int price = PlazaDirector.GetParamManager().getGatyaParam(m_gatya.GetGatya()).price;
 			int totalPrice = price * wantItemNum;
 			m_getItemNum = wantItemNum;
 			m_aryGetItemDt = useMoneyGatya(totalPrice, m_getItemNum);
@@ -791,7 +791,7 @@ namespace Shop
 		private ItemData[] createGatyaGetItemData(int useGatyaNum)
 		{
 			PlazaParamManager paramManager = PlazaDirector.GetParamManager();
-			ParamGatyaItem[] gatyaItemTbl = paramManager.getGatyaItemTbl(m_gatya.GetGatye());
+			ParamGatyaItem[] gatyaItemTbl = paramManager.getGatyaItemTbl(m_gatya.GetGatya());
 			ItemData[] aryItemData = new ItemData[useGatyaNum];
 			if (gatyaItemTbl == null)
 			{
@@ -827,7 +827,7 @@ namespace Shop
 			}
 			int totalRate = 0;
 			int[] aryRarityRate = new int[AppDefine.kMaxRarity] { 0, 0, 0, 0, 0 };
-			ParamGatya paramGatya = paramManager.getGatyaParam(m_gatya.GetGatye());
+			ParamGatya paramGatya = paramManager.getGatyaParam(m_gatya.GetGatya());
 			for (int l = 0; l < AppDefine.kMaxRarity; l++)
 			{
 				aryRarityRate[l] = (int)(paramGatya.getGatyaRarityRate(l) * AppDefine.kFloatIntRate);

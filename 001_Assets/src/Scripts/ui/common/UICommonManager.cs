@@ -93,7 +93,7 @@ public class UICommonManager {
 
     public void Load()
     {
-        Application.LoadLevelAdditiveAsync( UISceneName.kCommmon );
+        Application.LoadLevelAdditiveAsync( UISceneName.kCommon );
     }
 
     public bool Init()
@@ -447,6 +447,6 @@ public class UICommonManager {
     
     public static UICommonManager GetInstance()
     {
-        return SystemManager.GetCoreGameManager().GetUICommonManger();
+        return SystemManager.GetCoreGameManager().GetUICommonManager();
     }
 }

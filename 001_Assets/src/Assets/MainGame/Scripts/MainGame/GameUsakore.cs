@@ -119,9 +119,9 @@ public class GameUsakore : UsakoreBase
 	protected override void myInit( InitData initData )
 	{
 		m_gameParam = new Param();
-		SetPatrsVisible( eParts.Acce, false );
-		SetPatrsVisible( eParts.Shadow, false );
-		SetPatrsVisible( eParts.Tail, true );
+		SetPartsVisible( eParts.Acce, false );
+		SetPartsVisible( eParts.Shadow, false );
+		SetPartsVisible( eParts.Tail, true );
 
 		m_aryTouchAnim = new Animation[ (int)eAnim.Max ];
 		m_aryTouchAnim[ (int)eAnim.Body ] = getParts( eParts.RootBody ).animation;

@@ -19,8 +19,8 @@ public class GameUsakoreNormal : GameUsakore
 		m_huku = new HukuGame();
 		m_huku.Init( getParts( eParts.Anim ).transform, getParts( eParts.RootHuku ).transform );
 		
-		SetPatrsVisible( eParts.Acce, false );
-		SetPatrsVisible( eParts.Shadow, false );
+		SetPartsVisible( eParts.Acce, false );
+		SetPartsVisible( eParts.Shadow, false );
 		
 		CoreGameManager ma = SystemManager.GetCoreGameManager();
 		ma.GetEffectManager().CreateEffectCamera( EObjectLayer.BG_Effect_06 );

@@ -278,18 +278,18 @@ public static class ResourcePath
 			// 分割ファイルの親ファイルの対象をさがして名前を格納.
 			string parentFileName = Path.ChangeExtension( elementList[ 0 ], null );
 			bool bFound = false;
-			for ( int resouceID = 0; resouceID < resourceMax && !bFound; resouceID++ ) {
-				for ( int objID = 0; objID < s_m_aPath[resouceID].aData.Length; objID++ ) {
-					if( s_m_aPath[ resouceID ].aData[ objID ].path == parentFileName ) {
+			for ( int resourceID = 0; resourceID < resourceMax && !bFound; resourceID++ ) {
+				for ( int objID = 0; objID < s_m_aPath[resourceID].aData.Length; objID++ ) {
+					if( s_m_aPath[ resourceID ].aData[ objID ].path == parentFileName ) {
 						//親の分割ファイルのリストを確保
-						s_m_aPath[ resouceID ].aData[ objID ].aSplitName = new string[ elementList.Length - 1 ];
+						s_m_aPath[ resourceID ].aData[ objID ].aSplitName = new string[ elementList.Length - 1 ];
 						for ( int fileNameCount = 1; fileNameCount < elementList.Length; fileNameCount++ )
 						{
 							//リストに名前を格納.
-							s_m_aPath[ resouceID ].aData[ objID ].aSplitName[ fileNameCount - 1 ] = elementList[ fileNameCount ];
+							s_m_aPath[ resourceID ].aData[ objID ].aSplitName[ fileNameCount - 1 ] = elementList[ fileNameCount ];
 						}
 						//分割ファイルにフラグを立てる
-						s_m_aPath[ resouceID ].aData[ objID ].type = EResourceDataType.SPLIT_BUNDLE;
+						s_m_aPath[ resourceID ].aData[ objID ].type = EResourceDataType.SPLIT_BUNDLE;
 						bFound = true;
 						break;
 					}

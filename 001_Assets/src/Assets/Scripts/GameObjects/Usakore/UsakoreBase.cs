@@ -336,7 +336,7 @@ public class UsakoreBase
 		m_texHuku.material = new Material( texHuku.material );
 		m_texHuku.material.name = "hukuMat_" + m_Data.id;
 		if( m_texHuku.material.mainTexture == null ) {
-			SetPatrsVisible( eParts.Huku, false );
+			SetPartsVisible( eParts.Huku, false );
 		}
 
 		UITexture texAcce = initData.baseObj.transform.FindChild(objPath[(int)eParts.Acce]).GetComponent<UITexture>();
@@ -344,7 +344,7 @@ public class UsakoreBase
 		m_texAcce.material = new Material( texAcce.material );
 		m_texAcce.material.name = "acceMat_" + m_Data.id;
 		if( m_texAcce.material.mainTexture == null ) {
-			SetPatrsVisible( eParts.Acce, false );
+			SetPartsVisible( eParts.Acce, false );
 		}
 
 		m_rigidbody = m_root.AddComponent<Rigidbody>();
@@ -361,9 +361,9 @@ public class UsakoreBase
 		}
 
 		SetPartsColor( eParts.Ear, Color.red );
-		SetPatrsVisible( eParts.Huku, false );
-		SetPatrsVisible( eParts.Acce, false );
-		SetPatrsVisible( eParts.Mouth, false );
+		SetPartsVisible( eParts.Huku, false );
+		SetPartsVisible( eParts.Acce, false );
+		SetPartsVisible( eParts.Mouth, false );
 
 		setColliderLayer( EObjectLayer.Chara_02 );
 		setHukuEffVisible(false);
@@ -418,7 +418,7 @@ public class UsakoreBase
 		Object.Destroy( m_root );
 	}
 
-	public void SetPatrsVisible( eParts type, bool visible )
+	public void SetPartsVisible( eParts type, bool visible )
 	{
 		if( type == eParts.RootHuku ) {
 			return;
@@ -538,7 +538,7 @@ public class UsakoreBase
 					Object.Destroy(m_effHuku);
 				}
 				//　尻尾を復活させる
-				SetPatrsVisible( eParts.Tail , true );
+				SetPartsVisible( eParts.Tail , true );
 				break;
 			case EItemCategory.Acce:
 				m_equipAcceID = -1;
@@ -568,9 +568,9 @@ public class UsakoreBase
 		SetPartsColor( eParts.Ear, prmColor.earColor );
 		SetPartsColor( eParts.Mouth, prmColor.subColor );
 		if( bodyColor == prmColor.subColor ) {
-			SetPatrsVisible( eParts.Mouth, false );
+			SetPartsVisible( eParts.Mouth, false );
 		} else {
-			SetPatrsVisible( eParts.Mouth, true );
+			SetPartsVisible( eParts.Mouth, true );
 		}
 		m_equipColorBlack = (bodyColor == Color.black);
 

@@ -67,7 +67,7 @@ public class PresentWindowTask : SubWindowBaseTask
 	private UICommonButtonCallback	m_callbackButton = null;
 
 	protected GameObject	m_contentsPanel = null;
-	private bool			m_reqContens = false;
+	private bool			m_reqContents = false;
 
 	private UITweener			m_windowAnim = null;
 
@@ -108,23 +108,23 @@ public class PresentWindowTask : SubWindowBaseTask
 
 	protected override void start()
 	{
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 
 		m_root = m_uiCommon.GetRootObj( UICommonManager.eRootType.PresentWindow );
 		
 		// パーツ取得.
-		string[] arParname = new string[]
+		string[] arPartName = new string[]
 		{
 			"button",
 			"win_1",
 			"item_panel_pos",
 		};
-		m_aryParts = new GameObject[ arParname.Length ];
+		m_aryParts = new GameObject[ arPartName.Length ];
 
 		for( int i = 0; i < m_aryParts.Length; i++ )
 		{
-			m_aryParts[ i ] = Common.Utility.Find( m_root, arParname[ i ] );
+			m_aryParts[ i ] = Common.Utility.Find( m_root, arPartName[ i ] );
 		}
 		
 		// ラベル取得.
@@ -146,7 +146,7 @@ public class PresentWindowTask : SubWindowBaseTask
 		m_windowAnim = m_root.GetComponent<UITweener>();
 		
 		//	表示リソースロード開始
-		m_reqContens = true;
+		m_reqContents = true;
 		
 		//	アイテムパネル表示準備
 		m_setItemPanel = false;
@@ -161,12 +161,12 @@ public class PresentWindowTask : SubWindowBaseTask
 			if( m_data.itemData != null )
 			{
 				m_setItemPanel = true;
-				m_reqContens = false;
+				m_reqContents = false;
 			}
 		}
 		
 		//	リソース処理が必要なら開始
-		if( m_reqContens )
+		if( m_reqContents )
 		{
 			SystemManager.GetIO().ResourceLoad( EResource.OTHER, 0 );
 		}
@@ -188,19 +188,19 @@ public class PresentWindowTask : SubWindowBaseTask
 			m_itemPanel.Update();
 		}
 		
-		if( m_reqContens )
+		if( m_reqContents )
 		{
 			SystemIO sio = SystemManager.GetIO();
 			
 			if( !sio.RequestExist() )
 			{
-				m_reqContens = false;
+				m_reqContents = false;
 
 				//	リソース取り出し
 				GameObject resObj = sio.GetObj( EResource.OTHER, 0 ) as GameObject;
 
 				//	task生成
-				setContensPanel( resObj );
+				setContentsPanel( resObj );
 			}
 		}
 
@@ -378,7 +378,7 @@ public class PresentWindowTask : SubWindowBaseTask
 		m_itemPanel.SetItemPicture( category, picID, prmIcon );
 	}
 	
-	private void setContensPanel( GameObject resObj )
+	private void setContentsPanel( GameObject resObj )
 	{
 		//	task生成
 		m_contentsPanel = GameObject.Instantiate( resObj ) as GameObject;

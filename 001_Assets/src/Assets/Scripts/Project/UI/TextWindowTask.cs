@@ -85,7 +85,7 @@ public class TextWindowTask : SubWindowBaseTask
 
 	protected override void start()
 	{
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 		switch( m_data.type )
 		{
@@ -104,17 +104,17 @@ public class TextWindowTask : SubWindowBaseTask
 		}
 
 		// パーツ取得.
-		string[] arParname = new string[]
+		string[] arPartName = new string[]
 		{
 			"button",
 			"pos",
 			"win_1",
 		};
-		m_aryParts = new GameObject[ arParname.Length ];
+		m_aryParts = new GameObject[ arPartName.Length ];
 
 		for( int i = 0; i < m_aryParts.Length; i++ )
 		{
-			m_aryParts[ i ] = Common.Utility.Find( m_root, arParname[ i ] );
+			m_aryParts[ i ] = Common.Utility.Find( m_root, arPartName[ i ] );
 		}
 
 		// ラベル取得.
@@ -147,7 +147,7 @@ public class TextWindowTask : SubWindowBaseTask
 		}
 
 		//	キャラ表示/非表示をセット
-		updateShowSpite( m_textIndex );
+		updateShowSprite( m_textIndex );
 
 
 		// 非表示.
@@ -181,7 +181,7 @@ public class TextWindowTask : SubWindowBaseTask
 						{
 							this.getLabel( eLabel.Message ).text = m_data.textList[ m_textIndex ];
 							//	キャラ表示/非表示をセット
-							updateShowSpite( m_textIndex );
+							updateShowSprite( m_textIndex );
 						}
 						else
 						{
@@ -263,7 +263,7 @@ public class TextWindowTask : SubWindowBaseTask
 	/// <param name='nowTextIndex'>
 	/// Now text index.
 	/// </param>
-	void updateShowSpite( int nowTextIndex )
+	void updateShowSprite( int nowTextIndex )
 	{
 		//	データNULLチェック
 		if( m_data.sprObj == null )

@@ -73,7 +73,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
     {
         return m_aryLabel[(int)type];
     }
-    private ButtonSNS GetButon( eBtn type )
+    private ButtonSNS GetButton( eBtn type )
     {
         return m_aryBtn[(int)type];
     }
@@ -108,8 +108,8 @@ public class ListSNSWindowTask : SubWindowBaseTask
     SNSDefine.eSNS m_snsType;
     string m_snsID;
 
-    ConfirmWindowTask m_confirmWondow;
-    PresentWindowTask m_presentWondow;
+    ConfirmWindowTask m_confirmWindow;
+    PresentWindowTask m_presentWindow;
     TextWindowTask m_failedWindow;
     ConfirmPostWindowTask m_snsPostWindow;
 
@@ -128,7 +128,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
         m_plazaMsgBank = SystemManager.GetMessageManager().GetData(EResourceMessage.PLAZA);
 
-        m_uiCommon = m_coreMgr.GetUICommonManger();
+        m_uiCommon = m_coreMgr.GetUICommonManager();
         m_callbackButton = m_coreMgr.GetUICommonButtonCallback();
         m_root = m_uiCommon.GetRootObj(UICommonManager.eRootType.PremiumGacyaWindow);
 
@@ -390,7 +390,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
                         case UICommonButtonCallback.ePush.Yes:
                             {
                                 SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
-                                m_confirmWondow.Close();
+                                m_confirmWindow.Close();
                                 switch (m_snsType)
                                 {
                                     case SNSDefine.eSNS.Twitter:
@@ -422,17 +422,17 @@ public class ListSNSWindowTask : SubWindowBaseTask
                         case UICommonButtonCallback.ePush.No:
                             {
                                 SystemManager.GetSoundManager().PlaySE(ESEId.SEID_001);
-                                m_confirmWondow.Close();
+                                m_confirmWindow.Close();
                                 m_confirmAfterStep = eStep.Main;
                             }
                             break;
                     }
                     m_callbackButton.PushFlgClear();
 
-                    if (m_confirmWondow.IsEnd())
+                    if (m_confirmWindow.IsEnd())
                     {
-                        m_confirmWondow.Destroy();
-                        m_confirmWondow = null;
+                        m_confirmWindow.Destroy();
+                        m_confirmWindow = null;
 
                         m_nextStep = m_confirmAfterStep;
                     }
@@ -451,10 +451,10 @@ public class ListSNSWindowTask : SubWindowBaseTask
 
             case eStep.PresentWindow:
                 {
-                    if (m_presentWondow.IsEnd())
+                    if (m_presentWindow.IsEnd())
                     {
-                        m_presentWondow.Destroy();
-                        m_presentWondow = null;
+                        m_presentWindow.Destroy();
+                        m_presentWindow = null;
 
                         m_nextStep = eStep.Main;
                     }
@@ -602,12 +602,12 @@ public class ListSNSWindowTask : SubWindowBaseTask
                     }
                    
                     iniData.title = mainMsg;
-                    int nameLabel = SNSDefine.getNameMsgLableNo(m_snsTarget);
+                    int nameLabel = SNSDefine.getNameMsgLabelNo(m_snsTarget);
                     string targetName = m_plazaMsgBank.GetString(nameLabel);
                     iniData.mainText = string.Format(confirmMsg, targetName);
-                    m_confirmWondow = new ConfirmWindowTask(iniData);
-                    m_confirmWondow.Show();
-                    this.AddTask<ConfirmWindowTask>(m_confirmWondow);
+                    m_confirmWindow = new ConfirmWindowTask(iniData);
+                    m_confirmWindow.Show();
+                    this.AddTask<ConfirmWindowTask>(m_confirmWindow);
 
                     m_confirmAfterStep = eStep.Main;
                 }
@@ -690,9 +690,9 @@ public class ListSNSWindowTask : SubWindowBaseTask
                     }
                     iniData.mainText = string.Format(msgPresent, addCoin);
                     iniData.panelType = PresentWindowTask.ePanleType.Coin;
-                    m_presentWondow = new PresentWindowTask(iniData);
-                    m_presentWondow.Show();
-                    this.AddTask<PresentWindowTask>(m_presentWondow);
+                    m_presentWindow = new PresentWindowTask(iniData);
+                    m_presentWindow.Show();
+                    this.AddTask<PresentWindowTask>(m_presentWindow);
                 }
                 break;
             case eStep.FailedWindow:
@@ -815,7 +815,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
     }
     private void setTouchEnable(eBtn type, bool enable)
     {
-        Collider[] aryCollider = GetButon(type).root.transform.GetComponentsInChildren<Collider>();
+        Collider[] aryCollider = GetButton(type).root.transform.GetComponentsInChildren<Collider>();
         if (aryCollider != null)
         {
             foreach (Collider childCollider in aryCollider)
@@ -824,7 +824,7 @@ public class ListSNSWindowTask : SubWindowBaseTask
             }
         }
 
-        UISprite[] aryChildSprite = GetButon(type).root.transform.GetComponentsInChildren<UISprite>();
+        UISprite[] aryChildSprite = GetButton(type).root.transform.GetComponentsInChildren<UISprite>();
         if (aryChildSprite != null)
         {
             foreach (UISprite childSprite in aryChildSprite)
@@ -842,12 +842,12 @@ public class ListSNSWindowTask : SubWindowBaseTask
     }
     private void setFinishTextVisible(eBtn type, bool visible)
     {
-         if(GetButon(type).finishText == null)
+         if(GetButton(type).finishText == null)
          {
              return;
          }
 
-         GetButon(type).finishText.enabled = visible;
+         GetButton(type).finishText.enabled = visible;
     }
     private void setFinishPushNowSNS()
     {

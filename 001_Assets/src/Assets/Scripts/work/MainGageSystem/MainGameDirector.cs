@@ -62,7 +62,7 @@ public class MainGameDirector : DirectorBase
 		
 		public CatchUsaData(){}
 		//! ウサギ放す
-		public void catchUsaRlease()
+		public void catchUsaRelease()
 		{
 			usaRelease = false;
 			if(usa != null){
@@ -93,7 +93,7 @@ public class MainGameDirector : DirectorBase
 	private GameBG					m_BG					= null;									//!< 背景
 	
 	private PauseWindowTask			m_pauseWindow			= null;									//!< ポーズ時に表示するウィンドウ
-	private ResultWindowTask		m_resutlWindow			= null;									//!< リザルトウィンドウ
+	private ResultWindowTask		m_resultWindow			= null;									//!< リザルトウィンドウ
 	private ResultWindowTask.eResultType	m_resultType;												//!< リザルトタイプ	
 	
 	private MainGameButtonCallback	m_buttonCallback		= null;									//!< ボタンコールバック
@@ -198,7 +198,7 @@ public class MainGameDirector : DirectorBase
 		systemIO.ResourceLoad(EResource.PARAM, (uint)EParamDataType.CommonStgParam);
 		
 		// ステージ固有パラメータ
-		uint stgID = ParamUtility.getResouceID_Stage(m_selStgType, m_selStgLevel);
+		uint stgID = ParamUtility.getResourceID_Stage(m_selStgType, m_selStgLevel);
 		systemIO.ResourceLoad(EResource.PARAM, stgID);
 		
 		// UI読み込み
@@ -285,7 +285,7 @@ public class MainGameDirector : DirectorBase
 		}
 		
 		// ステージ固有パラメータ読み込み
-		uint		resID	= ParamUtility.getResouceID_Stage( m_selStgType, m_selStgLevel );
+		uint		resID	= ParamUtility.getResourceID_Stage( m_selStgType, m_selStgLevel );
 		textAsset			= SystemManager.GetIO().GetObj( EResource.PARAM, resID ) as TextAsset;
 		ParamStage[] stgParams		= JsonMapper.ToObject<ParamStage[]>( textAsset.text );
 		m_stgParam			= stgParams[0];	
@@ -346,8 +346,8 @@ public class MainGameDirector : DirectorBase
 		}
 		
 		// リザルト画面タスクの作成
-		m_resutlWindow = new ResultWindowTask();
-		this.AddTask<ResultWindowTask>(m_resutlWindow);
+		m_resultWindow = new ResultWindowTask();
+		this.AddTask<ResultWindowTask>(m_resultWindow);
 		
 		// ポーズ画面タスクの作成
 		m_pauseWindow = new PauseWindowTask();
@@ -374,7 +374,7 @@ public class MainGameDirector : DirectorBase
 		m_itemBubbleMgr.SetCallback( CallbackItemBubble );
 		
 		// 広告を消す
-		m_CoreGameManager.GetUICommonManger().SetVisible( UICommonManager.eRootType.AdSpace, false );
+		m_CoreGameManager.GetUICommonManager().SetVisible( UICommonManager.eRootType.AdSpace, false );
 		
 		// チュートリアル時は〇ボタンを？に入れ替える
 		if(m_nowTutorial){
@@ -592,7 +592,7 @@ public class MainGameDirector : DirectorBase
 			catchUsaProc( touchPos );
 		}else if( m_InputManager.IsRelease( EInputCode.DECISION ) ){
 			foreach(CatchUsaData catchUsa in m_aryCatchUsa){
-				catchUsa.catchUsaRlease();
+				catchUsa.catchUsaRelease();
 			}
 			return;
 		}
@@ -676,7 +676,7 @@ public class MainGameDirector : DirectorBase
 				}
 			}
 			if(catchUsa.usaRelease){
-				catchUsa.catchUsaRlease();
+				catchUsa.catchUsaRelease();
 			}
 		}
 	}
@@ -724,7 +724,7 @@ public class MainGameDirector : DirectorBase
 	private void allUsaRelease()
 	{
 		foreach(CatchUsaData catchUsa in m_aryCatchUsa){
-			catchUsa.catchUsaRlease();
+			catchUsa.catchUsaRelease();
 		}
 	}
 	
@@ -769,7 +769,7 @@ public class MainGameDirector : DirectorBase
 			break;
 		case ePhase.Start:
 			// ゲームスタートアナウンス
-			m_announce.PlayAnnouce( GameAnnounce.eAnnoType.GameStart );
+			m_announce.PlayAnnounce( GameAnnounce.eAnnoType.GameStart );
 			break;
 		case ePhase.Main:
 			setGamePause(false);
@@ -782,18 +782,18 @@ public class MainGameDirector : DirectorBase
 			m_itemBubbleMgr.SetBirdPause( true );
 			
 			if(m_bubbleBird != null){
-				m_bubbleBird.HukuCathchBird();
+				m_bubbleBird.HukuCatchBird();
 			}
 			break;
 		case ePhase.Finish:
 			allUsaRelease();
 			// フィニッシュアナウンス
-			m_announce.PlayAnnouce( GameAnnounce.eAnnoType.Finish_Clear );
+			m_announce.PlayAnnounce( GameAnnounce.eAnnoType.Finish_Clear );
 			break;
 		case ePhase.GameOver:
 			allUsaRelease();
 			// ゲームオーバーアナウンス
-			m_announce.PlayAnnouce( GameAnnounce.eAnnoType.Finish_GameOver );
+			m_announce.PlayAnnounce( GameAnnounce.eAnnoType.Finish_GameOver );
 			break;
 		case ePhase.Pause:
 			setGamePause(true);
@@ -828,8 +828,8 @@ public class MainGameDirector : DirectorBase
 			
 			m_usaMgr.SetEnableUpdateUsakoreAll( false );
 			
-			m_resutlWindow.SetParam( rdata );
-			m_resutlWindow.Show();
+			m_resultWindow.SetParam( rdata );
+			m_resultWindow.Show();
 			break;
 		case ePhase.Result:
 			m_BG.visible = false;
@@ -867,7 +867,7 @@ public class MainGameDirector : DirectorBase
 			}
 			break;
 		case ePhase.Start:
-			if(m_announce.IsAnnouce()){
+			if(m_announce.IsAnnounce()){
 				break;
 			}
 			
@@ -918,7 +918,7 @@ public class MainGameDirector : DirectorBase
 					playAnimFallOnsenEffect(usa);
 				}		
 				
-				m_bubbleBird.Destory();
+				m_bubbleBird.Destroy();
 				m_bubbleBird = null;
 				m_birdCatchUsaList.Clear();
 				m_enableBirdBubble = false;
@@ -927,7 +927,7 @@ public class MainGameDirector : DirectorBase
 			break;
 			
 		case ePhase.Finish:
-			if(m_announce.IsAnnouce()){
+			if(m_announce.IsAnnounce()){
 				break;
 			}
 			
@@ -936,7 +936,7 @@ public class MainGameDirector : DirectorBase
 			break;
 			
 		case ePhase.GameOver:
-			if(m_announce.IsAnnouce()){
+			if(m_announce.IsAnnounce()){
 				break;
 			}
 			
@@ -968,7 +968,7 @@ public class MainGameDirector : DirectorBase
 			
 		case ePhase.Result_Start:
 			// リザルトウィンドウ表示中
-			if(!m_resutlWindow.IsShowCloseFinish()){
+			if(!m_resultWindow.IsShowCloseFinish()){
 				break;
 			}
 			
@@ -976,11 +976,11 @@ public class MainGameDirector : DirectorBase
 			break;
 		case ePhase.Result:
 			// ウィンドウ表示中
-			if(m_resutlWindow.IsShow()){
+			if(m_resultWindow.IsShow()){
 				break;
 			}
 			
-			if(!m_resutlWindow.IsShowCloseFinish()){
+			if(!m_resultWindow.IsShowCloseFinish()){
 				break;
 			}
 			
@@ -1045,12 +1045,12 @@ public class MainGameDirector : DirectorBase
 	/// </summary>
 	private void gameEnd()
 	{
-		m_entryManager.Destory();
+		m_entryManager.Destroy();
 		
 		m_CoreGameManager.GetEffectManager().DestroyAllEffectCamera();
 		
 		foreach(MainGameBase obj in m_gameTask){
-			obj.Destory();
+			obj.Destroy();
 		}
 	}
 	

@@ -52,7 +52,7 @@ public class TitleDirector : DirectorBase
 	{
         m_EnableCamera = false;
         m_uiTitle = new Title.UITitle();
-        m_uiCommon = m_CoreGameManager.GetUICommonManger();
+        m_uiCommon = m_CoreGameManager.GetUICommonManager();
 	}
 
 	protected override void load()
@@ -251,7 +251,7 @@ public class TitleDirector : DirectorBase
                 m_uiTitle.SetVisible( Title.UITitle.eRootType.LogoElnoLor, false );
                 m_uiTitle.SetVisible( Title.UITitle.eRootType.LogoTeldanor, false );
                 m_uiTitle.SetVisible( Title.UITitle.eRootType.CharaList, true );
-                m_CoreGameManager.GetUICommonManger().SetVisible( UICommonManager.eRootType.AdSpace, true );
+                m_CoreGameManager.GetUICommonManager().SetVisible( UICommonManager.eRootType.AdSpace, true );
 
 
                 

@@ -57,7 +57,7 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 	private GameObject[] m_aryParts = null;
 	private UILabel[] m_aryLabel = null;
 	private UISprite m_icon = null;
-	private UITexture m_prevewTex = null;
+	private UITexture m_previewTex = null;
 	private UIInput m_uiInput = null;
 
 	private eStep m_nowStep = eStep.None;
@@ -91,7 +91,7 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 	{
 		m_updateChildTask	= true;
 
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 
 		// 画像読み込みは、呼ばれた側でUIRoot(表示オブジェ)を取得.
@@ -176,8 +176,8 @@ public class ConfirmPostWindowTask : SubWindowBaseTask {
 
 			if( m_data.previewTex != null )
 			{ 
-				m_prevewTex = Utility.FindChild( m_root, "screenShot" ).GetComponent< UITexture >();
-				m_prevewTex.material.mainTexture = m_data.previewTex;
+				m_previewTex = Utility.FindChild( m_root, "screenShot" ).GetComponent< UITexture >();
+				m_previewTex.material.mainTexture = m_data.previewTex;
 			}
 
 			// 文言他.

@@ -59,7 +59,7 @@ public class ConfrimEquipWindowTask : SubWindowBaseTask {
 
 	protected override void start()
 	{
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 
 		m_root = m_uiCommon.GetRootObj(UICommonManager.eRootType.ChangeWindow);

@@ -172,7 +172,7 @@ namespace Shop{
 					break;
 
 				case eStep.GatyaChange_Finish:
-					setGatyaName( GetGatye() );
+					setGatyaName( GetGatya() );
 					playAnim( eAnim.GatyaName_In );
 					m_step = eStep.Main;
 					break;
@@ -188,7 +188,7 @@ namespace Shop{
 					break;
 
 				case PlazaSubWindowTask.eMsg.WillClose:
-					getSprite( eGatya.Now ).spriteName = getSpriteName( GetGatye() );
+					getSprite( eGatya.Now ).spriteName = getSpriteName( GetGatya() );
 					break;
 				
 				case PlazaSubWindowTask.eMsg.Closed:
@@ -335,7 +335,7 @@ namespace Shop{
 		}
 
 		//現在のガチャを返す.
-		public EGatyaType GetGatye(){
+		public EGatyaType GetGatya(){
 			return m_openGatyaTbl[m_nowGatyaIndex];
 		}
 

@@ -29,7 +29,7 @@ public class ItemPanel{
 	private bool m_makePixelPerfect = false;
 	private ParamIcon m_paramIcon = new ParamIcon();
 	
-	private bool m_newMarkVisibe = false;
+	private bool m_newMarkVisible = false;
 	
 	private bool	m_visible = false;
 	public bool visible{
@@ -181,8 +181,8 @@ public class ItemPanel{
 	// Newマーク
 	//--------------------------------------------------------
 	public void SetNewMark( bool visible ){
-		m_newMarkVisibe = visible;
-		getParts(eParts.NewMark).SetActiveRecursively( m_newMarkVisibe );
+		m_newMarkVisible = visible;
+		getParts(eParts.NewMark).SetActiveRecursively( m_newMarkVisible );
 	}
 	
 	//--------------------------------------------------------
@@ -240,7 +240,7 @@ public class ItemPanel{
 	private void setVisible( bool visible ){
 		m_root.SetActiveRecursively( visible );
 		if( visible ){
-			SetNewMark( m_newMarkVisibe );
+			SetNewMark( m_newMarkVisible );
 		}
 	}
 	

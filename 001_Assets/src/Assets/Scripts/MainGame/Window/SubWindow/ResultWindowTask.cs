@@ -92,7 +92,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 	UILabel[] m_aryLabel = new UILabel[(int)eLabel.Max];
 	
 	// リザルトボタンの座標
-	Vector3 m_resutButtonPos;
+	Vector3 m_resultButtonPos;
 	
 	// テキストウィンドウ
 	TextWindowTask m_textWindow = null;
@@ -175,7 +175,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 		}
 		
 		// リザルトボタンの座標保存
-		m_resutButtonPos = Common.Utility.FindChild(m_root, "button").transform.localPosition;
+		m_resultButtonPos = Common.Utility.FindChild(m_root, "button").transform.localPosition;
 		
 		m_effObj = Common.Utility.FindChild(m_root, "ef_kira");
 		
@@ -638,7 +638,7 @@ public class ResultWindowTask : SubWindowBaseTask {
 	
 	void updateButtonPos() {
 		Vector3 ret = m_buttonRoot.transform.localPosition;
-		ret.y = m_resutButtonPos.y + m_root.transform.localPosition.y;
+		ret.y = m_resultButtonPos.y + m_root.transform.localPosition.y;
 		m_buttonRoot.transform.localPosition = ret;
 	}
 	

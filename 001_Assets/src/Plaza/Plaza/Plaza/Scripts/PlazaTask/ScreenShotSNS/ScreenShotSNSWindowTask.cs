@@ -36,7 +36,7 @@ namespace ScreenShotSNS {
 		private	UITexture				m_ssTexObj = null;
 		private	UICommonManager			m_uiCommon = null;
 		private UICommonButtonCallback	m_callbackButton = null;
-		private ConfirmPostWindowTask	m_confirmPostWondow = null;
+		private ConfirmPostWindowTask	m_confirmPostWindow = null;
 		private	SNSDefine.eSNS			m_snsType = SNSDefine.eSNS.Twitter;
 		private SubWindowBaseTask		m_textWindow = null;
 		private ITwitter				m_twitter = null;
@@ -65,7 +65,7 @@ namespace ScreenShotSNS {
 		////////////////////////////////////////
 		protected override void start() {
 			m_updateChildTask = true;
-			m_uiCommon		= CoreGameManager.GetInstance().GetUICommonManger();
+			m_uiCommon		= CoreGameManager.GetInstance().GetUICommonManager();
 			m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 			m_root 			= m_uiCommon.GetRootObj( UICommonManager.eRootType.PhotoSNS );
 			string[] aryPath = new string[]{
@@ -172,16 +172,16 @@ namespace ScreenShotSNS {
 				break;
 			case eStep.PostWindow:
 				// 画面遷移が完了して再び自分の番になった
-				if( ! m_confirmPostWondow.IsEnd() ){
+				if( ! m_confirmPostWindow.IsEnd() ){
 					break;
 				}
 				m_nextStep = eStep.Main;
 				// SNS投稿実行
-				if( m_confirmPostWondow.GetFinishType() == ConfirmPostWindowTask.eFinish.PushYes ){
+				if( m_confirmPostWindow.GetFinishType() == ConfirmPostWindowTask.eFinish.PushYes ){
 					switch( m_snsType ){
 					case SNSDefine.eSNS.Twitter:
 						if( m_twitter != null ){
-							bool tweetStarted = m_twitter.Tweet( m_confirmPostWondow.GetInputText() );
+							bool tweetStarted = m_twitter.Tweet( m_confirmPostWindow.GetInputText() );
 							if( tweetStarted ){
 								m_nextStep = eStep.NetworkWait;
 							}
@@ -192,7 +192,7 @@ namespace ScreenShotSNS {
 							m_uiCommon.SetVisible( UICommonManager.eRootType.NetworkWait , true );
 							m_nextStep = eStep.NetworkWait;
 							Dictionary<string, string> parameters = new Dictionary<string, string> ();
-							parameters.Add ("name", m_confirmPostWondow.GetInputText());//FBのPOSTパラメータはコレ一択
+							parameters.Add ("name", m_confirmPostWindow.GetInputText());//FBのPOSTパラメータはコレ一択
 							m_fb.Request ("me/photos",parameters,"POST",m_data.screenShotPng);
 						}
 						break;
@@ -200,8 +200,8 @@ namespace ScreenShotSNS {
 						break;
 					}
 				}
-				m_confirmPostWondow.Destroy();
-				m_confirmPostWondow = null;
+				m_confirmPostWindow.Destroy();
+				m_confirmPostWindow = null;
 				break;
 			case eStep.NetworkWait:
 				//通信完了を待つだけ
@@ -277,9 +277,9 @@ namespace ScreenShotSNS {
 					initData.mainText = string.Empty;
 					break;
 				}
-				m_confirmPostWondow = new ConfirmPostWindowTask( initData );
-				m_confirmPostWondow.Show();
-				this.AddTask( m_confirmPostWondow );
+				m_confirmPostWindow = new ConfirmPostWindowTask( initData );
+				m_confirmPostWindow.Show();
+				this.AddTask( m_confirmPostWindow );
 				break;
 			case eStep.NetworkWait:
 				m_uiCommon.SetVisible( UICommonManager.eRootType.NetworkWait , true );

@@ -126,7 +126,7 @@ public class ExpUpWindowTask : SubWindowBaseTask
 	protected override void start()
 	{
 		// 共通オブジェクト
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 
 		// ルートオブジェクト取得
 		m_root = m_uiCommon.GetRootObj(UICommonManager.eRootType.ExpUpWindow);

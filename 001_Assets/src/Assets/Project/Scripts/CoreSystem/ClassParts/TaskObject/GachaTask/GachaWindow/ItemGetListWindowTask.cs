@@ -95,7 +95,7 @@ public class ItemGetListWindowTask : SubWindowBaseTask
 	protected override void start()
 	{
 		// 共通オブジェクト
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 
 		// ルートオブジェクト取得

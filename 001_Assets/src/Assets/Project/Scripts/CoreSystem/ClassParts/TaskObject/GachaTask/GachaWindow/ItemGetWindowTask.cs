@@ -70,7 +70,7 @@ public class ItemGetWindowTask : SubWindowBaseTask
 	protected override void start()
 	{
 		// 共通オブジェクト
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 		m_callbackButton = CoreGameManager.GetInstance().GetUICommonButtonCallback();
 
 		// ルートオブジェクト取得

@@ -89,7 +89,7 @@ public class ConfirmWindowTask : SubWindowBaseTask
 	protected override void start()
 	{
 		// 共通オブジェクト
-		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManger();
+		m_uiCommon = CoreGameManager.GetInstance().GetUICommonManager();
 
 		// ルートオブジェクト取得
 		m_root = m_uiCommon.GetRootObj(UICommonManager.eRootType.ConfirmWindow);
