@@ -267,7 +267,7 @@ public class GameLayerUsakore : GameUsakore
 					if ((m_bitHukuLeaveFinish & (1 << count)) == 0x00)
 					{
 						// 脱いだ服フラグ立てる.
-						m_bitHukuLeaveFinish |= (1 << (count & 0x1f));
+						m_bitHukuLeaveFinish |= (1 << count);
 						huku.visible = false;
 
 						m_nowHukuNum--;
